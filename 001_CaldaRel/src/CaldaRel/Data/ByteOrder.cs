@@ -1,0 +1,8 @@
+namespace CaldaRel.Data
+{
+    public enum ByteOrder
+    {
+        LITTLE_EBDIAN,
+        BIG_ENDIAN
+    }
+}

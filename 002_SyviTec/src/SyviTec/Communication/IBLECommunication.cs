@@ -1,0 +1,7 @@
+namespace SyviTec.Communication
+{
+    public interface IBLECommunication : ICommunication
+    {
+        void Scan();
+    }
+}

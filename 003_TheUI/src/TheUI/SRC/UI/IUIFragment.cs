@@ -1,0 +1,7 @@
+namespace TheUI.SRC.UI
+{
+    public interface IUIFragment
+    {
+        void UpdateTimerValue(params object[] args);
+    }
+}
