@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
-using CaldaRel.Commands ;
 
 namespace CaldaRel {
     #region StructsAndClasses展開用

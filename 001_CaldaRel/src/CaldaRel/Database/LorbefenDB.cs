@@ -199,7 +199,7 @@ namespace CaldaRel.Database
         }
 
         /// <summary>
-        /// Maps the whole file read-only, with the file name as the map name. It then parses the
+        /// Maps the whole file read-only, without a map name. It then parses the
         /// first 656 bytes: 128 signature characters followed by the 528-byte table block.
         /// </summary>
         private LorbefenDB(FileInfo file)
@@ -207,7 +207,7 @@ namespace CaldaRel.Database
             dbFile = file;
             _DBFileName = dbFile.Name;
             _DBFileFullName = dbFile.FullName;
-            mappedFile = MemoryMappedFile.CreateFromFile(_DBFileFullName, FileMode.Open, _DBFileName, file.Length, access);
+            mappedFile = MemoryMappedFile.CreateFromFile(_DBFileFullName, FileMode.Open, null, file.Length, access);
 
             using (LorbefenBinaryReader BinaryReader = new LorbefenBinaryReader(mappedFile.CreateViewStream(0, 656, access), Encoding.ASCII))
             {
@@ -243,7 +243,7 @@ namespace CaldaRel.Database
         }
 
         /// <summary>
-        /// Copies all stream bytes into a new mapping the same size, named by fileName. It then
+        /// Copies all stream bytes into a new unnamed mapping the same size. It then
         /// parses the header exactly as the file constructor does.
         /// </summary>
         private LorbefenDB(Stream stream, string fileName)
@@ -251,7 +251,7 @@ namespace CaldaRel.Database
             _DBFileName = fileName;
             _DBFileFullName = "ASSETS/" + fileName;
             byte[] DBDatas = LorbefenDB.ReadFully(stream);
-            mappedFile = MemoryMappedFile.CreateNew(fileName, DBDatas.Length);
+            mappedFile = MemoryMappedFile.CreateNew(null, DBDatas.Length);
             MemoryMappedViewAccessor accesser = mappedFile.CreateViewAccessor();
             // The whole stream must be written into the mapping before any view is read, because
             // Table readers rely on this data.

@@ -4,7 +4,7 @@ using System.Text;
 
 using CaldaRel.Data;
 
-namespace CaldaRel.Database
+namespace CaldaRel.Database.LorbefenDBHelper
 {
     public class LorbefenDBHelper
 	{

@@ -1,4 +1,3 @@
-using ByteBufferLib.Database;
 using CaldaRel.Database;
 using CaldaRel.Database.LorbefenDBHelper;
 using System;
