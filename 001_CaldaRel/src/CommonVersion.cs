@@ -44,7 +44,7 @@ public class LiveDataIconIDsManager
     {
         foreach (LiveDataIconItemNames LvIconName in Enum.GetValues(typeof(LiveDataIconItemNames)))
         {
-            LvIconsMapping.Add(LvIconName, new List<uint>());
+            LvIconsMapping[LvIconName] = new List<uint>();
         }
     }
 

@@ -30,7 +30,24 @@ public enum ValveMode
 	/// <summary>
 	/// 延遲時間設值
 	/// </summary>
-	AUTO3_MODE
+	AUTO3_MODE,
+
+	UPDATE,
+	HOLD,
+	LOWER,
+	TEST,
+	SOFT_RESET,
+
+	ValveOFF = OFF_MODE,
+	ValveON = ON_MODE,
+	ValveAuto1 = AUTO1_MODE,
+	ValveAuto2 = AUTO2_MODE,
+	ValveAuto3 = AUTO3_MODE,
+	Const1 = OFF_MODE,
+	Const2 = ON_MODE,
+	Auto1 = AUTO1_MODE,
+	Auto2 = AUTO2_MODE,
+	Auto3 = AUTO3_MODE,
 }
 
 /// <summary>

@@ -156,6 +156,12 @@ namespace CaldaRel
         NONE = 0,
         LEFT = 1,
         RIGHT = 2,
+        None = NONE,
+        DirectionLeft = LEFT,
+        DirectionRight = RIGHT,
+        Undefined = NONE,
+        Left = LEFT,
+        Right = RIGHT,
     }
 
     public enum HardwareVersion

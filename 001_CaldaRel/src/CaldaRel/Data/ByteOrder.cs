@@ -3,6 +3,7 @@ namespace CaldaRel.Data
     public enum ByteOrder
     {
         LITTLE_EBDIAN,
-        BIG_ENDIAN
+        BIG_ENDIAN,
+        LittleEndian = LITTLE_EBDIAN,
     }
 }

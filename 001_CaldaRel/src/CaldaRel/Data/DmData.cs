@@ -62,6 +62,7 @@ namespace CaldaRel.Data
             clonedata.ChartDisplayText=this.ChartDisplayText;
             clonedata.MultipleRate=this.MultipleRate;
             clonedata.GroupName=this.GroupName;
+            clonedata.RangeList = new List<Range<int>>(this.RangeList);
             return clonedata;
         }
 
@@ -74,6 +75,7 @@ namespace CaldaRel.Data
             // Empties the existing dictionary instead of replacing it, so every holder of this
             // same dictionary sees it emptied, while an earlier clone keeps its own entries.
             PatternDisplay.Clear();
+            RangeList.Clear();
             SupportChart=false;
             ShortName ="";
             MinValue=0;

@@ -16,7 +16,7 @@ namespace CaldaRel.Database
                 List<UInt32> result = new List<UInt32>();
                 for (UInt32 row = 0; row < TbRow; row++)
                 {
-                    string item = GetItemAt(row, fieldIndex, encoding);
+                    string item = GetItemAt(row, fieldIndex);
                     if (string.Equals(item.Trim(), target.Trim(), StringComparison.OrdinalIgnoreCase))
                     {
                         result.Add(row);

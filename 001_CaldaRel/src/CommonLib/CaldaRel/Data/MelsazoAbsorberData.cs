@@ -16,6 +16,7 @@ public enum MelsazoAbsorberIndividualMode
     /// </summary>
     [Description("壓側模式")]
     ExtendSide = 0x01,
+    DUAL_MODE,
 }
 
 /// <summary>
@@ -33,7 +34,8 @@ public enum MelsazoAbsorberManufactureYear
     /// 2015以後
     /// </summary>
     [Description("2015以後")]
-    After2015=0x01
+    After2015=0x01,
+    YEAR_2017 = After2015,
 }
 
 /// <summary>
@@ -50,7 +52,8 @@ public enum MelsazoSingleAbsorberSidePos
     /// <summary>
     /// 後答定
     /// </summary>
-    RearSide = 0x01
+    RearSide = 0x01,
+    LEFT,
 }
 
 /// <summary>

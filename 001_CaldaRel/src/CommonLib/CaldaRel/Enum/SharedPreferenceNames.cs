@@ -44,6 +44,30 @@ namespace CommonLib.CaldaRel.Enum
         /// Flag->Yes代表為平板預設單位
         /// Flag->No代表使用者有改變的了單位
         /// </summary>
-        IsTheMetricSystemFlag	
+        IsTheMetricSystemFlag,
+
+        BLE_DEVICE_NAME = BleDeviceName,
+        BLE_MAC_ADDRESS = BleDeviceAddress,
+        LOGO_PATH = LogoPath,
+        SHIFT_RPM = ShiftRpmDefaultValue,
+        ZERO_TO_100_BEST_RECORD = Zero2HundrendSecVal,
+        ZERO_TO_400_BEST_RECORD = Zero24HundrendSecVal,
+        VIN_STRING = VehicleIdentificationNumber,
+        ODOMETER = OdoMeterDefaultValue,
+        DEST_OIL_OFFSET = DestOilValue,
+        REMIND_OIL_CAPACITY = RemindOilValue,
+        MAINTENANCE_DEADLINE = MaintenanceDeadLine,
+        REMIND_ODO_KA_VALUE = RemindODO,
+        REMIND_TRIP_KA_VALUE = RemindTrip,
+        ODO_COMPENSATION_PERCENT = ODOCompensationPercent,
+        FUEL_CONSUMPTION_COMPENSATION_PERCENT = FuelConsumptionCompensationPercent,
+        MAINTENANCE_PERIOD = MaintenancePeriodValue,
+        MAINTENANCE_RESET = MaintenanceResetValue,
+        UNIT_KM_FLAG = UnitKmFlagStatus,
+        IsTheMetricSystem = IsTheMetricSystemFlag,
+        ABSORBER_MANUFACTURE_YEAR_KF = AbsorberManufactureYear,
+        ABSORBER_POS_KF = SingleAbsorberSidePos,
+        FRONT_ABSORBER_INDIVIDUAL_KF = FrontAbsorberIndividualMode,
+        REAR_ABSORBER_INDIVIDUAL_KF = RearAbsorberIndividualMode,
     }
 }
