@@ -207,6 +207,12 @@ public enum ProtocolType
     Common = COMMAND,
     EcuExistCheck = ECU_EXIST_CHECK,
     Protocol_SEND_AND_READ = COMMAND,
+    CONTROLLER = Setting,
+    CONNECTION = Lv,
+    READ = Lvpkg,
+    DATA = Dtc,
+    GENERAL = Log,
+    RALVAZA = RW,
 }
 
 namespace CommonLib.CaldaRel.Enum.Communication

@@ -23,6 +23,7 @@ using CommonLib.CaldaRel.Log;
 using CaldaRel;
 using Java.Text;
 using Java.Util;
+using Activity = Android.App.Activity;
 using Environment = System.Environment;
 using InterruptedException = Java.Lang.InterruptedException;
 using Timer = System.Timers.Timer;
@@ -820,7 +821,7 @@ namespace SyviTec.Communication.BLE.AndroidBLE
 
             Thread.Sleep(START_GATT_DELAY);
             timestampRecord.PrintDebugWithTimestamp(BleTimestampLogRecord.BleProcessLogStates.Start_Connect_GATT_Server);
-            mBluetoothGatt = this.mBluetoothDevice.ConnectGatt(this.mParent, false, this);
+            mBluetoothGatt = this.mBluetoothDevice.ConnectGatt(mParent, false, this);
             refreshDeviceCache(mBluetoothGatt);
             if (mBluetoothGatt != null)
             {
@@ -878,7 +879,7 @@ namespace SyviTec.Communication.BLE.AndroidBLE
 
 
             timestampRecord.PrintDebugWithTimestamp(BleTimestampLogRecord.BleProcessLogStates.Start_Connect_GATT_Server);
-            mBluetoothGatt = this.mBluetoothDevice.ConnectGatt(this.mParent, false, this);
+            mBluetoothGatt = this.mBluetoothDevice.ConnectGatt(mParent, false, this);
             refreshDeviceCache(mBluetoothGatt);
             return true;
         }

@@ -5,6 +5,7 @@ using Android.Util;
 using Android.Widget;
 using System.Collections.Generic;
 using System.Diagnostics;
+using Activity = Android.App.Activity;
 
 namespace SyviTec.Communication.BLE.AndroidBLE
 {

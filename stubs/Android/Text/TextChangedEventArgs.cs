@@ -1,0 +1,22 @@
+// Stand-in for Android.Text.TextChangedEventArgs (Mono.Android): what TextView.TextChanged reports (onTextChanged).
+using System;
+
+namespace Android.Text
+{
+    public class TextChangedEventArgs : EventArgs
+    {
+        public TextChangedEventArgs(string text, int start, int beforeCount, int afterCount)
+        {
+            Text = text;
+            Start = start;
+            BeforeCount = beforeCount;
+            AfterCount = afterCount;
+        }
+
+        // The whole new text (Xamarin types it as a char sequence; ToString gives the text).
+        public string Text { get; private set; }
+        public int Start { get; private set; }
+        public int BeforeCount { get; private set; }
+        public int AfterCount { get; private set; }
+    }
+}
