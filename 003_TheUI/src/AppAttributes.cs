@@ -5,7 +5,6 @@
 using Android.App;
 using Android.Widget;
 using Android.OS;
-using Android.InputMethodServices;
 using Android.Provider;
 using SyviTec.Communication.BLE.AndroidBLE;
 using Android.Graphics;

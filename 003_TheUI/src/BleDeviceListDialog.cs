@@ -13,11 +13,11 @@ using Android.App;
 using Android.Content;
 using Android.Widget;
 using Android.OS;
-using Android.InputMethodServices;
 using Android.Provider;
 using SyviTec.Communication.BLE.AndroidBLE;
 using System.Threading;
 using Android.Graphics;
+using TheUI;
 
 /// <summary>
 ///  BLE device discovery dialog list class

@@ -12,6 +12,7 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using SyviTec.Communication.BLE.AndroidBLE;
+using TheUI;
 
 class CircleProgressBarDialog
 {

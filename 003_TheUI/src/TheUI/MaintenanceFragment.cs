@@ -4,7 +4,6 @@ using Android.OS;
 using Android.Preferences;
 using Android.Widget;
 using System;
-using Android.Text.Format;
 using TheUI;
 using Android.Views;
 using Java.Lang;

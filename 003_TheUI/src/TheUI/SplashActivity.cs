@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using Android.Content.PM;
 using Android.Content;
 using Android.Net;
+using Android.Views;
 
 namespace TheUI
 {

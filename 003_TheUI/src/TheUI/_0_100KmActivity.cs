@@ -18,12 +18,9 @@ using Android.Graphics;
 using System.Timers;
 using TheUI.SRC;
 using TheUI;
-using Com.Ichano.Athome.Avsdk.Media.Video;
-using ZalteVio.Netif;
 using Android.Util;
 
 using UI = Android.Support.V4.App;// naming for fragment; https://blog.xamarin.com/android-support-libraries-v4-and-v13-to-join-with-android-support-annotations/
-using Automobile;
 using SyviTec.Utils.AndroidOS;
 
 namespace TheUI

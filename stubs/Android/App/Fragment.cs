@@ -24,7 +24,6 @@ namespace Android.App
         internal bool hidden;
         internal bool hiddenChanged;
         internal int containerId;
-        internal ViewGroup container;
 
         public Activity Activity { get; internal set; }
 

@@ -1,5 +1,5 @@
 // Stand-in for Android.App.FragmentManager and FragmentTransaction (Mono.Android): transactions run their operations
-// (add, replace, remove, hide, show) on the UI thread after the current work, as Android's commit does, then bring
+// (add, remove, hide, show) on the UI thread after the current work, as Android's commit does, then bring
 // each added fragment up to resumed (its view goes into its container) and report hide/show changes.
 using System;
 using System.Collections.Generic;
@@ -25,11 +25,6 @@ namespace Android.App
 
         // The fragment owning this child manager (null for an activity's manager).
         internal Fragment Parent { get; private set; }
-
-        internal IReadOnlyList<Fragment> Added
-        {
-            get { return added.ToList(); }
-        }
 
         public FragmentTransaction BeginTransaction()
         {
@@ -196,7 +191,6 @@ namespace Android.App
             f.Activity = Host;
             f.added = true;
             added.Add(f);
-            f.container = parent;
             MoveToState(f, Fragment.Created);
             View view = CreateView(f, parent);
             f.View = view;
@@ -234,7 +228,6 @@ namespace Android.App
                             throw new ArgumentException("No view found for id 0x" + f.containerId.ToString("x") + " (" + (AndroidHostResources.NameOf("Id", f.containerId) ?? "unknown") + ") for fragment " + f);
                         }
                     }
-                    f.container = container;
                     View view = CreateView(f, container);
                     f.View = view;
                     if (view != null)
@@ -297,7 +290,6 @@ namespace Android.App
                     f.View.Parent.RemoveView(f.View);
                 }
                 f.View = null;
-                f.container = null;
             }
             if (f.state >= Fragment.Created)
             {

@@ -18,11 +18,8 @@ namespace Android.Util
 
         public XmlAttributeSet(XElement element)
         {
-            Element = element;
             attributes = element.Attributes().Where(a => !a.IsNamespaceDeclaration).ToArray();
         }
-
-        public XElement Element { get; private set; }
 
         public string GetAttributeValue(string namespaceUri, string name)
         {

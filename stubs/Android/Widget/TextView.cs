@@ -38,7 +38,7 @@ namespace Android.Widget
 
         public int CurrentTextColor { get; private set; } = unchecked((int)0xFF000000);
 
-        // The colour resource last set through a ColorStateList (null for a plain colour).
+        // The text colour last set by the app, for the screen dump: a colour resource's name or "#AARRGGBB".
         internal string TextColorName { get; private set; }
 
         public float TextSize { get; set; } = 14f;
@@ -53,13 +53,13 @@ namespace Android.Widget
         public void SetTextColor(Color color)
         {
             CurrentTextColor = color.ToArgb();
-            TextColorName = null;
+            TextColorName = color.ToString();
         }
 
         public void SetTextColor(ColorStateList colors)
         {
             CurrentTextColor = colors.DefaultColor;
-            TextColorName = colors.Name;
+            TextColorName = colors.Name ?? new Color(colors.DefaultColor).ToString();
         }
 
         public virtual void SetTextSize(ComplexUnitType unit, float size)
@@ -84,7 +84,7 @@ namespace Android.Widget
 
         internal override string DescribeState()
         {
-            string state = "text=\"" + Text.Replace("\n", "\\n") + "\"";
+            string state = "text=\"" + Text.Replace("\n", "\\n") + "\"" + (TextColorName != null ? " color=" + TextColorName : "");
             string rest = base.DescribeState();
             return rest.Length == 0 ? state : state + " " + rest;
         }

@@ -10,8 +10,6 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using Dialog = Android.App.Dialog;
-using TheUI.Utils;
-using SQLite;
 using SyviTec.Utils.AndroidOS;
 using TheUI.SRC;
 

@@ -5,7 +5,6 @@ using Android.Content.PM;
 using Android.OS;
 using Java.IO;
 using Java.Lang;
-using Org.Json;
 using Java.Util;
 using Java.Text;
 using Android.Util;

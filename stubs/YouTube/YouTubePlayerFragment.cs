@@ -1,0 +1,32 @@
+// Stand-in for Com.Google.Android.Youtube.Player.YouTubePlayerFragment (the YouTube Android Player API binding): a
+// plain stand-in. Initialize hands the listener a fresh player on the UI thread; the player plays nothing and keeps
+// the video it was asked to cue.
+using Android.App;
+using Android.OS;
+
+namespace Com.Google.Android.Youtube.Player
+{
+    public class YouTubePlayerFragment : Fragment, IYouTubePlayerProvider
+    {
+        private YouTubePlayer player;
+
+        // The player handed out by the last Initialize (null before).
+        public YouTubePlayer Player
+        {
+            get { return player; }
+        }
+
+        // The video the player was last asked to cue (null when none).
+        public string CuedVideoId
+        {
+            get { return player == null ? null : player.CuedVideoId; }
+        }
+
+        public void Initialize(string developerKey, IYouTubePlayerOnInitializedListener listener)
+        {
+            YouTubePlayer newPlayer = new YouTubePlayer();
+            player = newPlayer;
+            new Handler(Looper.MainLooper).PostDelayed(() => listener.OnInitializationSuccess(this, newPlayer, false), 0);
+        }
+    }
+}
