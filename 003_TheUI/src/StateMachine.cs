@@ -732,7 +732,7 @@ public class StateMachine : MonitorModel
                     {
                         using (var stream = new System.IO.MemoryStream(chunk.Count))
                         {
-                            var writer = new ByteBufferWriter(stream, ByteOrder.LittleEndian);
+                            var writer = new ByteBufferWriter(stream, ByteOrder.BIG_ENDIAN);
                             foreach (int val in chunk)
                             {
                                 writer.Write((short)val);

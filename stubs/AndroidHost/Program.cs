@@ -17,6 +17,9 @@ namespace AndroidHost
             {
                 session.Start(args[0], args[1]);
                 string line;
+                // The prompt tells a person, or a test driving this process, that the last command is done.
+                Console.Out.Write("> ");
+                Console.Out.Flush();
                 while (!session.Quitting && (line = Console.In.ReadLine()) != null)
                 {
                     string output = session.Send(line);
@@ -24,6 +27,7 @@ namespace AndroidHost
                     {
                         Console.Out.WriteLine(output);
                     }
+                    Console.Out.Write("> ");
                     Console.Out.Flush();
                 }
             }
