@@ -394,9 +394,20 @@ namespace AndroidHost
                 {
                     return null;
                 }
-                string state = (view.DescribeState() + (view.Enabled ? "" : " disabled")).Trim();
+                string state = (StateOf(view) + (view.Enabled ? "" : " disabled")).Trim();
                 return state.Length == 0 ? view.GetType().Name : view.GetType().Name + " " + state;
             });
+        }
+
+        // The view's state for the screen; the app's own views that keep a value without drawing it show that value.
+        private static string StateOf(View view)
+        {
+            string state = view.DescribeState();
+            if (view is TheUI.LiveDataRPMGaugeView gauge)
+            {
+                state = ("value=" + gauge.TargetValue.ToString(System.Globalization.CultureInfo.InvariantCulture) + " " + state).Trim();
+            }
+            return state;
         }
 
         private static string Name(View v)
@@ -645,7 +656,7 @@ namespace AndroidHost
             if (print)
             {
                 string row = view.Parent is AdapterView list ? "[" + IndexOf(list, view) + "] " : "";
-                string state = view.DescribeState();
+                string state = StateOf(view);
                 if (!view.Enabled)
                 {
                     state = (state + " disabled").Trim();

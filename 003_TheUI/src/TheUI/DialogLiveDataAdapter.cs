@@ -71,7 +71,7 @@ namespace TheUI
                 }
                 else
                 {
-                    statesStorge[i] = true;
+                    statesStorge[realPos] = true;
                 }
 
             }
