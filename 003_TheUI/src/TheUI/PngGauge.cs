@@ -1,17 +1,15 @@
 /*
  * The round progress gauge of an LV icon cell. SetProgress gives the value in percent of the
- * parameter's range; the view keeps it for the renderer, which draws the gauge image.
+ * parameter's range; the view keeps it (a ProgressBar of max 100) for the renderer, which draws the gauge image.
  */
 using Android.Content;
 using Android.Util;
-using Android.Views;
+using Android.Widget;
 
 namespace TheUI
 {
-    public class PngGauge : View
+    public class PngGauge : ProgressBar
     {
-        public int Progress { get; private set; }
-
         public PngGauge(Context context) : base(context)
         {
         }

@@ -2643,7 +2643,7 @@ namespace SyviTec.Communication.BLE.AndroidBLE
                         }
                         else
                         {
-                            SetRWMemoryValue(ProjectType.MelsaZo, sendCmd);
+                            SetRWMemoryValue(ProjectType.RALVAZA, sendCmd);
                         }
                     }
                 }
