@@ -581,6 +581,7 @@ namespace TheUI.SRC
                             dtcBlockCount = mBLECentral.GetDTCBlocksCount();
                         } while (dtcBlockCount == 255);
 
+                        mDataModel.ClearDtcValues();
                         for (int i = 1; i <= dtcBlockCount; i++)
                         {
                             if (dtcBlockCount == 255)

@@ -111,7 +111,6 @@ public enum CommMode
 
     GET_LVIDS_READ_CMD,
     GetChart10,
-    GetChart30,
     ValveSelfCheck,
 
     INIT = BLE_INIT,
@@ -147,6 +146,7 @@ public enum CommMode
     WriteMemory = IPD_RW,
     TestPresent = SEND_TESTPRESENT,
     DMode = INFO_CMD,
+    GetChart30 = DTC_CMD,
 }
 
 //指定要連結的協議種類
