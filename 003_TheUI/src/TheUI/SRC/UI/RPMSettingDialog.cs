@@ -46,7 +46,10 @@ namespace TheUI.SRC.UI
             btnOK.Click += delegate (object a, EventArgs b)
             {
                 int val = 0;
-                int.TryParse(edtRangeHigh.Text, out val);
+                if (!int.TryParse(edtRangeHigh.Text, out val))
+                {
+                    val = shiftRpmSettingValue;
+                }
 
                 shiftRpmSettingValue = val;
 
