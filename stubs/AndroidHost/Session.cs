@@ -646,6 +646,10 @@ namespace AndroidHost
             {
                 string row = view.Parent is AdapterView list ? "[" + IndexOf(list, view) + "] " : "";
                 string state = view.DescribeState();
+                if (view.Tag is Com.Google.Android.Youtube.Player.YouTubePlayerFragment player)
+                {
+                    state = ("video=" + (player.CuedVideoId ?? "none") + " " + state).Trim();
+                }
                 if (!view.Enabled)
                 {
                     state = (state + " disabled").Trim();

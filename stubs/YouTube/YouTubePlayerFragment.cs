@@ -1,8 +1,11 @@
 // Stand-in for Com.Google.Android.Youtube.Player.YouTubePlayerFragment (the YouTube Android Player API binding): a
 // plain stand-in. Initialize hands the listener a fresh player on the UI thread; the player plays nothing and keeps
-// the video it was asked to cue.
+// the video it was asked to cue. Its view (the player's area) carries the fragment as its tag, so the host's screen
+// can show the cued video.
 using Android.App;
 using Android.OS;
+using Android.Views;
+using Android.Widget;
 
 namespace Com.Google.Android.Youtube.Player
 {
@@ -20,6 +23,11 @@ namespace Com.Google.Android.Youtube.Player
         public string CuedVideoId
         {
             get { return player == null ? null : player.CuedVideoId; }
+        }
+
+        public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
+        {
+            return new FrameLayout(Activity) { Tag = this };
         }
 
         public void Initialize(string developerKey, IYouTubePlayerOnInitializedListener listener)

@@ -1495,7 +1495,7 @@ namespace TheUI.SRC
                 if (logFragment.IsInited)
                 {
                     if (logFragment.tvBrand.Text.Equals("") || 
-                        logFragment.tvBrand.Text.Equals("Empty"))
+                        logFragment.tvBrand.Text.Equals("EMPTY"))
                     {
                         logFragment.tvVIN.Text = homeFragment.tvVIN.Text;
                         logFragment.tvBrand.Text = homeFragment.tvBrand.Text;
