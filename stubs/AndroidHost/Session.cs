@@ -407,6 +407,10 @@ namespace AndroidHost
             {
                 state = ("value=" + gauge.TargetValue.ToString(System.Globalization.CultureInfo.InvariantCulture) + " " + state).Trim();
             }
+            if (view.Tag is Com.Google.Android.Youtube.Player.YouTubePlayerFragment player)
+            {
+                state = ("video=" + (player.CuedVideoId ?? "none") + " " + state).Trim();
+            }
             return state;
         }
 
