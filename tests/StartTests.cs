@@ -10,9 +10,14 @@ public class StartTests
 {
     private static string Await(Session session, params string[] texts)
     {
+        return Await(session, screen => Array.TrueForAll(texts, t => screen.Contains(t)));
+    }
+
+    private static string Await(Session session, Func<string, bool> shows)
+    {
         DateTime end = DateTime.UtcNow.AddSeconds(45);
         string screen = session.Send("screen");
-        while (!Array.TrueForAll(texts, t => screen.Contains(t)) && DateTime.UtcNow < end)
+        while (!shows(screen) && DateTime.UtcNow < end)
         {
             Thread.Sleep(300);
             screen = session.Send("screen");
@@ -43,7 +48,7 @@ public class StartTests
                 Assert.Contains("home_tv_vin TextView text=\"ZDM1XBEW0EB012345\"", home);
                 Assert.Contains("home_tv_brand TextView text=\"Ducati\"", home);
                 Assert.Contains("home_tv_area TextView text=\"Italy\"", home);
-                Assert.DoesNotContain("ProgressDialog", Await(session, "home_tv_vin"));
+                Assert.DoesNotContain("ProgressDialog", Await(session, screen => !screen.Contains("ProgressDialog")));
 
                 // Each menu button opens its page: the page's own views show.
                 string[,] pages =
