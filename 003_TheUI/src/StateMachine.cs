@@ -868,6 +868,9 @@ public class StateMachine : MonitorModel
                     Enqueue(Status);
                 }
                 break;
+            case StateMachineStatus.ZeroTo100TimerComplete:
+                BLEComModel.ComProcess(CommMode.LOG_GET_FULL_CMD);
+                break;
             case StateMachineStatus.Communication_StartSpeedTimeCalc:
                 {
                     Status = StateMachineStatus.Communication_StartSpeedTimeCalc;

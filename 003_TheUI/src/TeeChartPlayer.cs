@@ -29,6 +29,7 @@ using System.Linq;
         private int minValue;
         private int maxValue = 800;
         private int xOffset = 100;
+        private int nextPoint;
 
         private System.Timers.Timer timer;
         private Activity mActivity;
@@ -72,6 +73,7 @@ using System.Linq;
 
         public void reload()
         {
+            nextPoint = 0;
             if (timeXValues != null)
             {
                 InitFastLineForRpm(timeXValues, rpmYValues);
@@ -114,20 +116,19 @@ using System.Linq;
             tChart.AutoRepaint = false;
 
             double xval, yval;
-            int i = 0;
             Console.WriteLine("Series : " + chart.Series.Count);
 
             foreach (Series serie in chart.Series)
             {
-                xval = serie.XValues[i];
-                yval = serie.YValues[i];
-                i++;
+                xval = serie.XValues[nextPoint];
+                yval = serie.YValues[nextPoint];
 									
 								if(Math.Abs(yval) > maxValue || Math.Abs(yval) < minValue)
 									yval = 0;
 
                 serie.Add(xval, yval);
             }
+            nextPoint++;
 
             if (tChart.Axes.Bottom.Maximum - numPoints > xMax)
                 Stop();

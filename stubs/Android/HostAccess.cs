@@ -3,3 +3,4 @@
 using System.Runtime.CompilerServices;
 
 [assembly: InternalsVisibleTo("AndroidHost")]
+[assembly: InternalsVisibleTo("TeeChart")]

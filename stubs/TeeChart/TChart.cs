@@ -1,5 +1,7 @@
 // Stand-in for Steema.TeeChart.TChart and Steema.TeeChart.Chart (Steema TeeChart for Xamarin.Android): a plain
 // stand-in. The view keeps the chart's settings and series; nothing is measured or drawn.
+using System.Globalization;
+using System.Text;
 using Android.Content;
 using Android.Views;
 using Steema.TeeChart.Styles;
@@ -74,6 +76,23 @@ namespace Steema.TeeChart
         {
             get { return chart.AutoRepaint; }
             set { chart.AutoRepaint = value; }
+        }
+
+        // For the host's screen dump: the header and each series' points as x:y.
+        internal override string DescribeState()
+        {
+            StringBuilder sb = new StringBuilder("header=\"" + chart.Header.Text + "\"");
+            foreach (Series series in chart.Series)
+            {
+                sb.Append(' ').Append(series.Title).Append("=[");
+                for (int i = 0; i < series.Count; i++)
+                {
+                    sb.Append(i == 0 ? "" : " ").Append(series.XValues[i].ToString("0.##", CultureInfo.InvariantCulture))
+                        .Append(':').Append(series.YValues[i].ToString("0.##", CultureInfo.InvariantCulture));
+                }
+                sb.Append(']');
+            }
+            return sb.ToString();
         }
     }
 
