@@ -68,6 +68,21 @@ namespace Tests
         }
 
         [Fact]
+        public void ReadinessImagesShowAfterAnotherPageStreamed()
+        {
+            // Leaving a page stops its live data, so the readiness ids are not added to the last page's ids.
+            using (HostApp app = new HostApp(BaseState + "lv 5 88\nlv 13 42\nlv 17 12.5\nlv 66 13.8\n" + Readiness(106, 10001)))
+            {
+                app.Connect();
+                Assert.Equal("", app.Send("tap ButtonLiveData"));
+                app.WaitFor(30000, "liveData_rpmGaugeView LiveDataRPMGaugeView value=1450");
+                Assert.Equal("", app.Send("tap ButtonDTC"));
+                app.WaitFor(60000, "imgMIS ImageView image=readiness_mis_ok", "imgCAT ImageView image=readiness_cat_failed",
+                    "imgNOX ImageView image=readiness_nox_failed", "imgDPF ImageView image=readiness_dpf_ok");
+            }
+        }
+
+        [Fact]
         public void ClearedCodesStayClearedOnReentry()
         {
             using (HostApp app = OpenDtc("dtc 0301\ndtc 0562\n"))

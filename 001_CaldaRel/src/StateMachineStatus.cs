@@ -301,7 +301,7 @@ public enum StateMachineStatus
     UpdateFuelConsumption = Communication_FuelConsumption,
     GetGestureValue = Communication_Gesture,
     CheckAllInfoContentWithConvertInfo = Communication_LV,
-    StopCyclicSearch = Communication_LV_STOP,
+    StopCyclicSearch = GetChartLast10mData,
     ResetMemory = Communication_ResetMemory,
     ChangeValveMode = Communication_ACT,
     Setting0_100Start = Setting_0_100_ON,

@@ -110,7 +110,6 @@ public enum CommMode
     COMMUNICATION_SOLNERA_UST_VERSION,
 
     GET_LVIDS_READ_CMD,
-    GetChart10,
     ValveSelfCheck,
 
     INIT = BLE_INIT,
@@ -146,6 +145,7 @@ public enum CommMode
     WriteMemory = IPD_RW,
     TestPresent = SEND_TESTPRESENT,
     DMode = INFO_CMD,
+    GetChart10 = LV_STOP_CMD,
     GetChart30 = DTC_CMD,
 }
 
