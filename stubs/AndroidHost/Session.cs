@@ -403,7 +403,7 @@ namespace AndroidHost
         private static string StateOf(View view)
         {
             string state = view.DescribeState();
-            if (view is TheUI.LiveDataRPMGaugeView gauge)
+            if (view is TheUI.RPMGaugeView gauge)
             {
                 state = ("value=" + gauge.TargetValue.ToString(System.Globalization.CultureInfo.InvariantCulture) + " " + state).Trim();
             }
