@@ -28,8 +28,6 @@ namespace TheUI
         private LinearLayout mainView;
         private LinearLayout lvIconView;
 
-        private StateMachine stateMachine;
-
         protected override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
@@ -41,7 +39,7 @@ namespace TheUI
             gridView = FindViewById<GridView>(Resource.Id.gridView);
             btnOK = FindViewById<Button>(Resource.Id.btnOK);
 
-            stateMachine = new StateMachine(this, "", "V.Dialogue_BLE_", Page.Home);
+            StateMachine stateMachine = new StateMachine(this, "", "V.Dialogue_BLE_", Page.Home);
             stateMachine.InitModels();
             stateMachine.Start();
         }
