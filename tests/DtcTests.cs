@@ -9,12 +9,7 @@ namespace Tests
     public class DtcTests
     {
         private const string BaseState =
-            "name V.Dialogue_BLE_0001\n" +
-            "address 00:11:22:33:44:01\n" +
-            "serial VDB0001234\n" +
-            "firmware B25\n" +
-            "software 1.06,0012\n" +
-            "vin JYARN23E0FA000123\n" +
+            HostApp.DeviceIdentity +
             "lv 2 1450\n";
 
         private static string Readiness(int failedA, int failedB)

@@ -11,6 +11,15 @@ namespace Tests
     // process, types command lines and reads what it prints. Each command is done when the host prints its prompt.
     public sealed class HostApp : IDisposable
     {
+        // A device's name and identity, for tests whose device the page shows only through its values.
+        public const string DeviceIdentity =
+            "name V.Dialogue_BLE_0001\n" +
+            "address 00:11:22:33:44:01\n" +
+            "serial VDB0001234\n" +
+            "firmware B25\n" +
+            "software 1.06,0012\n" +
+            "vin JYARN23E0FA000123\n";
+
         private readonly Process process;
         private readonly StringBuilder output = new StringBuilder();
         public readonly string DataFolder;

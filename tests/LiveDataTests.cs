@@ -10,12 +10,7 @@ namespace Tests
         // Listed in this order to the app, so the tiles start with rows 0-3: rpm, valve (pattern text), battery
         // (two decimals), coolant.
         private const string DeviceState =
-            "name V.Dialogue_BLE_0001\n" +
-            "address 00:11:22:33:44:01\n" +
-            "serial VDB0001234\n" +
-            "firmware B25\n" +
-            "software 1.06,0012\n" +
-            "vin JYARN23E0FA000123\n" +
+            HostApp.DeviceIdentity +
             "lv 2 1450\n" +
             "lv 30 2\n" +
             "lv 66 13.8\n" +

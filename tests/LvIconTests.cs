@@ -9,12 +9,7 @@ public class LvIconTests
 {
     // Supported: rpm 2, coolant 5 (water temp), speed 13, throttle 17, battery 66; no other DM_ICON id.
     private const string Device =
-        "name V.Dialogue_BLE_0001\n" +
-        "address 00:11:22:33:44:01\n" +
-        "serial VDB0001234\n" +
-        "firmware B25\n" +
-        "software 1.06,0012\n" +
-        "vin JYARN23E0FA000123\n" +
+        HostApp.DeviceIdentity +
         "lv 2 4000\n" +
         "lv 5 80\n" +
         "lv 13 150\n" +
