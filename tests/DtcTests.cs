@@ -33,13 +33,13 @@ namespace Tests
         [Fact]
         public void ListShowsTheDeviceCodesFoundInDtcDat()
         {
-            // 0999 is not in DTC.dat: it is left out of the list.
-            using (HostApp app = OpenDtc("dtc 0301\ndtc 0999\ndtc 0171\n"))
+            // 1999 (a maker's own code, outside P0000-P0999) is not in DTC.dat: it is left out of the list.
+            using (HostApp app = OpenDtc("dtc 0420\ndtc 1999\ndtc 0123\n"))
             {
                 string screen = app.WaitFor(60000, "dtc_lv ListView rows=2",
-                    "tvDtcCode TextView text=\"P0301\"", "tvDtcDesc TextView text=\"Cylinder 1 misfire detected\"",
-                    "tvDtcCode TextView text=\"P0171\"", "tvDtcDesc TextView text=\"System too lean (bank 1)\"");
-                Assert.DoesNotContain("0999", screen);
+                    "tvDtcCode TextView text=\"P0420\"", "tvDtcDesc TextView text=\"Catalyst System Efficiency Below Threshold (Bank 1)\"",
+                    "tvDtcCode TextView text=\"P0123\"", "tvDtcDesc TextView text=\"Throttle/Pedal Position Sensor/Switch \"A\" Circuit High\"");
+                Assert.DoesNotContain("1999", screen);
                 Assert.DoesNotContain("No DTC", screen);
             }
         }

@@ -32,7 +32,7 @@ public class StartTests
         string state = Path.Combine(dir, "device.txt");
         File.WriteAllLines(state, new[]
         {
-            "name V.Dialogue_BLE_0007", "address 00:11:22:33:44:07", "vin ZDM1XBEW0EB012345",
+            "name V.Dialogue_BLE_0007", "address 00:11:22:33:44:07", "vin 1HD1KB4197Y123456",
             "serial 7", "firmware B25", "software 1.0,2", "lv 2 1800", "lv 5 85", "fuel 1500",
         });
         using (Session session = new Session())
@@ -44,10 +44,10 @@ public class StartTests
                 Assert.Equal("", session.Send("item - 0"));
                 Assert.Equal("", session.Send("button positive"));
 
-                string home = Await(session, "text=\"ZDM1XBEW0EB012345\"");
-                Assert.Contains("home_tv_vin TextView text=\"ZDM1XBEW0EB012345\"", home);
-                Assert.Contains("home_tv_brand TextView text=\"Ducati\"", home);
-                Assert.Contains("home_tv_area TextView text=\"Italy\"", home);
+                string home = Await(session, "text=\"1HD1KB4197Y123456\"");
+                Assert.Contains("home_tv_vin TextView text=\"1HD1KB4197Y123456\"", home);
+                Assert.Contains("home_tv_brand TextView text=\"Harley-Davidson\"", home);
+                Assert.Contains("home_tv_area TextView text=\"United States\"", home);
                 Assert.DoesNotContain("ProgressDialog", Await(session, screen => !screen.Contains("ProgressDialog")));
 
                 // Each menu button opens its page: the page's own views show.

@@ -46,10 +46,7 @@ namespace TheUI.SRC.UI
             btnOK.Click += delegate (object a, EventArgs b)
             {
                 int val = 0;
-                if (!int.TryParse(edtRangeHigh.Text, out val))
-                {
-                    val = shiftRpmSettingValue;
-                }
+                int.TryParse(edtRangeHigh.Text, out val);
 
                 shiftRpmSettingValue = val;
 
