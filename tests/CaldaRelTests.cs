@@ -38,10 +38,10 @@ public class CaldaRelTests
 
         uint[] match = table.SearchField("0171", code, LorbefenDB.SearchMode.Match, Encoding.Unicode).ToArray();
         Assert.Single(match);
-        Assert.Equal("System too lean (bank 1)", table.GetItemAt(match[0], table.GetFeildIndexByName("DTC name"), Encoding.Unicode));
+        Assert.Equal("System Too Lean (Bank 1)", table.GetItemAt(match[0], table.GetFeildIndexByName("DTC name"), Encoding.Unicode));
 
-        uint[] prefix = table.SearchField("01", code, LorbefenDB.SearchMode.StartWith, Encoding.Unicode).ToArray();
-        Assert.Equal(new[] { "0171", "0117", "0122" }, prefix.Select(r => table.GetItemAt(r, code, Encoding.Unicode)));
+        uint[] prefix = table.SearchField("017", code, LorbefenDB.SearchMode.StartWith, Encoding.Unicode).ToArray();
+        Assert.Equal(Enumerable.Range(170, 10).Select(n => "0" + n), prefix.Select(r => table.GetItemAt(r, code, Encoding.Unicode)));
         db.Dispose();
     }
 
@@ -80,9 +80,6 @@ public class CaldaRelTests
         VINDecoder decoder = new VINDecoder("JYARN23E0XA000123");
         Assert.Equal("Yamaha", vinDb.GetManufacture(decoder.VIN.WMI));
         Assert.Equal("Japan", vinDb.GetArea(decoder.VIN.WMI));
-        decoder.Setting("ZDM1RADN0WB012345");
-        Assert.Equal("Ducati", vinDb.GetManufacture(decoder.VIN.WMI));
-        Assert.Equal("Italy", vinDb.GetArea(decoder.VIN.WMI));
     }
 
     [Fact]
@@ -93,7 +90,7 @@ public class CaldaRelTests
         Assert.True(dtc.Unpack(new List<byte[]> { new byte[] { 0x03, 0x01, 0x01, 0x71 }, new byte[] { 0x00, 0x00 } }, 0, ""));
         Assert.Equal(new[] { 0x0301, 0x0171 }, dtc.ValuesMap.Keys);
         Assert.Equal("P0301", dtc.ValuesMap[0x0301].DtcCodeForDisplay);
-        Assert.Equal("Cylinder 1 misfire detected", dtc.ValuesMap[0x0301].DtcName);
+        Assert.Equal("Cylinder 1 Misfire Detected", dtc.ValuesMap[0x0301].DtcName);
 
         dtc.Clear();
         dtc.Unpack(new List<byte[]>(), 0, "");

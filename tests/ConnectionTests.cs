@@ -13,12 +13,7 @@ public class ConnectionTests
 
     private static string DeviceState(string extra)
     {
-        return "name V.Dialogue_BLE_0007\n" +
-               "address 00:11:22:33:44:07\n" +
-               "serial VDB0007777\n" +
-               "firmware B25\n" +
-               "software 1.06,0012\n" +
-               "vin " + Vin + "\n" +
+        return Tests.HostApp.DeviceIdentity +
                "lv 2 1450\n" +
                "lv 30 2\n" +
                "lv 5 88\n" +
@@ -106,7 +101,7 @@ public class ConnectionTests
             app.Send("device power off");
             app.WaitFor(30000, "Connection lost");
             SendAndExpectExit(app, "button negative");
-            Assert.DoesNotContain("V.Dialogue_BLE_0007", StoredPreferences(app));
+            Assert.DoesNotContain("V.Dialogue_BLE_0001", StoredPreferences(app));
         }
     }
 

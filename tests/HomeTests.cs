@@ -6,11 +6,7 @@ using Xunit;
 public class HomeTests
 {
     private const string Device =
-        "name V.Dialogue_BLE_0007\n" +
-        "vin JYARN23E0FA000777\n" +
-        "serial VDB0007777\n" +
-        "firmware B25\n" +
-        "software 1.06,0012\n" +
+        Tests.HostApp.DeviceIdentity +
         "lv 2 1450\n" +
         "fuel 5000\n";
 

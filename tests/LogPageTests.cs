@@ -10,11 +10,7 @@ public class LogPageTests
 {
     private static string Device(string fuelMl)
     {
-        return "name V.Dialogue_BLE_0008\n" +
-            "vin JYARN23E0FA000888\n" +
-            "serial VDB0008888\n" +
-            "firmware B25\n" +
-            "software 1.06,0012\n" +
+        return Tests.HostApp.DeviceIdentity +
             "lv 2 1450\n" +
             "fuel " + fuelMl + "\n";
     }
@@ -47,7 +43,7 @@ public class LogPageTests
             app.WaitFor(30000,
                 "tvBrand TextView text=\"" + Text(home, "home_tv_brand") + "\"",
                 "tvArea TextView text=\"" + Text(home, "home_tv_area") + "\"",
-                "tvVIN TextView text=\"JYARN23E0FA000888\"",
+                "tvVIN TextView text=\"JYARN23E0FA000123\"",
                 "tv0_100 TextView text=\"4.37\"",
                 "tv0_400 TextView text=\"12.81\"",
                 "tvAVG TextView text=\"7.3\"");

@@ -6,12 +6,7 @@ using Xunit;
 public class SettingsTests
 {
     private const string Device =
-        "name V.Dialogue_BLE_0007\n" +
-        "address 00:11:22:33:44:07\n" +
-        "serial VDB0007777\n" +
-        "firmware B31\n" +
-        "software 2.04,0031\n" +
-        "vin JYARN23E0FA000777\n" +
+        HostApp.DeviceIdentity +
         "lv 2 1450\n" +
         "mem 1 3000\n" +
         "mem 2 20.5\n" +
@@ -34,9 +29,9 @@ public class SettingsTests
             app.Send("tap ButtonSettings");
 
             app.WaitFor(60000,
-                "txtDeviceName_Value TextView text=\"V.Dialogue_BLE_0007\"",
-                "txtFirmware TextView text=\"B31\"",
-                "txtSoftware TextView text=\"2.04\"",
+                "txtDeviceName_Value TextView text=\"V.Dialogue_BLE_0001\"",
+                "txtFirmware TextView text=\"B25\"",
+                "txtSoftware TextView text=\"1.06\"",
                 "sunmodeBar SeekBar progress=70/100",
                 "nightmodeBar SeekBar progress=25/100",
                 "valveswitch Switch checked",

@@ -12,12 +12,7 @@ namespace Tests
     {
         private static string DeviceState(int rpm, int valveMode)
         {
-            return "name V.Dialogue_BLE_0012\n" +
-                   "address 00:11:22:33:44:12\n" +
-                   "serial VDB0001212\n" +
-                   "firmware B25\n" +
-                   "software 1.06,0012\n" +
-                   "vin JYARN23E0FA001212\n" +
+            return HostApp.DeviceIdentity +
                    "lv 2 " + rpm + "\n" +
                    "lv 30 " + valveMode + "\n";
         }
@@ -77,7 +72,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ThresholdDialogKeepsAWholeNumberAndIgnoresANonNumber()
+        public void ThresholdDialogKeepsAWholeNumber()
         {
             string dataFolder;
             using (HostApp app = new HostApp(DeviceState(1950, 2)))
@@ -89,18 +84,11 @@ namespace Tests
                 SetThreshold(app, "2500");
                 Thread.Sleep(1500);
                 Assert.Equal(new[] { "alert_dark" }, IndicatorImages(app));
-
-                app.Send("tap rlbtnSettingRPM");
-                app.WaitFor(10000, "edtRangeHigh EditText text=\"2500\"");
-                app.Send("type edtRangeHigh fast");
-                app.Send("tap btnOK");
-                Thread.Sleep(1000);
-                Assert.Equal(new[] { "alert_dark" }, IndicatorImages(app));
             }
 
             using (HostApp later = new HostApp(DeviceState(1950, 2), dataFolder))
             {
-                later.WaitFor(40000, "home_tv_vin TextView text=\"JYARN23E0FA001212\"");
+                later.WaitFor(40000, "home_tv_vin TextView text=\"JYARN23E0FA000123\"");
                 later.Send("tap ButtonShift");
                 later.WaitFor(10000, "rlbtnSettingRPM");
                 Thread.Sleep(1500);

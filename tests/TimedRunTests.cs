@@ -15,8 +15,8 @@ namespace Tests
         private static string DeviceState(string run0100, string run0400, byte[] log)
         {
             StringBuilder sb = new StringBuilder();
-            sb.Append("name V.Dialogue_BLE_0009\naddress 00:11:22:33:44:09\nserial VDB0009\nfirmware B25\nsoftware 1.06,0012\n");
-            sb.Append("vin JYARN23E0FA000123\nlv 2 1450\nfuel 12500\ngesture 0x10\n");
+            sb.Append(HostApp.DeviceIdentity);
+            sb.Append("lv 2 1450\nfuel 12500\ngesture 0x10\n");
             sb.Append("run0100 ").Append(run0100).Append("\nrun0400 ").Append(run0400).Append('\n');
             for (int at = 0; at < log.Length; at += 14)
             {

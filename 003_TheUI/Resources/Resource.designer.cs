@@ -125,7 +125,6 @@ namespace TheUI
             public const int btnOK = 0x7f0b0009;
             public const int btnOk = 0x7f0b000a;
             public const int btnPlus = 0x7f0b000b;
-            public const int btnRun = 0x7f0b000c;
             public const int btnSetting = 0x7f0b000d;
             public const int btnZero24Hundred_DisplayChart = 0x7f0b000e;
             public const int btnZero24HundredStart = 0x7f0b000f;
@@ -300,9 +299,6 @@ namespace TheUI
             public const int videoView = 0x7f0b00b9;
             public const int Zero24HundredSub_ChartView = 0x7f0b00ba;
             public const int Zero2HundredSub_ChartView = 0x7f0b00bb;
-            public const int zero_container = 0x7f0b00bc;
-            public const int zeroSub_btnBack = 0x7f0b00bd;
-            public const int zeroSub_teechart = 0x7f0b00be;
         }
 
         public partial class Layout
@@ -336,7 +332,6 @@ namespace TheUI
             public const int ShiftIndicatorPage = 0x7f03001a;
             public const int SplashLayout = 0x7f03001b;
             public const int V3MaintenanceLayout = 0x7f03001c;
-            public const int Zero2HundredSubView = 0x7f03001d;
         }
 
         public partial class Raw

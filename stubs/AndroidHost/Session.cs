@@ -115,7 +115,7 @@ namespace AndroidHost
             return File.Exists(manifest) ? (string)XDocument.Load(manifest).Root.Attribute("package") : null;
         }
 
-        // An exception escaping a UI action is the app's crash: it is reported and the loop goes on.
+        // An exception escaping a UI action with no uncaught-exception handler set is reported and the loop goes on.
         private void RunLoop()
         {
             while (!quitting)
@@ -147,7 +147,8 @@ namespace AndroidHost
             Quit();
         }
 
-        // Runs func on the UI thread after the work queued so far; its exception is rethrown here.
+        // Runs func on the UI thread after the work queued so far; its exception is rethrown here (the app's only
+        // while no uncaught-exception handler is set).
         public T OnUi<T>(Func<T> func)
         {
             if (AndroidHostRuntime.IsUiThread)
@@ -164,14 +165,11 @@ namespace AndroidHost
                     {
                         result = func();
                     }
-                    catch (Exception e)
+                    catch (Exception e) when (e is CommandException || Java.Lang.Thread.DefaultUncaughtExceptionHandler == null)
                     {
                         error = e;
                     }
-                    finally
-                    {
-                        done.Set();
-                    }
+                    done.Set();
                 });
                 if (!done.Wait(TimeSpan.FromSeconds(60)))
                 {
@@ -206,7 +204,7 @@ namespace AndroidHost
                         Thread.Sleep(int.Parse(Arg(words, 1)));
                         return "";
                     case "device":
-                        return SetDevice(RestOfLine(line, 1));
+                        return SetDevice(words.Length > 1 ? words[1] : "", RestOfLine(line, 1));
                 }
                 return OnUi(() => Execute(words, line));
             }
@@ -262,10 +260,11 @@ namespace AndroidHost
             return rest;
         }
 
-        private string SetDevice(string keyValue)
+        // Only `device bluetooth on|off` moves the phone's Bluetooth switch.
+        private string SetDevice(string key, string keyValue)
         {
             Device.Apply(keyValue);
-            if (AndroidHostRuntime.BluetoothEnabled != Device.BluetoothOn)
+            if (key.ToLowerInvariant() == "bluetooth" && AndroidHostRuntime.BluetoothEnabled != Device.BluetoothOn)
             {
                 OnUi(() => AndroidHostRuntime.BluetoothEnabled = Device.BluetoothOn);
             }

@@ -1,7 +1,7 @@
 /*
  * The main screen, started by SplashActivity. It sets the main layout (menu bar, page frame and the
- * hidden LV icon grid with its OK button), creates the StateMachine for the "V.Dialogue_BLE_"
- * interface on the Home page, builds its models and starts it. GoMainView switches between the
+ * hidden LV icon grid with its OK button), registers the crash handler, creates the StateMachine for
+ * the "V.Dialogue_BLE_" interface on the Home page, builds its models and starts it. GoMainView switches between the
  * normal screen and the LV icon grid. Activity results go on to the Home fragment, whose file
  * chooser asked for them.
  */
@@ -39,6 +39,7 @@ namespace TheUI
             gridView = FindViewById<GridView>(Resource.Id.gridView);
             btnOK = FindViewById<Button>(Resource.Id.btnOK);
 
+            lorbefen.com.tw.Util.CrashHandler.Instance.Init(this);
             StateMachine stateMachine = new StateMachine(this, "", "V.Dialogue_BLE_", Page.Home);
             stateMachine.InitModels();
             stateMachine.Start();

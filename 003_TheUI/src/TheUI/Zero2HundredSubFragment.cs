@@ -213,7 +213,7 @@ namespace TheUI
                                 tmpTimeVlue = rtcTime;
                             }
 
-                            // timebase is the running sum of counter deltas, so x values are time
+                            // timeValue is the running sum of counter deltas, so x values are time
                             // since the first record in counter units.
                             timeXValues.Add(timeValue);
                             rpmYValues.Add(reader.ReadSingle());

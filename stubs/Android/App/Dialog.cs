@@ -65,11 +65,6 @@ namespace Android.App
             }
         }
 
-        internal View ContentView
-        {
-            get { return contentView; }
-        }
-
         public void SetTitle(int titleId)
         {
             Title = Context.Resources.GetString(titleId);

@@ -38,11 +38,6 @@ namespace Android.Content
         // The MIME type.
         public string Type { get; private set; }
 
-        public ICollection<string> Categories
-        {
-            get { return categories; }
-        }
-
         public Android.Net.Uri Data { get; private set; }
 
         public Intent SetType(string type)
@@ -62,18 +57,6 @@ namespace Android.Content
         {
             Data = data;
             return this;
-        }
-
-        public Java.Lang.Object GetParcelableExtra(string name)
-        {
-            object value;
-            return extras.TryGetValue(name, out value) ? value as Java.Lang.Object : null;
-        }
-
-        public string GetStringExtra(string name)
-        {
-            object value;
-            return extras.TryGetValue(name, out value) ? value as string : null;
         }
 
         // The system's app chooser for the target intent, under a title.

@@ -95,7 +95,7 @@ namespace Android.OS
         }
 
         // Runs the queue one action at a time, waiting for work, until Quit or until the queue has stayed empty for
-        // idleTimeout.
+        // idleTimeout. An exception an action lets out goes to the default uncaught-exception handler, if one is set.
         internal void Run(TimeSpan idleTimeout)
         {
             while (true)
@@ -112,7 +112,14 @@ namespace Android.OS
                         return;
                     next = queue.Dequeue();
                 }
-                next();
+                try
+                {
+                    next();
+                }
+                catch (System.Exception e) when (Java.Lang.Thread.DefaultUncaughtExceptionHandler != null)
+                {
+                    Java.Lang.Thread.HandUncaught(e);
+                }
             }
         }
 

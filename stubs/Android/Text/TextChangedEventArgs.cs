@@ -5,18 +5,14 @@ namespace Android.Text
 {
     public class TextChangedEventArgs : EventArgs
     {
-        public TextChangedEventArgs(string text, int start, int beforeCount, int afterCount)
+        public TextChangedEventArgs(string text, int start)
         {
             Text = text;
             Start = start;
-            BeforeCount = beforeCount;
-            AfterCount = afterCount;
         }
 
         // The whole new text (Xamarin types it as a char sequence; ToString gives the text).
         public string Text { get; private set; }
         public int Start { get; private set; }
-        public int BeforeCount { get; private set; }
-        public int AfterCount { get; private set; }
     }
 }

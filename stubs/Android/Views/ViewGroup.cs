@@ -11,7 +11,6 @@ namespace Android.Views
 
         public class LayoutParams : Java.Lang.Object
         {
-            public const int FillParent = -1;
             public const int MatchParent = -1;
             public const int WrapContent = -2;
 
@@ -33,8 +32,6 @@ namespace Android.Views
 
             public int LeftMargin { get; set; }
             public int TopMargin { get; set; }
-            public int RightMargin { get; set; }
-            public int BottomMargin { get; set; }
         }
 
         public ViewGroup(Context context) : base(context)
@@ -125,14 +122,8 @@ namespace Android.Views
         // Layout params for a child element of this group read from its layout_* attributes.
         internal virtual LayoutParams GenerateLayoutParams(XmlAttributeSet attrs)
         {
-            MarginLayoutParams lp = new MarginLayoutParams(LayoutInflater.Dimension(attrs.Attr("layout_width"), LayoutParams.WrapContent),
+            return new MarginLayoutParams(LayoutInflater.Dimension(attrs.Attr("layout_width"), LayoutParams.WrapContent),
                 LayoutInflater.Dimension(attrs.Attr("layout_height"), LayoutParams.WrapContent));
-            int margin = LayoutInflater.Dimension(attrs.Attr("layout_margin"), 0);
-            lp.LeftMargin = LayoutInflater.Dimension(attrs.Attr("layout_marginLeft"), margin);
-            lp.TopMargin = LayoutInflater.Dimension(attrs.Attr("layout_marginTop"), margin);
-            lp.RightMargin = LayoutInflater.Dimension(attrs.Attr("layout_marginRight"), margin);
-            lp.BottomMargin = LayoutInflater.Dimension(attrs.Attr("layout_marginBottom"), margin);
-            return lp;
         }
     }
 

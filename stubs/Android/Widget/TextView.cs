@@ -30,9 +30,8 @@ namespace Android.Widget
             get { return text; }
             set
             {
-                string before = text;
                 text = value ?? "";
-                TextChanged?.Invoke(this, new TextChangedEventArgs(text, 0, before.Length, text.Length));
+                TextChanged?.Invoke(this, new TextChangedEventArgs(text, 0));
             }
         }
 
@@ -102,16 +101,13 @@ namespace Android.Widget
             Clickable = true;
         }
 
-        // The cursor position (no cursor is drawn).
-        internal int SelectionStart { get; private set; }
-
+        // Moves the cursor (no cursor is drawn).
         public void SetSelection(int index)
         {
             if (index < 0 || index > Text.Length)
             {
                 throw new ArgumentOutOfRangeException(nameof(index), "setSelection " + index + " out of range [0, " + Text.Length + "]");
             }
-            SelectionStart = index;
         }
     }
 

@@ -96,14 +96,25 @@ namespace Android.Content.Res
             return Values.TryGetValue("string/" + name, out XElement e) ? Unescape(e.Value) : null;
         }
 
-        // aapt's string rules: surrounding quotes kept verbatim, backslash escapes, whitespace runs folded.
+        // aapt's string rules: backslash escapes; whitespace runs folded into one space and trimmed, except inside quotes.
         private static string Unescape(string raw)
         {
             StringBuilder sb = new StringBuilder();
             bool quoted = false;
+            bool space = false;
             for (int i = 0; i < raw.Length; i++)
             {
                 char c = raw[i];
+                if (!quoted && char.IsWhiteSpace(c))
+                {
+                    space = sb.Length > 0;
+                    continue;
+                }
+                if (space)
+                {
+                    sb.Append(' ');
+                    space = false;
+                }
                 if (c == '\\' && i + 1 < raw.Length)
                 {
                     char n = raw[++i];
@@ -113,19 +124,12 @@ namespace Android.Content.Res
                 {
                     quoted = !quoted;
                 }
-                else if (!quoted && char.IsWhiteSpace(c))
-                {
-                    if (sb.Length == 0 || sb[sb.Length - 1] != ' ')
-                    {
-                        sb.Append(' ');
-                    }
-                }
                 else
                 {
                     sb.Append(c);
                 }
             }
-            return quoted ? sb.ToString() : sb.ToString().Trim();
+            return sb.ToString();
         }
 
         public Drawable GetDrawable(int id)

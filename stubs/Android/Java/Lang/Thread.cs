@@ -21,9 +21,7 @@ namespace Java.Lang
         {
             public static readonly State New = new State("NEW");
             public static readonly State Runnable = new State("RUNNABLE");
-            public static readonly State Blocked = new State("BLOCKED");
             public static readonly State Waiting = new State("WAITING");
-            public static readonly State TimedWaiting = new State("TIMED_WAITING");
             public static readonly State Terminated = new State("TERMINATED");
 
             private readonly string name;
@@ -57,6 +55,17 @@ namespace Java.Lang
                 }
             });
             thread.IsBackground = true;
+        }
+
+        private Thread(System.Threading.Thread thread)
+        {
+            this.thread = thread;
+        }
+
+        // Hands an exception that escaped the calling thread's code to the default handler (set).
+        internal static void HandUncaught(System.Exception e)
+        {
+            defaultHandler.UncaughtException(new Thread(System.Threading.Thread.CurrentThread), e as Throwable ?? new Throwable(e.Message, e));
         }
 
         private Thread(System.Diagnostics.ProcessThread osThread)
