@@ -1,9 +1,9 @@
 /*
  * The main screen, started by SplashActivity. It sets the main layout (menu bar, page frame and the
  * hidden LV icon grid with its OK button), registers the crash handler, creates the StateMachine for
- * the "V.Dialogue_BLE_" interface on the Home page, builds its models and starts it. GoMainView switches between the
- * normal screen and the LV icon grid. Activity results go on to the Home fragment, whose file
- * chooser asked for them.
+ * the "V.Dialogue_BLE_" interface on the Home page, builds its models and starts it. GoMainView
+ * switches between the normal screen and the LV icon grid. Activity results go on to the Home
+ * fragment, whose file chooser asked for them.
  */
 using Android.App;
 using Android.Content;
