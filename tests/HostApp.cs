@@ -121,13 +121,22 @@ namespace Tests
             get { lock (output) { return output.ToString(); } }
         }
 
-        // First run: the device list shows the device; pick it and wait for the vehicle on Home.
+        // First run: the device list shows the device; pick it and wait for the vehicle on Home and for the
+        // synchronizing dialog, which closes after the VIN shows, to close.
         public string Connect()
         {
             WaitFor(30000, "device(s) found");
             Send("item - 0");
             Send("button positive");
-            return WaitFor(30000, "home_tv_vin TextView text=\"" + DeviceVin() + "\"");
+            string screen = WaitFor(30000, "home_tv_vin TextView text=\"" + DeviceVin() + "\"");
+            DateTime end = DateTime.UtcNow.AddMilliseconds(30000);
+            while (screen.Contains("ProgressDialog"))
+            {
+                Assert.True(DateTime.UtcNow < end, "The synchronizing dialog never closed:\n" + screen);
+                Thread.Sleep(300);
+                screen = Send("screen");
+            }
+            return screen;
         }
 
         private string DeviceVin()
