@@ -98,18 +98,24 @@ namespace Tests
         // Asks for the screen until it shows every one of the texts; fails after timeoutMs.
         public string WaitFor(int timeoutMs, params string[] texts)
         {
+            return WaitUntil(timeoutMs, screen => Array.TrueForAll(texts, t => screen.Contains(t)), "showed " + string.Join(", ", texts));
+        }
+
+        // Asks for the screen until done(screen) holds; fails after timeoutMs, saying what the screen never did.
+        private string WaitUntil(int timeoutMs, Func<string, bool> done, string what)
+        {
             DateTime end = DateTime.UtcNow.AddMilliseconds(timeoutMs);
             string screen;
             while (true)
             {
                 screen = Send("screen");
-                if (Array.TrueForAll(texts, t => screen.Contains(t)))
+                if (done(screen))
                 {
                     return screen;
                 }
                 if (DateTime.UtcNow > end)
                 {
-                    Assert.Fail("The screen never showed " + string.Join(", ", texts) + ":\n" + screen);
+                    Assert.Fail("The screen never " + what + ":\n" + screen);
                 }
                 Thread.Sleep(300);
             }
@@ -128,15 +134,8 @@ namespace Tests
             WaitFor(30000, "device(s) found");
             Send("item - 0");
             Send("button positive");
-            string screen = WaitFor(30000, "home_tv_vin TextView text=\"" + DeviceVin() + "\"");
-            DateTime end = DateTime.UtcNow.AddMilliseconds(30000);
-            while (screen.Contains("ProgressDialog"))
-            {
-                Assert.True(DateTime.UtcNow < end, "The synchronizing dialog never closed:\n" + screen);
-                Thread.Sleep(300);
-                screen = Send("screen");
-            }
-            return screen;
+            WaitFor(30000, "home_tv_vin TextView text=\"" + DeviceVin() + "\"");
+            return WaitUntil(30000, screen => !screen.Contains("ProgressDialog"), "closed the synchronizing dialog");
         }
 
         private string DeviceVin()
