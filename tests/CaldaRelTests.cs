@@ -115,6 +115,30 @@ public class CaldaRelTests
     }
 
     [Fact]
+    public void BigEndianArraysAreReversedInTheirSliceAndReadBack()
+    {
+        byte[] bytes = { 1, 2, 3, 4 };
+        char[] chars = { 'a', 'b', 'c', 'd' };
+        MemoryStream ms = new MemoryStream();
+        ByteBufferWriter writer = new ByteBufferWriter(ms, ByteOrder.BIG_ENDIAN);
+        writer.Write(bytes);
+        writer.Write(chars, 1, 2);
+        writer.Write(bytes, 1, 2);
+        writer.Write(1m);
+        Assert.Equal(new byte[] { 4, 3, 2, 1, (byte)'c', (byte)'b', 3, 2 }.Concat(new byte[15]).Append((byte)1), ms.ToArray());
+        Assert.Equal(new byte[] { 1, 2, 3, 4 }, bytes);
+        Assert.Equal("abcd", new string(chars));
+
+        ByteBufferReader reader = new ByteBufferReader(ms.ToArray(), ByteOrder.BIG_ENDIAN);
+        byte[] readBytes = { 9, 9, 9, 9, 9, 9 };
+        char[] readChars = { 'x', 'y', 'z' };
+        Assert.Equal(4, reader.Read(readBytes, 1, 4));
+        Assert.Equal(2, reader.Read(readChars, 0, 2));
+        Assert.Equal(new byte[] { 9, 1, 2, 3, 4, 9 }, readBytes);
+        Assert.Equal("bcz", new string(readChars));
+    }
+
+    [Fact]
     public void VdiCommandBuildsMemoryReadAndWrite()
     {
         LinkedHashMap<int, float> cells = new LinkedHashMap<int, float>();

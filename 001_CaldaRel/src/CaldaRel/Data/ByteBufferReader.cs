@@ -81,21 +81,23 @@ namespace CaldaRel.Data
 
         public override Int32 Read(byte[] buffer, Int32 index, Int32 count)
         {
+            Int32 read = base.Read(buffer, index, count);
             if (mByteOrder == ByteOrder.BIG_ENDIAN)
             {
-                Array.Reverse(buffer);
+                Array.Reverse(buffer, index, read);
             }
-            return base.Read(buffer, index, count);
+            return read;
         }
 
         public override Int32 Read(Char[] buffer, Int32 index, Int32 count)
         {
+            Int32 read = base.Read(buffer, index, count);
             if (mByteOrder == ByteOrder.BIG_ENDIAN)
             {
-                Array.Reverse(buffer);
+                Array.Reverse(buffer, index, read);
             }
 
-            return base.Read(buffer, index, count);
+            return read;
         }
 
         public override char[] ReadChars(Int32 count)

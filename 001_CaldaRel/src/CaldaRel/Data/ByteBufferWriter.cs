@@ -2,8 +2,10 @@
  * Extends BinaryWriter so numbers can be written big-endian as well as in the base class's
  * little-endian order. For big-endian, each numeric override turns the value into bytes with
  * BitConverter, reverses them and rebuilds a value from the reversed bytes, then lets the base
- * writer emit that value. With any other order, values pass through unchanged. The byte order is
- * fixed at construction, and Seek and Position work directly on the underlying stream.
+ * writer emit that value; a decimal, whose reversed bytes need not form a decimal, is written as
+ * those bytes. Arrays are written from a reversed copy, so the caller's array stays as it was.
+ * With any other order, values pass through unchanged. The byte order is fixed at construction,
+ * and Seek and Position work directly on the underlying stream.
  */
 using System;
 using System.Linq;
@@ -54,8 +56,9 @@ namespace CaldaRel.Data
         {
             if (mByteOrder == ByteOrder.BIG_ENDIAN)
             {
-                // Array.Reverse works in place, so the caller's array stays reversed after the
-                // call, and for big-endian the array is written last byte first.
+                // A reversed copy, so the caller's array is left as it was, and for big-endian the
+                // array is written last byte first.
+                buffer = (byte[])buffer.Clone();
                 Array.Reverse(buffer);
             }
 
@@ -66,9 +69,9 @@ namespace CaldaRel.Data
         {
             if (mByteOrder == ByteOrder.BIG_ENDIAN)
             {
-                // The whole array is reversed in place before index and count apply, so the slice
-                // is taken from the reversed array.
-                Array.Reverse(buffer);
+                // Only the slice is reversed, in a copy, so the same bytes are written last first.
+                buffer = (byte[])buffer.Clone();
+                Array.Reverse(buffer, index, count);
             }
 
             base.Write(buffer, index, count);
@@ -79,8 +82,9 @@ namespace CaldaRel.Data
         {
             if (mByteOrder == ByteOrder.BIG_ENDIAN)
             {
-                // Reverses the order of the characters in place, not the bytes inside each
-                // character; the caller's array stays reversed.
+                // Reverses the order of the characters in a copy, not the bytes inside each
+                // character; the caller's array is left as it was.
+                chars = (char[])chars.Clone();
                 Array.Reverse(chars);
             }
 
@@ -92,7 +96,8 @@ namespace CaldaRel.Data
         {
             if (mByteOrder == ByteOrder.BIG_ENDIAN)
             {
-                Array.Reverse(chars);
+                chars = (char[])chars.Clone();
+                Array.Reverse(chars, index, count);
             }
 
             base.Write(chars, index, count);
@@ -192,9 +197,8 @@ namespace CaldaRel.Data
         {
             if (mByteOrder == ByteOrder.BIG_ENDIAN)
             {
-                a64 = BitConverter.GetBytes(Convert.ToDouble(value));
-                Array.Reverse(a64);
-                value = Convert.ToDecimal(BitConverter.ToDouble(a64, 0));
+                base.Write(Decimal.GetBits(value).SelectMany(b => BitConverter.GetBytes(b)).Reverse().ToArray());
+                return;
             }
 
             base.Write(value);
