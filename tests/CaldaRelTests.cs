@@ -95,6 +95,11 @@ public class CaldaRelTests
         dtc.Clear();
         dtc.Unpack(new List<byte[]>(), 0, "");
         Assert.Equal("No DTC", Assert.Single(dtc.Values).DtcCodeForDisplay);
+
+        // Keihin's 3-byte blocks: an empty block is passed over whole.
+        dtc.Clear();
+        Assert.True(dtc.Unpack(new byte[] { 0x00, 0x00, 0x00, 0x03, 0x01, 0x00 }, 3, 0, 2));
+        Assert.Equal(new[] { 0x0301 }, dtc.ValuesMap.Keys);
     }
 
     [Fact]

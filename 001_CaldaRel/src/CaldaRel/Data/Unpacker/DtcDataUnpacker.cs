@@ -123,16 +123,16 @@ namespace CaldaRel.Data.Unpacker
                             dtc = (Int32)br.ReadUInt16();
                         }
 
+                        Int32 removeSize = (Int32)(perDtcDataBlockLen - (startPos + dataLen));
+
+                        //Remove (4 - dataLen - firstPos) bytes
+                        if (removeSize > 0)
+                        {
+                            br.ReadBytes(removeSize);
+                        }
+
                         if (dtc != 0)
                         {
-                            Int32 removeSize = (Int32)(perDtcDataBlockLen - (startPos + dataLen));
-
-                            //Remove (4 - dataLen - firstPos) bytes
-                            if (removeSize > 0)
-                            {
-                                br.ReadBytes(removeSize);
-                            }
-
                             if (!dtcs.Contains(dtc))
                             {
                                 dtcs.Add(dtc);
@@ -187,6 +187,7 @@ namespace CaldaRel.Data.Unpacker
 
         public Boolean UnpackForFirmwareVer23(byte[] rawDatas)
         {
+            Boolean isComplete = true;
             List<byte[]> dataBytesTmp = new List<byte[]>();
             using (LorbefenBinaryReader br = new LorbefenBinaryReader(rawDatas))
             {
@@ -216,12 +217,12 @@ namespace CaldaRel.Data.Unpacker
                     }
                 }
                 catch (System.Exception)
-                { }
+                { isComplete = false; }
             }
 
             byte[] rowDtcDataBuffer = dataBytesTmp.SelectMany(a => a).ToArray();
 
-            return Unpack(rowDtcDataBuffer, 2, 0, 2);
+            return Unpack(rowDtcDataBuffer, 2, 0, 2) && isComplete;
         }
     }
 }
