@@ -80,6 +80,8 @@ public class CaldaRelTests
         VINDecoder decoder = new VINDecoder("JYARN23E0XA000123");
         Assert.Equal("Yamaha", vinDb.GetManufacture(decoder.VIN.WMI));
         Assert.Equal("Japan", vinDb.GetArea(decoder.VIN.WMI));
+        Assert.Equal("Yamaha", decoder.Manufacturer);
+        Assert.Throws<Exception>(() => new VINDecoder(" JYARN23E0XA000123"));
     }
 
     [Fact]

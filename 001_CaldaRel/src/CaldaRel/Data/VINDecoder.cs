@@ -53,8 +53,9 @@ namespace CaldaRel.Data
 			"93-99","Brazil","90-90","not assigned"
 		};
 		/// <summary>
-		/// Static, so a single map is shared by every decoder; Manufacturer looks up keys of three
-		/// characters and then of two.
+		/// Static, so a single map is shared by every decoder; the first decoder fills it from the
+		/// code and manufacturer tables. Manufacturer looks up keys of three characters and then
+		/// of two.
 		/// </summary>
 		private static Dictionary<String,String> WmiManufacturerMap=new Dictionary<string,string>();
 		private readonly string[] WmiCodeTable = { "1B","1C","1F","1G","1G3","1G9","1GC","1GM","1HG","1J","1L","1M","1N","1VW","1YV","2F","2G","2G1","2G2","2HG","2HH","2HJ","2HK","2HM","2M","2T",
@@ -97,6 +98,9 @@ namespace CaldaRel.Data
 		/// </summary>
 		public VINDecoder(string vinStr)
         {
+			if(WmiManufacturerMap.Count==0)
+				for(int i=0;i<WmiCodeTable.Length;i++)
+					WmiManufacturerMap[WmiCodeTable[i]]=ManufacturerTable[i];
 			try{
 				VIN=new VINObject(vinStr);
 			}
@@ -139,10 +143,10 @@ namespace CaldaRel.Data
 	{
 		/// <summary>
 		/// Thirteen characters from a set that excludes I, O and Q, followed by four digits, all
-		/// uppercase because no IgnoreCase option is given; IsMatch is true when the input contains
-		/// such a run.
+		/// uppercase because no IgnoreCase option is given; IsMatch is true when the input is
+		/// exactly such a run.
 		/// </summary>
-		private readonly Regex regEx=new Regex("[A-HJ-NPR-Z0-9]{13}[0-9]{4}");
+		private readonly Regex regEx=new Regex("^[A-HJ-NPR-Z0-9]{13}[0-9]{4}$");
 
 		/// <summary>
 		/// Written only after a successful match, together with WMI, VDS and VIS.
