@@ -43,6 +43,8 @@ public class CaldaRelTests
         uint[] prefix = table.SearchField("017", code, LorbefenDB.SearchMode.StartWith, Encoding.Unicode).ToArray();
         Assert.Equal(Enumerable.Range(170, 10).Select(n => "0" + n), prefix.Select(r => table.GetItemAt(r, code, Encoding.Unicode)));
         db.Dispose();
+
+        Assert.Throws<LorbefenDBNotLorbefenDBException>(() => LorbefenDB.OpenLorbefenDB(new MemoryStream(new byte[1024]), "test/none.dat"));
     }
 
     [Fact]

@@ -58,8 +58,8 @@ namespace CaldaRel.Database
         private MemoryMappedFile mappedFile;
         /// <summary>
         /// Sums the bytes of the target in a UInt16 that wraps modulo 65536. Unicode gives UTF-16LE
-        /// bytes, and any other encoding gives ASCII bytes, where non-ASCII characters become '?'
-        /// (63). For example, "AB" gives 65+66=131, and "A" in Unicode gives 65+0=65.
+        /// bytes, and any other encoding gives that encoding's bytes, big5 when none is given. For
+        /// example, "AB" gives 65+66=131, and "A" in Unicode gives 65+0=65.
         /// </summary>
         private static int GetCheckSum(string target, Encoding encoding = null)
         {
@@ -71,7 +71,7 @@ namespace CaldaRel.Database
             }
             else
             {
-                targetArray = System.Text.Encoding.ASCII.GetBytes(target);
+                targetArray = (encoding ?? DefaultEncoding).GetBytes(target);
             }
             foreach (byte s in targetArray)
             {
@@ -244,7 +244,8 @@ namespace CaldaRel.Database
 
         /// <summary>
         /// Copies all stream bytes into a new unnamed mapping the same size. It then
-        /// parses the header exactly as the file constructor does.
+        /// parses the header exactly as the file constructor does, and rejects a stream without
+        /// the signature the same way.
         /// </summary>
         private LorbefenDB(Stream stream, string fileName)
         {
@@ -268,6 +269,10 @@ namespace CaldaRel.Database
                     this.Version = Double.Parse(versionString, CultureInfo.InvariantCulture);
                     Console.WriteLine("ICMDB VERSION : {0}", this.Version);
                     Tables = GetTables(BinaryReader);
+                }
+                else
+                {
+                    throw new LorbefenDBNotLorbefenDBException(fileName);
                 }
             }
         }
@@ -548,8 +553,9 @@ namespace CaldaRel.Database
             }
 
             /// <summary>
-            /// Only the Match mode uses encoding, to compute the checksum. Every other mode
-            /// compares against cells decoded with the default encoding.
+            /// Only the Match mode uses encoding, to compute the checksum and, unless it is Unicode,
+            /// to decode the candidates. Every other mode compares against cells decoded with the
+            /// default encoding.
             /// </summary>
             public IEnumerable<UInt32> SearchField(string target, UInt32 fieldIndex, LorbefenDB.SearchMode searchMode = SearchMode.Match, Encoding encoding = null)
             {
@@ -583,7 +589,7 @@ namespace CaldaRel.Database
 
             /// <summary>
             /// Same concatenation rule as the overload by name. No encoding is passed on, so Match
-            /// always uses the ASCII checksum here.
+            /// always uses the big5 checksum here.
             /// </summary>
             public UInt32[] SearchField(string[] targets, UInt32 fieldIndex, LorbefenDB.SearchMode searchMode)
             {
@@ -814,7 +820,7 @@ namespace CaldaRel.Database
                     {
                         dataReader.BaseStream.Seek(fieldDataIndexes[row], SeekOrigin.Begin);
                         ushort dataLength = dataReader.ReadUInt16();
-                        string targetItem = new string(dataReader.ReadChars(dataLength));
+                        string targetItem = (encoding == Encoding.Unicode || encoding == null ? DefaultEncoding : encoding).GetString(dataReader.ReadBytes(dataLength));
                         if (targetItem == target)
                             resultList.Add(row);
                     }
