@@ -121,6 +121,11 @@ public class CaldaRelTests
         Assert.Equal(3500f, lv.Values[2]);
         Assert.Equal(90f, lv.Values[5]);
         Assert.False(lv.Values.ContainsKey(13));
+
+        // The next page sends its own ids; the gauges offered are those being sent.
+        lv.ClearLVData();
+        lv.Setting(BigEndian(13));
+        Assert.Equal(new uint[] { 13 }, lv.CurrentLvDatasForGauge.Select(d => d.ID));
     }
 
     [Fact]

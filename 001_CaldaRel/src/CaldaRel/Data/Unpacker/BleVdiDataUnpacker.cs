@@ -239,6 +239,7 @@ namespace CaldaRel.Data.Unpacker
             return true;
         }
 
+        [MethodImplAttribute(MethodImplOptions.Synchronized)]
         public void ClearLVData()
         {
             lock (VdiUnpackerLocker)
@@ -435,7 +436,7 @@ namespace CaldaRel.Data.Unpacker
 
                 foreach (int lvId in this.mDmHelper.ValuesForGaugeDictionary.Keys)
                 {
-                    if (AllDmIDValues.ContainsValue(lvId))
+                    if (mCurrentSendLvIdTable.ContainsValue(lvId))
                     {
                         currentLvDatasForGauge.Add(mDmHelper.ValuesForGaugeDictionary[lvId]);
                     }
