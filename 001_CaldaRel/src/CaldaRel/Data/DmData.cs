@@ -80,6 +80,7 @@ namespace CaldaRel.Data
             ShortName ="";
             MinValue=0;
             MaxValue=0;
+            ScaleInterval=0;
             ChartDisplayText="";
             MultipleRate=1.0;
             GroupName="";

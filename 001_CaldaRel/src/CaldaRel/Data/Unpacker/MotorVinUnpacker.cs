@@ -94,7 +94,7 @@ namespace CaldaRel.Data.Unpacker
             }
 
             Dictionary<String, MotorVinData> currentMotorVinDatas = motorVinDBHelper.GetMotorVinDatas();
-            if (currentMotorVinDatas != null)
+            if (currentMotorVinDatas != null && currentMotorVinDatas.ContainsKey(UnknownModuleCodeStr))
             {
                 mMotorVinData = currentMotorVinDatas[UnknownModuleCodeStr]?.Clone() as MotorVinData;
                 mMotorVinData.VehicleName = UnknownModuleCodeStr;
@@ -116,14 +116,14 @@ namespace CaldaRel.Data.Unpacker
 
             using (LorbefenBinaryReader br = new LorbefenBinaryReader(datas))
             {
-                //Parse ECU ID
-                UInt16 ecuId = br.ReadUInt16();
-
                 Int32 absLength = datas.Count() - 2;
                 if (absLength <= 0)
                 {
                     return false;
                 }
+
+                //Parse ECU ID
+                UInt16 ecuId = br.ReadUInt16();
 
                 byte[] rawElementValueBuffer = null;
 

@@ -20,8 +20,14 @@ namespace CaldaRel.Database.LorbefenDBHelper
         public DmIconLorbefenDBHelper(string dbPath, string isoCountryCodeStr = null, Encoding encoding = null)
             : base(dbPath, isoCountryCodeStr, encoding)
         {
-            GetLvIconInfo();
-            DB.Dispose();
+            try
+            {
+                GetLvIconInfo();
+            }
+            finally
+            {
+                DB.Dispose();
+            }
         }
         
         public DmIconLorbefenDBHelper(LorbefenDB db, string isoCountryCodeStr = null, Encoding encoding = null)
@@ -34,8 +40,14 @@ namespace CaldaRel.Database.LorbefenDBHelper
         public DmIconLorbefenDBHelper(Stream stream, string fileName, string isoCountryCodeStr = null, Encoding encoding = null)
             : base(stream, fileName, isoCountryCodeStr, encoding)
         {
-            GetLvIconInfo();
-            DB.Dispose();
+            try
+            {
+                GetLvIconInfo();
+            }
+            finally
+            {
+                DB.Dispose();
+            }
         }
 
         private LorbefenDB.Table GetLvIconI18NTable()
@@ -99,7 +111,10 @@ namespace CaldaRel.Database.LorbefenDBHelper
                             cIDValue = 0;
                             uint.TryParse(lvValues, out cIDValue);
                             
-                            IconIDsManager.AddIDs((LiveDataIconItemNames)snValue, cIDValue, true);
+                            if (cIDValue != 0)
+                            {
+                                IconIDsManager.AddIDs((LiveDataIconItemNames)snValue, cIDValue, true);
+                            }
                         }
                     }
                     catch (Exception)

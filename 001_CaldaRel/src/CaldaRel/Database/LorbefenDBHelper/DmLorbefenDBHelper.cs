@@ -19,8 +19,14 @@ namespace CaldaRel.Database.LorbefenDBHelper
         public DmLorbefenDBHelper(string dbPath, string iso3CountryCodeStr = null, Encoding encoding = null)
             : base(dbPath, iso3CountryCodeStr, encoding)
         {
-            GetDmInfo();
-            DB.Dispose();
+            try
+            {
+                GetDmInfo();
+            }
+            finally
+            {
+                DB.Dispose();
+            }
         }
         
         public DmLorbefenDBHelper(LorbefenDB db, string iso3CountryCodeStr = null, Encoding encoding = null)
@@ -33,8 +39,14 @@ namespace CaldaRel.Database.LorbefenDBHelper
         public DmLorbefenDBHelper(Stream stream, string fileName, string iso3CountryCodeStr = null, Encoding encoding = null)
             : base(stream, fileName, iso3CountryCodeStr, encoding)
         {
-            GetDmInfo();
-            DB.Dispose();
+            try
+            {
+                GetDmInfo();
+            }
+            finally
+            {
+                DB.Dispose();
+            }
         }
 
         private void GetDmInfo()
@@ -442,7 +454,7 @@ namespace CaldaRel.Database.LorbefenDBHelper
         {
             DmData testDmData = new DmData();
             testDmData.PatternDisplay = UnpackPatternDisplay(ref testDmData, patternDisplay);
-            int patternDisplayKey = -1;
+            int patternDisplayKey = feedDmValue;
             
             if (testDmData.PatternDisplay.ContainsKey(feedDmValue) == false)
             {
