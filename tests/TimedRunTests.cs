@@ -146,11 +146,14 @@ namespace Tests
             }
         }
 
-        [Fact]
-        public void RunLogIsDownloadedWhole()
+        // 30 records, 420 bytes: 21 blocks, block 0 asked with the same bytes as the count; 365 records, 5110 bytes:
+        // 256 blocks, the count and block 255 past what one byte holds.
+        [Theory]
+        [InlineData(30)]
+        [InlineData(365)]
+        public void RunLogIsDownloadedWhole(int records)
         {
-            // 30 records, 420 bytes: 21 blocks, block 0 asked with the same bytes as the count.
-            byte[] log = LongLog(30);
+            byte[] log = LongLog(records);
             using (HostApp app = new HostApp(DeviceState("1.5", "9", log)))
             {
                 app.Connect();

@@ -676,8 +676,8 @@ namespace TheUI.SRC
                                 }
                                 else
                                 {
-                                    VdiCommand.GetLogItemMultiBlockIdCmd[0] = (byte)((logBlockCount & 0xFF00) >> 8);
-                                    VdiCommand.GetLogItemMultiBlockIdCmd[1] = (byte)((logBlockCount) & 0xFF);
+                                    VdiCommand.GetLogItemMultiBlockIdCmd[0] = (byte)((i & 0xFF00) >> 8);
+                                    VdiCommand.GetLogItemMultiBlockIdCmd[1] = (byte)((i) & 0xFF);
                                 }
 
                                 resultVal = mBLECentral.SendAndReadDataAsync(VdiCommand.GetLogItemMultiBlockIdCmd).Result;
