@@ -498,15 +498,8 @@ namespace TheUI.SRC
                                 }
                                 else
                                 {
-                                    if (i <= 1)
-                                    {
-                                        i = 1;
-                                    }
-                                    else
-                                    {
-                                        i--;
-                                    }
-                                    
+                                    VdiCommand.GetDMItemMultiBlockIdCmd[0]--;
+                                    i--;
                                 }
                             }
 
@@ -600,10 +593,6 @@ namespace TheUI.SRC
                             if (recvLen <= 0)
                             {
                                 i--;
-                                if (i <= 1)
-                                {
-                                    i = 1;
-                                }
                             }
                         }
 
@@ -690,14 +679,7 @@ namespace TheUI.SRC
                                         return -1;
                                     } else
                                     {
-                                        if (i <= 1)
-                                        {
-                                            i = 1;
-                                        }
-                                        else
-                                        {
-                                            i--;
-                                        }
+                                        i--;
                                     }
                                     
                                 }
