@@ -105,7 +105,8 @@ namespace TheUI.SRC
         {
             if (mComTask == null)
             {
-                messageQueue.Enqueue(CommMode.BLEDEVICECONNECT);
+                mCts = new CancellationTokenSource();
+                SetMessageQueue(CommMode.BLEDEVICECONNECT);
 
                 mComTask = Task.Run(() => {
                     while (true)
@@ -113,9 +114,9 @@ namespace TheUI.SRC
                         if (mCts.IsCancellationRequested)
                         {
                             ClearMessageQueue();
-                            mCts.Token.ThrowIfCancellationRequested();
-
                             mComTask = null;
+
+                            mCts.Token.ThrowIfCancellationRequested();
 
                             return;
                         } else
@@ -162,7 +163,10 @@ namespace TheUI.SRC
                 return false;
             }
 
-            messageQueue.Enqueue(msg);
+            lock (messageQueue)
+            {
+                messageQueue.Enqueue(msg);
+            }
 
             return true;
         }
@@ -176,30 +180,33 @@ namespace TheUI.SRC
         {
             try
             {
-                CommMode[] cmds = messageQueue.ToArray();
-                if (cmds == null)
+                lock (messageQueue)
                 {
-                    return false;
-                }
-
-                int queueCount = cmds.Length;
-                if (queueCount == 0 || position > queueCount)
-                {
-                    return false;
-                }
-
-                messageQueue.Clear();
-                for (int i = 0; i < queueCount; i++)
-                {
-                    if (queueCount == position)
+                    CommMode[] cmds = messageQueue.ToArray();
+                    if (cmds == null)
                     {
-                        messageQueue.Enqueue(msg);
+                        return false;
                     }
 
-                    messageQueue.Enqueue(cmds[i]);
-                }
+                    int queueCount = cmds.Length;
+                    if (queueCount == 0 || position > queueCount)
+                    {
+                        return false;
+                    }
 
-                return true;
+                    messageQueue.Clear();
+                    for (int i = 0; i < queueCount; i++)
+                    {
+                        if (i == position)
+                        {
+                            messageQueue.Enqueue(msg);
+                        }
+
+                        messageQueue.Enqueue(cmds[i]);
+                    }
+
+                    return true;
+                }
             }
             catch (Exception e)
             {
@@ -214,7 +221,10 @@ namespace TheUI.SRC
                 return false;
             }
 
-            return messageQueue.Contains(msg);
+            lock (messageQueue)
+            {
+                return messageQueue.Contains(msg);
+            }
         }
 
         public void ClearMessageQueue()
@@ -224,7 +234,10 @@ namespace TheUI.SRC
                 return;
             }
 
-            messageQueue.Clear();
+            lock (messageQueue)
+            {
+                messageQueue.Clear();
+            }
         }
 
         public bool IsConnected
@@ -367,9 +380,16 @@ namespace TheUI.SRC
                 recvLen = 0;
 
 
-                if (messageQueue.Count > 0)
+                bool hasMessage;
+                CommMode msg;
+                lock (messageQueue)
                 {
-                    recvLen = ComProcess(messageQueue.Dequeue());
+                    hasMessage = messageQueue.TryDequeue(out msg);
+                }
+
+                if (hasMessage)
+                {
+                    recvLen = ComProcess(msg);
                 }
 
                 return recvLen;
