@@ -314,37 +314,45 @@ public class StateMachine : MonitorModel
 
     public void SendMessage(StateMachineStatus status)
     {
-        msgQueue.Add(status);
+        lock (msgQueue)
+            msgQueue.Add(status);
     }
 
     public void RemoveMessage(StateMachineStatus status)
     {
-        msgQueue.Remove(status);
+        lock (msgQueue)
+            msgQueue.Remove(status);
     }
 
     public void RemoveAllSpecificMessage(StateMachineStatus status)
     {
-        msgQueue.RemoveAll(it => it == status);
+        lock (msgQueue)
+            msgQueue.RemoveAll(it => it == status);
     }
 
     public void RemoveAllMessage()
     {
-        msgQueue.Clear();
+        lock (msgQueue)
+            msgQueue.Clear();
     }
 
     private void Enqueue(StateMachineStatus status)
     {
-        msgQueue.Add(status);
+        lock (msgQueue)
+            msgQueue.Add(status);
     }
 
     private StateMachineStatus Dequeue()
     {
-        if (msgQueue.Count <= 0)
-            return StateMachineStatus.Idle;
+        lock (msgQueue)
+        {
+            if (msgQueue.Count <= 0)
+                return StateMachineStatus.Idle;
 
-        StateMachineStatus status = msgQueue[0];
-        msgQueue.RemoveAt(0);
-        return status;
+            StateMachineStatus status = msgQueue[0];
+            msgQueue.RemoveAt(0);
+            return status;
+        }
     }
 
     private void StateMachineProcess()
@@ -1231,7 +1239,7 @@ public class StateMachine : MonitorModel
                 {
                     Status = StateMachineStatus.Communication_WriteMemory_For_SettingTrip;
                     writeMemoryKeyValues.Clear();
-                    int setting_value = 0;
+                    float setting_value = TheUI.SRC.UIModel.Instance.maintenanceFragment.tripRemind;
                     writeMemoryKeyValues.Add(204, setting_value);
                     BLEComModel.SettingCmd(VdiCommand.SettingWriteMemoryCommand(writeMemoryKeyValues));
                     int writeRes = BLEComModel.ComProcess(CommMode.WriteMemory);
