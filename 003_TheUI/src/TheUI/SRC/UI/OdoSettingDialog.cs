@@ -129,8 +129,8 @@ namespace TheUI.SRC.UI
                 }
                 else if (odoFragment.setting == MaintenanceFragment.SettingEnum.SetTrip)
                 {
-                    StateMachine.Instance.SharedPreferencesExtractor.SetRemindTripValue(0);
-                    odoFragment.tripRemind = 0;
+                    StateMachine.Instance.SharedPreferencesExtractor.SetRemindTripValue(v);
+                    odoFragment.tripRemind = v;
 
                     StateMachine.Instance.SendMessage(StateMachineStatus.TRIGGER_TRIP_SET);
                 }
