@@ -536,9 +536,9 @@ namespace TheUI.SRC
         /// <summary>解析VIN</summary>
         public void DecodeVIN(string VIN)
         {
+            vin = VIN;
             if (vinDecoder == null)
             {
-                vin = VIN;
                 vinDecoder = new VINDecoder(VIN);
             }
             else
@@ -615,8 +615,9 @@ namespace TheUI.SRC
 
             try
             {
-                Array.Reverse(InfoValue);
-                fuelConsumption = BitConverter.ToSingle(InfoValue, 0);
+                byte[] value = (byte[])InfoValue.Clone();
+                Array.Reverse(value);
+                fuelConsumption = BitConverter.ToSingle(value, 0);
             }
             catch
             {
