@@ -518,6 +518,10 @@ namespace TheUI.SRC
                                 }
                                 else
                                 {
+                                    if (mBLECentral.IsConnected == false)
+                                    {
+                                        return -1;
+                                    }
                                     VdiCommand.GetDMItemMultiBlockIdCmd[0]--;
                                     i--;
                                 }
@@ -612,6 +616,10 @@ namespace TheUI.SRC
 
                             if (recvLen <= 0)
                             {
+                                if (mBLECentral.IsConnected == false)
+                                {
+                                    return -1;
+                                }
                                 i--;
                             }
                         }
