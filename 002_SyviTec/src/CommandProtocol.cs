@@ -32,7 +32,7 @@ public class CommandProtocol : LorbefenBleProtocolBase
     public CommandProtocol(BLEWrapper Peripheral,
         string ServiceUuid4Code = "f800", string WriteUuid4Code = "f801", string ReadUuid4Code = "f802")
         : base(Peripheral,
-        ServiceUuid4Code = "f800", WriteUuid4Code = "f801", ReadUuid4Code = "f802")
+        ServiceUuid4Code, WriteUuid4Code, ReadUuid4Code)
     {
         ReadValueList = new List<byte[]>();
     }
@@ -80,8 +80,8 @@ public class CommandProtocol : LorbefenBleProtocolBase
     }
 
     /// <summary>
-    /// Keeps sending the block-count request until the reply's first byte is neither 0 nor 0xFF. It
-    /// returns -1 only if a count reply is empty, and returns 1 after the block loop.
+    /// Keeps sending the block-count request while the reply's first byte is 0xFF (busy); a count of
+    /// 0 means no blocks. It returns -1 only if a count reply is empty, and returns 1 after the block loop.
     /// </summary>
     private int RunCommandRecvProcess()
     {
@@ -98,7 +98,7 @@ public class CommandProtocol : LorbefenBleProtocolBase
                 // For example, a reply of {0x03} gives three blocks, which the loop below requests
                 // with indices 1, 2 and 3.
                 totalBlocks = ReadValue[0];
-                if (totalBlocks != 0xff && totalBlocks != 0)
+                if (totalBlocks != 0xff)
                     break;                    
             }
         }
@@ -116,27 +116,29 @@ public class CommandProtocol : LorbefenBleProtocolBase
                 currentBlock = index;
             }
 
-            // This changes the shared static array itself, so the last index stays in its first
-            // byte after the loop ends.
+            // This changes the shared static array itself; it is set back to 0x00 after the loop,
+            // so the next exchange's count request is again the single byte 0x00.
             SyviTec.Communication.BLE.VdiCommand.GetDtcItemMultiBlockIdCmd[0] = (byte)index;
             
             WriteValue = SyviTec.Communication.BLE.VdiCommand.GetDtcItemMultiBlockIdCmd.Clone() as byte[];
 
             ReadValue = BLEPeripheral.SendAndReadDataAsync(SyviTec.Communication.BLE.VdiCommand.GetDtcItemMultiBlockIdCmd).Result;
+            WriteLength = (ReadValue == null ? -1 : ReadValue.Length);
 
-            // When WriteLength is zero or below, the index steps back one, but never below 1, so
-            // the loop's increment asks for a block again. For example, index 3 becomes 2 and the
-            // next pass sends 3 again.
+            // When WriteLength is zero or below (no reply), the index steps back one, so the
+            // loop's increment asks for the same block again. For example, index 3 becomes 2 and
+            // the next pass sends 3 again; index 1 becomes 0 and block 1 is sent again.
             if(this.WriteLength <= 0)
             {
                 index--;// 將原本index往後退一格
-                if(index <= 1)
+                if(index <= 0)
                 {
-                    index = 1;
+                    index = 0;
                 }
                 currentBlock = index;
             }
         }
+        SyviTec.Communication.BLE.VdiCommand.GetDtcItemMultiBlockIdCmd[0] = 0x00;
 
         return 1;
     }
