@@ -1727,7 +1727,7 @@ namespace SyviTec.Communication.BLE.AndroidBLE
         {
             mBluetoothSelectedService = null;
             IsDescriptorWriteOk = false;
-            if (serviceUUID == null || notifyChUUID == null
+            if (serviceUUID == null || (writeChUUID == null && notifyChUUID == null)
                 || mBluetoothGatt == null || mBluetoothGattServices == null)
             {
                 isSendAndReadDataInit = false;
@@ -1752,6 +1752,12 @@ namespace SyviTec.Communication.BLE.AndroidBLE
             if (writeChUUID != null)
             {
                 writeCh = mBluetoothSelectedService.GetCharacteristic(writeChUUID);
+            }
+            if (notifyChUUID == null)
+            {
+                // Write only (test present): no notification to enable.
+                if (writeCh != null) writeCh.WriteType = GattWriteType.NoResponse;
+                return writeCh != null;
             }
             notifyCh = mBluetoothSelectedService.GetCharacteristic(notifyChUUID);
 
@@ -2084,10 +2090,10 @@ namespace SyviTec.Communication.BLE.AndroidBLE
                 {
                     if (mProtocolType == ProtocolType.Setting)
                     {
-                        if (GetReadValue() != null
-                            && GetReadValue()[0] == 1)
+                        if (GetSettingValue() != null
+                            && GetSettingValue()[0] == 1)
                         {
-                            recvLen = GetReadValue().Length;
+                            recvLen = GetSettingValue().Length;
                             return recvLen;
                         }
                     }
@@ -2610,11 +2616,12 @@ namespace SyviTec.Communication.BLE.AndroidBLE
                             if (currentIndex >= mLogBlocks - 1)
                             {
                                 isLogOperationOk = true;
-                                BLEGetLogRawValueAction(currentIndex + 1, mLogBlocks, mReadLogValue, LogRawValues, isLogOperationOk);
+                                BLEGetLogRawValueAction?.Invoke(currentIndex + 1, mLogBlocks, mReadLogValue, LogRawValues, isLogOperationOk);
                                 InitLogBlocksCount();
+                                return;
                             }
                         }
-                        BLEGetLogRawValueAction(currentIndex + 1, mLogBlocks, mReadLogValue, null, isLogOperationOk);
+                        BLEGetLogRawValueAction?.Invoke(currentIndex + 1, mLogBlocks, mReadLogValue, null, isLogOperationOk);
                     }
                 }
                 else if (characteristic.Uuid.Equals(LorbefenUuid.RW_RECV_UUID))
@@ -3143,7 +3150,7 @@ namespace SyviTec.Communication.BLE.AndroidBLE
                 {
                     gatt.Close();
                 }
-                gatt = null;
+                if (gatt == mBluetoothGatt) mBluetoothGatt = null;
                 InitGattDeviceInfoServiceCharacteristics();
                 ResetNotificationEnabledList();
                 //Disonnection Callback Action
