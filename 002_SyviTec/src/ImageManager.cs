@@ -2,8 +2,8 @@
  * Loads bitmaps from drawable resources, found by ID or by file-style name, or from the app's
  * assets, and shows them in ImageViews on the UI thread. The bitmap most recently shown by a Set
  * method is kept in image and exposed through Image. Each Set call disposes the previous bitmap
- * before decoding the next one. The Get methods return newly decoded bitmaps that belong to the
- * caller and leave image alone.
+ * on the UI thread, after any update still pending for it, and decodes the next one. The Get
+ * methods return newly decoded bitmaps that belong to the caller and leave image alone.
  */
 using Android.App;
 using Android.Content;
@@ -57,8 +57,8 @@ public class ImageManager
     {
         if (image != null)
         {
-            // The earlier bitmap is released here, before the new one is decoded.
-            image.Dispose();
+            // The earlier bitmap is released on the UI thread, after a pending update that shows it.
+            mActivity.RunOnUiThread(image.Dispose);
         }
         image = BitmapFactory.DecodeResource(mContext.Resources, resId);
         SetBitmap(imgView, image);
@@ -85,7 +85,7 @@ public class ImageManager
     {
         if (image != null)
         {
-            image.Dispose();
+            mActivity.RunOnUiThread(image.Dispose);
         }
         image = GetBitmapFromAsset(assetsFilePath);
         SetBitmap(imgView, image);
@@ -114,7 +114,8 @@ public class ImageManager
         try
         {                
             // A missing or unreadable asset gives null instead of throwing.
-            bitmap = BitmapFactory.DecodeStream(assetManager.Open(assetsFilePath));
+            using (Stream stream = assetManager.Open(assetsFilePath))
+                bitmap = BitmapFactory.DecodeStream(stream);
         }
         catch (Java.IO.IOException ex)
         {
