@@ -99,7 +99,7 @@ namespace SyviTec.Communication.BLE.AndroidBLE
 
             if (mScanTimer != null)
             {
-                mScanTimer.Reset();
+                mScanTimer.Restart();
             }
         }
     }
