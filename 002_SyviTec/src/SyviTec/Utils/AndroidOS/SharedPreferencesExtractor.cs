@@ -83,9 +83,9 @@ namespace SyviTec.Utils.AndroidOS
                     case TypeCode.UInt64:
                         if (mContext == null)
                         {
-                            return (T)(object)0;
+                            return default (T);
                         }
-                        return (T)(object)sharedPreferences.GetInt (sharedPreferenceName, (int)(object)defaultValue);
+                        return (T)Convert.ChangeType (sharedPreferences.GetInt (sharedPreferenceName, (int)Convert.ChangeType (defaultValue, typeof (int))), typeof (T));
 
                     case TypeCode.Int64:
                         if (mContext == null)
@@ -98,9 +98,9 @@ namespace SyviTec.Utils.AndroidOS
                     case TypeCode.Double:
                         if (mContext == null)
                         {
-                            return (T)(object)0.0f;
+                            return default (T);
                         }
-                        return (T)(object)sharedPreferences.GetFloat (sharedPreferenceName, (float)(object)defaultValue);
+                        return (T)Convert.ChangeType (sharedPreferences.GetFloat (sharedPreferenceName, (float)Convert.ChangeType (defaultValue, typeof (float))), typeof (T));
 
                     case TypeCode.String:
                         if (mContext == null)
