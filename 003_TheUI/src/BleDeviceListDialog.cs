@@ -156,16 +156,16 @@ public class BleDeviceListDialog
         }      
 
         // The positive button exists only once the dialog has been shown, so it is fetched after
-        // the first Show and kept.
+        // the first Show and kept; each Show enables it only while a row is chosen.
         if (btnOK == null)
         {
             btnOK = alertDialog.GetButton((int)DialogButtonType.Positive);
-
-            if (btnOK != null)
-            { 
-                btnOK.Enabled = false;
-            }
         } 
+
+        if (btnOK != null)
+        { 
+            btnOK.Enabled = listView.CheckedItemPosition >= 0;
+        }
     }
 
     /// <summary>
