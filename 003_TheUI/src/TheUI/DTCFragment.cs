@@ -60,18 +60,26 @@ namespace TheUI {
             get {
                 return mList;
             }
-            // While mActivity is still null the list is refilled without a redraw and shown when
-            // OnCreateView builds the adapter around it.
+            // The codes are copied at once and the list the adapter reads is refilled on the UI
+            // thread. While mActivity is still null the list is refilled without a redraw and shown
+            // when OnCreateView builds the adapter around it.
             set {
-                mList.Clear();
-                foreach (DtcData dtcData in value) {
-                    mList.Add(dtcData);
-                }
+                List<DtcData> codes = new List<DtcData>(value);
+                Action refill = () => {
+                    mList.Clear();
+                    foreach (DtcData dtcData in codes) {
+                        mList.Add(dtcData);
+                    }
+
+                    if (adapter != null) {
+                        adapter.NotifyDataSetChanged();
+                    }
+                };
 
                 if (mActivity != null) {
-                    mActivity.RunOnUiThread(() => {
-                        adapter.NotifyDataSetChanged();
-                    });
+                    mActivity.RunOnUiThread(refill);
+                } else {
+                    refill();
                 }
             }
         }
