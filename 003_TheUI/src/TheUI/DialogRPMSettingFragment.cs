@@ -20,6 +20,10 @@ namespace TheUI {
         private Button btnOK;
         ShiftFragment shiftFragment;
 
+        // The framework recreates a dialog fragment through this constructor; it then has no ShiftFragment.
+        public DialogRPMSettingFragment() {
+        }
+
         public DialogRPMSettingFragment(ShiftFragment shiftFragment) {
             this.shiftFragment = shiftFragment;
         }
