@@ -29,7 +29,7 @@ namespace TheUI
         private Button btnOK;
         public static List<int> mList = new List<int>();
         public static List<LVDataIconItem> mListShows = new List<LVDataIconItem>();
-        private static ToggleButton[] tbItems;
+        private ToggleButton[] tbItems;
         public static SRC.UI.utils.LVDataDisplay display;
 
         Dictionary<int, Tuple<int, string, List<uint>>> dictLvDataTableSrc = new Dictionary<int, Tuple<int, string, List<uint>>>()
@@ -89,11 +89,21 @@ namespace TheUI
             return view;
         }
 
+        public override void OnDestroy()
+        {
+            base.OnDestroy();
+            Instance = null;
+            display = null;
+        }
+
         private void InitView(LayoutInflater inflater, ViewGroup container)
         {
             view = inflater.Inflate(Resource.Layout.LVIconFragment, container, false);
             btnOK = view.FindViewById<Button>(Resource.Id.btnOK);
             btnOK.Click += BtnOK_Click;
+            // The toggles start unchecked, so the choices made on an earlier view are dropped.
+            mList.Clear();
+            mListShows.Clear();
             if (tbItems == null)
             {
                 tbItems = new ToggleButton[dictLvDataTable.Count];
