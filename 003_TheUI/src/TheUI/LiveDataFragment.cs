@@ -85,6 +85,11 @@ namespace TheUI
             {
                 return;
             }
+            // The page shows the choice through dmData on its RPM gauge view; no chart is built for it.
+            if (tChart == null)
+            {
+                return;
+            }
             Console.WriteLine("移除gauge");
             tChart.Series.Remove(gauge);
             Console.WriteLine("加入新gauge");

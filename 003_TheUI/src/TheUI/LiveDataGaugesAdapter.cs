@@ -52,7 +52,6 @@ namespace TheUI
                 holder = (MyViewHolder)convertView.Tag;
             }
             holder.tvTitle.Text = datas.ElementAt(position).Name;
-            holder.Dispose();
             return convertView;
         }
 
