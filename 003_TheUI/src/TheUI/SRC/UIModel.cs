@@ -114,6 +114,7 @@ namespace TheUI.SRC
                 if (rightGestureShowToast.View.IsShown)
                 {
                     rightGestureShowToast.Dispose();
+                    rightGestureShowToast = Toast.MakeText(mContext, "GET RIGHT POS.", ToastLength.Short);
                 }
                 rightGestureShowToast.Show();
             }
