@@ -64,6 +64,7 @@ public class SettingsTests
             app.Send("tap mode1_lock");
             app.Send("type edt_mode1rpm 3500");
             app.Send("type edt_mode1rpm 4500");
+            app.Send("type edt_mode1rpm 99999999999");
             app.Send("type edt_mode1tps 45.5");
             app.Send("type edt_mode1tps 100.5");
             app.Send("type edt_mode1timedelay 2");

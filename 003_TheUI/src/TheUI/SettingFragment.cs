@@ -252,8 +252,8 @@ namespace TheUI
 			if (inputText.Length == 0) {
 				return;
 			}
-			int inputRPM = Convert.ToInt32 (inputText);
-			if (inputRPM > RPMLimit) {
+			int inputRPM;
+			if (!int.TryParse (inputText, out inputRPM) || inputRPM > RPMLimit) {
 				edtMode1RPM.Text = oldMode1RPMText;
 				edtMode1RPM.SetSelection (oldMode1RPMText.Length);
 			} else {
@@ -267,8 +267,8 @@ namespace TheUI
 			if (inputText.Length == 0) {
 				return;
 			}
-			int inputRPM = Convert.ToInt32 (inputText);
-			if (inputRPM > RPMLimit) {
+			int inputRPM;
+			if (!int.TryParse (inputText, out inputRPM) || inputRPM > RPMLimit) {
 				edtMode2RPM.Text = oldMode2RPMText;
 				edtMode2RPM.SetSelection (oldMode2RPMText.Length);
 			} else {
@@ -282,8 +282,8 @@ namespace TheUI
 			if (inputText.Length == 0) {
 				return;
 			}
-			int inputRPM = Convert.ToInt32 (inputText);
-			if (inputRPM > RPMLimit) {
+			int inputRPM;
+			if (!int.TryParse (inputText, out inputRPM) || inputRPM > RPMLimit) {
 				edtMode3RPM.Text = oldMode3RPMText;
 				edtMode3RPM.SetSelection (oldMode3RPMText.Length);
 			} else {
