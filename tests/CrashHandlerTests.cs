@@ -10,20 +10,34 @@ public class CrashHandlerTests
     [Fact]
     public void AnUncaughtExceptionOnTheUiThreadIsLogged()
     {
-        using (HostApp app = new HostApp(HostApp.DeviceIdentity + "lv 2 1450\n"))
+        // A 0-100 run log with no whole record: the chart opened again reloads its series empty.
+        string data = Directory.CreateTempSubdirectory("app-data").FullName;
+        Directory.CreateDirectory(Path.Combine(data, "sdcard", "RALVAZA_DB"));
+        File.WriteAllBytes(Path.Combine(data, "sdcard", "RALVAZA_DB", "S0_100.bin"), new byte[0]);
+        using (HostApp app = new HostApp(HostApp.DeviceIdentity + "lv 2 1450\n", data))
         {
             app.Connect();
-            app.Send("tap ButtonSettings");
-            app.WaitFor(60000, "edt_mode1rpm EditText");
-            app.Send("tap mode1_lock");
+            app.Send("tap Button0_100");
+            app.Send("tap btnZero2_DisplayChart");
+            app.WaitFor(20000, "btnZero2HundredSub_Back");
+            app.Send("tap btnZero2HundredSub_Back");
+            app.WaitFor(20000, "btnZero2_DisplayChart");
+            app.Send("tap btnZero2_DisplayChart");
+            app.WaitFor(20000, "btnZero2HundredSub_RunChart ToggleButton unchecked");
 
-            // The rpm field's TextChanged handler converts the text with Convert.ToInt32, which overflows here.
-            Assert.Throws<TimeoutException>(() => app.Send("type edt_mode1rpm 99999999999"));
-            Assert.True(app.HasExited(10000));
+            // The chart player's first tick, 100 ms after the tap, reads point 0 of an empty series.
+            try
+            {
+                app.Send("tap btnZero2HundredSub_RunChart");
+            }
+            catch (TimeoutException)
+            {
+            }
+            Assert.True(app.HasExited(20000));
 
             string[] logs = Directory.GetFiles(Path.Combine(app.DataFolder, "sdcard", "RALVAZA_LOG"), "ralvaza_crash-*.log");
             Assert.Single(logs);
-            Assert.Contains("too large or too small for an Int32", File.ReadAllText(logs[0]));
+            Assert.Contains("Index was out of range", File.ReadAllText(logs[0]));
         }
     }
 }

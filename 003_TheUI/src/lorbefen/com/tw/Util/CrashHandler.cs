@@ -102,7 +102,8 @@ namespace lorbefen.com.tw.Util
                 Android.OS.Looper.Loop();
             }).Start();
 
-            return false;
+            // Handled: UncaughtException gives the log thread 3 s to write, then ends the process itself.
+            return true;
         }
     }
 }
