@@ -45,6 +45,12 @@ namespace TheUI
 			mRpmGauge.SetTargetValue(0);
 		}
 
+		public override void OnDestroyView ()
+		{
+			base.OnDestroyView ();
+			timer.Dispose ();
+		}
+
 		private void InitView (LayoutInflater inflater, ViewGroup container)
 		{
 			view = inflater.Inflate (Resource.Layout.ShiftIndicatorPage, container, false);
@@ -79,7 +85,10 @@ namespace TheUI
 
 		public void InitGauge ()
 		{
-			
+			// The page's gauge is mRpmGauge; no chart gauge is built for it.
+			if (rpmGauge == null) {
+				return;
+			}
 			rpmGauge.Minimum = 0;
 			rpmGauge.Maximum = 7;
 			rpmGauge.RedLineStartValue = 6;
@@ -140,7 +149,7 @@ namespace TheUI
 		public UIUpdateHandler UpdateTimerValue;
 
 		bool lit = true;
-		private static RPMGaugeView mRpmGauge;
+		private RPMGaugeView mRpmGauge;
 		private DialogRPMSettingFragment settingDialogFragment;
 		private float rpmAttentionValue = 3000f;
 
