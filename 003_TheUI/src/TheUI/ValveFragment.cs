@@ -176,6 +176,7 @@ namespace TheUI
             rbValveMODE2 = view.FindViewById<RadioButton>(Resource.Id.Valve_rbMODE2);
             rbValveMODE3 = view.FindViewById<RadioButton>(Resource.Id.Valve_rbMODE3);
 
+            RadioButtonList.Clear();
             RadioButtonList.Add(rbValveON.Id, rbValveON);
             RadioButtonList.Add(rbValveOFF.Id, rbValveOFF);
             RadioButtonList.Add(rbValveMODE1.Id, rbValveMODE1);
