@@ -160,6 +160,8 @@ using System.Linq;
         {
 
             tChart = new TChart(mContext);
+            // The series of an earlier chart are built again on this one.
+            fastLine1 = fastLine2 = fastLine3 = null;
 						
 						tChart.Aspect.View3D = false;
 
