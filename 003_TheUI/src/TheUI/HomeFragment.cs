@@ -68,7 +68,7 @@ namespace TheUI {
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container,
             Bundle savedInstanceState) {
-            base.OnCreate(savedInstanceState);
+            base.OnCreateView(inflater, container, savedInstanceState);
             InitView(inflater, container);
             isInited = true;
             return view;

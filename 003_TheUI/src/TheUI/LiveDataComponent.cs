@@ -36,7 +36,6 @@ namespace TheUI
                 Toast.MakeText(mContext, "fonts/digital_7.ttf is no exsit", ToastLength.Short).Show();
 
                 Log.Debug("error", "fonts/digital_7.ttf is no exsit");
-                return;
             }
 
             InitComponent();

@@ -52,7 +52,7 @@ namespace TheUI
         private void LogCatProcess()
         {
             Java.Util.Date date = new Java.Util.Date(); 
-            Java.Text.SimpleDateFormat sdf = new Java.Text.SimpleDateFormat("yyyy.MM.dd.hh.mm.ss");
+            Java.Text.SimpleDateFormat sdf = new Java.Text.SimpleDateFormat("yyyy.MM.dd.HH.mm.ss");
             string logpath = Android.OS.Environment.ExternalStorageDirectory + "/Log";
             System.Diagnostics.Debug.WriteLine(logpath);
             System.Diagnostics.Debug.WriteLine(logFile);

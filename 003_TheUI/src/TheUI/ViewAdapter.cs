@@ -62,7 +62,7 @@ namespace TheUI
                 return OnGetView(position, convertView, parent, item, viewHolder);
             }
 
-            return tmpView;
+            return viewHolder.GetConvertView();
         }
 
         #endregion
