@@ -19,7 +19,7 @@ namespace CaldaRel.Data
         /// ID show how many dtc is suport 
         /// 0 is surpport <1 dtcs>  1 is suport <4 dtcs>
         /// </summary>
-        public static int DTC_EncodeType = 0x00;
+        public static int DTC_EncodeType = DtcEncodeType.Original;
        /// <summary>
        /// maybe pid or dtc supportcode
        /// </summary>
@@ -93,8 +93,6 @@ namespace CaldaRel.Data
         /// </summary>
         public int ConvertValueToPatternDisplayID(int val)
         {
-            int Result = -1;
-
             foreach (var Iterator in RangeList)
             {
                 if (Iterator.ContainsValue(val))
@@ -102,7 +100,7 @@ namespace CaldaRel.Data
                     return Iterator.Minimum;
                 }
             }
-            return Result;
+            return -1;
         }
     }
 }

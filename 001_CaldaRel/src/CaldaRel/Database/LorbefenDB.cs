@@ -77,7 +77,7 @@ namespace CaldaRel.Database
             {
                 C += s;
             }
-            return (Int32)C;
+            return C;
         }
         public string Name { get { return _DBFileName; } }
         string _DBFileFullName;
@@ -773,9 +773,8 @@ namespace CaldaRel.Database
                 // The field structure holds one 8-byte entry per field. Its first uint32 is that
                 // field's checksum-structure offset within this view.
                 fieldCSStructReader.BaseStream.Seek(fieldIndex * 8, SeekOrigin.Begin);
-                uint CSAddresO = fieldCSStructReader.ReadUInt32();
+                UInt32 CSStructBeginningAddress = fieldCSStructReader.ReadUInt32();
                 uint DataAndIndexEndAddress = fieldCSStructReader.ReadUInt32();
-                UInt32 CSStructBeginningAddress = CSAddresO;
 
                 fieldCSStructReader.BaseStream.Seek(CSStructBeginningAddress, SeekOrigin.Begin);
                 UInt32 CSIndexSize = fieldCSStructReader.ReadUInt32();
@@ -846,7 +845,7 @@ namespace CaldaRel.Database
                 while (bottom >= top)
                 {
                     // Each entry is 2 bytes, so entry mid lies at offset+mid*2.
-                    int mid = (int)(bottom + top) >> 1;
+                    int mid = (bottom + top) >> 1;
                     fieldCSStructReader.BaseStream.Seek(offset + mid * 2, System.IO.SeekOrigin.Begin);
                     Int16 size = fieldCSStructReader.ReadInt16();
                     if (targetCs == size)//if find then return

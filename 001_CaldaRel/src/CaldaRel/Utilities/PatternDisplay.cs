@@ -127,9 +127,8 @@ namespace CaldaRel.Utilities {
 
                         listp.Add(new RangePair(k2, k1));
 
-                        int i = idx;
                         string v = m.Groups[4].ToString().TrimEnd(',');
-                        data[i] = v;
+                        data[idx] = v;
                     }
                     rangePairs = listp.ToArray();
                 }

@@ -75,7 +75,7 @@ namespace CaldaRel.Utilities
             // After the 2-bit step the lowest set bit is in the top two bits of x, and (x << 1) >>
             // 31 reads bit 30. For i = 8, n goes 31, 15, 7, 3, the 2-bit shift leaves nothing and
             // bit 30 is clear, so the result is 3. For i = 4, bit 30 is set, giving 2.
-            return (int)(n - (((uint)(x << 1)) >> 31));
+            return (int)(n - ((x << 1) >> 31));
         }
 
         /// <summary>

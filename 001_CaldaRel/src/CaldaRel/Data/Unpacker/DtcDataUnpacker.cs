@@ -106,13 +106,13 @@ namespace CaldaRel.Data.Unpacker
 
                         if (dataLen == 1)
                         {
-                            dtc = (Int32)br.ReadByte();
+                            dtc = br.ReadByte();
                         }
                         else if (dataLen == 3)
                         {
-                            dtc = (Int32)br.ReadByte();
+                            dtc = br.ReadByte();
                             dtc <<= 16;
-                            dtc += (Int32)br.ReadUInt16();
+                            dtc += br.ReadUInt16();
                         }
                         else if (dataLen == 4)
                         {
@@ -120,10 +120,10 @@ namespace CaldaRel.Data.Unpacker
                         }
                         else
                         {
-                            dtc = (Int32)br.ReadUInt16();
+                            dtc = br.ReadUInt16();
                         }
 
-                        Int32 removeSize = (Int32)(perDtcDataBlockLen - (startPos + dataLen));
+                        Int32 removeSize = perDtcDataBlockLen - (startPos + dataLen);
 
                         //Remove (4 - dataLen - firstPos) bytes
                         if (removeSize > 0)

@@ -103,7 +103,7 @@ namespace CaldaRel.Data.Unpacker
                         {
                             if (!dtcs.ContainsKey(ecuId))
                             {
-                                dtcs.TryAdd((UInt32)ecuId, new List<Int32>());
+                                dtcs.TryAdd(ecuId, new List<Int32>());
                             }
 
                             if (this.dtcs.Count <= 0)

@@ -67,19 +67,14 @@ namespace CaldaRel.Database.LorbefenDBHelper
             uint fieldIdx;
             uint lvValue = 0;
             string lvValues;
-            uint snValue = 0;
             uint cIDValue = 0;
-            var cIDs = new List<uint>();
             
             for (int i = 0; i < data.Length; ++i)
             {
-                cIDs.Clear();
-                
                 fieldIdx = dmIconTable.GetFeildIndexByName("LV_ICON_SN");
                 uint.TryParse(data[i][fieldIdx], out lvValue);
-                snValue = lvValue;
                 
-                if (IconIDsManager.ContainsIconName((LiveDataIconItemNames)snValue))
+                if (IconIDsManager.ContainsIconName((LiveDataIconItemNames)lvValue))
                 {
                     fieldIdx = dmIconTable.GetFeildIndexByName("COMMUNICATION_ID");
                     lvValues = data[i][fieldIdx];
@@ -102,7 +97,7 @@ namespace CaldaRel.Database.LorbefenDBHelper
                                 
                                 if (cIDValue != 0)
                                 {
-                                    IconIDsManager.AddIDs((LiveDataIconItemNames)snValue, cIDValue, true);
+                                    IconIDsManager.AddIDs((LiveDataIconItemNames)lvValue, cIDValue, true);
                                 }
                             }
                         }
@@ -113,7 +108,7 @@ namespace CaldaRel.Database.LorbefenDBHelper
                             
                             if (cIDValue != 0)
                             {
-                                IconIDsManager.AddIDs((LiveDataIconItemNames)snValue, cIDValue, true);
+                                IconIDsManager.AddIDs((LiveDataIconItemNames)lvValue, cIDValue, true);
                             }
                         }
                     }
@@ -123,9 +118,6 @@ namespace CaldaRel.Database.LorbefenDBHelper
                     }
                 }
             }
-            
-            cIDs.Clear();
-            cIDs = null;
         }
 
         // this method is responsible for selecting the right ID string in specific group sepratated by ','...

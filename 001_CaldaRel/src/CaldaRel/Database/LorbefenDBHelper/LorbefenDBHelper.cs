@@ -80,40 +80,40 @@ namespace CaldaRel.Database.LorbefenDBHelper
         private void GetMotorVinInfo()
         {
             ClearMotorVinDataMapping();
-            LorbefenDB.Table dtcInfoTable = GetMotorVinInfoI18NTable();
-            if (dtcInfoTable == null)
+            LorbefenDB.Table motorVinTable = GetMotorVinInfoI18NTable();
+            if (motorVinTable == null)
             {
                 throw new Exception("NO MOTOR_VIN TABLE.");
             }
-            string[][] values = dtcInfoTable.GetAll(TextEncoding);
-            MotorVinData dmData = new MotorVinData();
+            string[][] values = motorVinTable.GetAll(TextEncoding);
+            MotorVinData motorVinData = new MotorVinData();
             uint index;
             uint tempValue = 0;
             for (int rows = 0; rows < values.Length; rows++)
             {
                 try
                 {
-                    index = dtcInfoTable.GetFeildIndexByName("ECU_ID");
+                    index = motorVinTable.GetFeildIndexByName("ECU_ID");
                     uint.TryParse(values[rows][index], out tempValue);
-                    dmData.EcuID = tempValue;
+                    motorVinData.EcuID = tempValue;
 
-                    index = dtcInfoTable.GetFeildIndexByName("MODULE_CODE");
-                    dmData.ModuleCode = values[rows][index];
+                    index = motorVinTable.GetFeildIndexByName("MODULE_CODE");
+                    motorVinData.ModuleCode = values[rows][index];
 
-                    index = dtcInfoTable.GetFeildIndexByName("BRAND");
-                    dmData.Brand = values[rows][index];
+                    index = motorVinTable.GetFeildIndexByName("BRAND");
+                    motorVinData.Brand = values[rows][index];
 
-                    index = dtcInfoTable.GetFeildIndexByName("VEHICLE_NAME");
-                    dmData.VehicleName = values[rows][index];
+                    index = motorVinTable.GetFeildIndexByName("VEHICLE_NAME");
+                    motorVinData.VehicleName = values[rows][index];
 
-                    index = dtcInfoTable.GetFeildIndexByName("VEHICLE_ID");
-                    dmData.VehicleID = values[rows][index];
+                    index = motorVinTable.GetFeildIndexByName("VEHICLE_ID");
+                    motorVinData.VehicleID = values[rows][index];
 
-                    index = dtcInfoTable.GetFeildIndexByName("MULTI_LANG");
-                    dmData.MultipleLangID = values[rows][index];
+                    index = motorVinTable.GetFeildIndexByName("MULTI_LANG");
+                    motorVinData.MultipleLangID = values[rows][index];
 
-                    index = dtcInfoTable.GetFeildIndexByName("IMAGE_NAME");
-                    dmData.ImgName  = values[rows][index];                   
+                    index = motorVinTable.GetFeildIndexByName("IMAGE_NAME");
+                    motorVinData.ImgName  = values[rows][index];                   
                 }
                 catch (Exception ex)
                 {
@@ -121,20 +121,20 @@ namespace CaldaRel.Database.LorbefenDBHelper
                 }
 
 
-                if (!MotorVinDatasMapping.ContainsKey(dmData.EcuID))
+                if (!MotorVinDatasMapping.ContainsKey(motorVinData.EcuID))
                 {
-                    MotorVinDatasMapping.Add(dmData.EcuID, new Dictionary<string, MotorVinData>());
+                    MotorVinDatasMapping.Add(motorVinData.EcuID, new Dictionary<string, MotorVinData>());
                 }
-                Dictionary<string, MotorVinData> dmMappings = MotorVinDatasMapping[dmData.EcuID];
-                if (!dmMappings.ContainsKey(dmData.ModuleCode))
+                Dictionary<string, MotorVinData> dmMappings = MotorVinDatasMapping[motorVinData.EcuID];
+                if (!dmMappings.ContainsKey(motorVinData.ModuleCode))
                 {
-                    dmMappings.Add(dmData.ModuleCode, dmData.Clone() as MotorVinData);
+                    dmMappings.Add(motorVinData.ModuleCode, motorVinData.Clone() as MotorVinData);
                 }
                 else
                 {
-                    dmMappings[dmData.ModuleCode] = dmData.Clone() as MotorVinData;
+                    dmMappings[motorVinData.ModuleCode] = motorVinData.Clone() as MotorVinData;
                 }
-                dmData.Clear();
+                motorVinData.Clear();
             }
 
             Console.WriteLine("EcuId Count : " + MotorVinDatasMapping.Count);
@@ -147,13 +147,13 @@ namespace CaldaRel.Database.LorbefenDBHelper
         private void GetMotorVinDecoderInfo()
         {
             ClearMotorVinDecoderMapping();
-            LorbefenDB.Table dtcInfoTable = GetMotorVinDecoderInfoI18NTable();
-            if (dtcInfoTable == null)
+            LorbefenDB.Table decoderTable = GetMotorVinDecoderInfoI18NTable();
+            if (decoderTable == null)
             {
                 throw new Exception("NO DM TABLE.");
             }
-            string[][] values = dtcInfoTable.GetAll(TextEncoding);
-            EcuDecoder dmData = new EcuDecoder();
+            string[][] values = decoderTable.GetAll(TextEncoding);
+            EcuDecoder decoder = new EcuDecoder();
             uint index;
             uint tempValue = 0;
             int tempData = 0;
@@ -161,27 +161,27 @@ namespace CaldaRel.Database.LorbefenDBHelper
             {
                 try
                 {
-                    index = dtcInfoTable.GetFeildIndexByName("ECU_ID");
+                    index = decoderTable.GetFeildIndexByName("ECU_ID");
                     uint.TryParse(values[rows][index], out tempValue);
-                    dmData.EcuID = tempValue;
+                    decoder.EcuID = tempValue;
 
                     try
                     {
-                        index = dtcInfoTable.GetFeildIndexByName("Block_Length");
+                        index = decoderTable.GetFeildIndexByName("Block_Length");
                         int.TryParse(values[rows][index], out tempData);
-                        dmData.BlockLength = tempData;
+                        decoder.BlockLength = tempData;
                     }
                     catch (Exception ex)
                     {
                     }
 
-                    index = dtcInfoTable.GetFeildIndexByName("Start_Position");
+                    index = decoderTable.GetFeildIndexByName("Start_Position");
                     int.TryParse(values[rows][index], out tempData);
-                    dmData.StartPosition = tempData;
+                    decoder.StartPosition = tempData;
 
-                    index = dtcInfoTable.GetFeildIndexByName("Data_Length");
+                    index = decoderTable.GetFeildIndexByName("Data_Length");
                     int.TryParse(values[rows][index], out tempData);
-                    dmData.DataLength = tempData;
+                    decoder.DataLength = tempData;
 
                 }
                 catch(Exception ex)
@@ -190,12 +190,12 @@ namespace CaldaRel.Database.LorbefenDBHelper
                 }
 
 
-                if (!MotorVinDecodersMapping.ContainsKey(dmData.EcuID))
+                if (!MotorVinDecodersMapping.ContainsKey(decoder.EcuID))
                 {
-                    MotorVinDecodersMapping.Add(dmData.EcuID, new List<EcuDecoder>());
+                    MotorVinDecodersMapping.Add(decoder.EcuID, new List<EcuDecoder>());
                 }
-                MotorVinDecodersMapping[dmData.EcuID].Add(dmData.Clone() as EcuDecoder);
-                dmData.Clear();
+                MotorVinDecodersMapping[decoder.EcuID].Add(decoder.Clone() as EcuDecoder);
+                decoder.Clear();
             }
 
             Console.WriteLine("Decoder EcuId Count : " + MotorVinDecodersMapping.Count);
@@ -301,12 +301,12 @@ namespace CaldaRel.Database.LorbefenDBHelper
         private void GetAreaInfo()
         {
             AreaMap.Clear();
-            LorbefenDB.Table dtcInfoTable = GetAreaI18NTable();
-            if (dtcInfoTable == null)
+            LorbefenDB.Table areaTable = GetAreaI18NTable();
+            if (areaTable == null)
             {
                 throw new Exception("NO AREA TABLE.");
             }
-            string[][] values = dtcInfoTable.GetAll(TextEncoding);
+            string[][] values = areaTable.GetAll(TextEncoding);
             for (int rows = 0; rows < values.Length; rows++)
             {
                 for (int fields = 0; fields < values[rows].Length; fields++)
@@ -330,12 +330,12 @@ namespace CaldaRel.Database.LorbefenDBHelper
         private void GetManufactureInfo()
         {
             ManufactureMap.Clear();
-            LorbefenDB.Table dtcInfoTable = GetManufactureI18NTable();
-            if (dtcInfoTable == null)
+            LorbefenDB.Table manufactureTable = GetManufactureI18NTable();
+            if (manufactureTable == null)
             {
                 throw new Exception("NO MANUFACTURE TABLE.");
             }
-            string[][] values = dtcInfoTable.GetAll(TextEncoding);
+            string[][] values = manufactureTable.GetAll(TextEncoding);
             for (int rows = 0; rows < values.Length; rows++)
             {
                 for (int fields = 0; fields < values[rows].Length; fields++)

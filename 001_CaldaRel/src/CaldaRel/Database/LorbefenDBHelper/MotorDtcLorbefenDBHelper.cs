@@ -62,7 +62,6 @@ namespace CaldaRel.Database.LorbefenDBHelper
 			
 			uint[] _dtcIndexs;
 			uint _eIdx = 0;
-			uint _dIdx = 0;
 			DtcData _dtcData = new DtcData();
 
 			foreach (var ecudtckey in allEcuDtcDatas.Keys.ToList())
@@ -87,22 +86,20 @@ namespace CaldaRel.Database.LorbefenDBHelper
 					// isEcuId!
 					foreach (var _findIndex in _dtcIndexs.ToList())
 					{
-						_dIdx = _findIndex;
-						
 						_eIdx = dtcTable.GetFeildIndexByName(dtcEcuIdFieldStr);
 						
-						if (dtcTable.GetItemAt(_dIdx, _eIdx, TextEncoding).Equals(ecuIdStr))
+						if (dtcTable.GetItemAt(_findIndex, _eIdx, TextEncoding).Equals(ecuIdStr))
 						{
 						    _dtcData.DtcHexNumber = dtcValue;
 						    
                             _eIdx = dtcTable.GetFeildIndexByName(dtcNameFieldStr);
-                            _dtcData.DtcName = dtcTable.GetItemAt(_dIdx, _eIdx, TextEncoding);
+                            _dtcData.DtcName = dtcTable.GetItemAt(_findIndex, _eIdx, TextEncoding);
 						    
 						    _eIdx = dtcTable.GetFeildIndexByName(dtcCodeDisplayFieldStr);
-                            _dtcData.DtcCodeForDisplay = dtcTable.GetItemAt(_dIdx, _eIdx, TextEncoding);
+                            _dtcData.DtcCodeForDisplay = dtcTable.GetItemAt(_findIndex, _eIdx, TextEncoding);
 						    
 						    _eIdx = dtcTable.GetFeildIndexByName(dtcImgName);
-                            _dtcData.ImgName = dtcTable.GetItemAt(_dIdx, _eIdx, TextEncoding);
+                            _dtcData.ImgName = dtcTable.GetItemAt(_findIndex, _eIdx, TextEncoding);
 
 						    if (!mEcuDtcDatasMapping.ContainsKey(ecudtckey))
 						    {
@@ -164,7 +161,7 @@ namespace CaldaRel.Database.LorbefenDBHelper
             ClearMappingData();
 	    }
 	    
-	    private LorbefenDB.Table GetMotorVinDecoderInfoI18NTable()
+	    private LorbefenDB.Table GetMotorDtcDecoderInfoI18NTable()
 	    {
 	        return GetI18NTable("DECODER");
 	    }
@@ -191,7 +188,7 @@ namespace CaldaRel.Database.LorbefenDBHelper
         {
             ClearMotorDtcDecoderMapping();
             
-            LorbefenDB.Table decoderTable = GetMotorVinDecoderInfoI18NTable();
+            LorbefenDB.Table decoderTable = GetMotorDtcDecoderInfoI18NTable();
             if (decoderTable == null) throw new Exception("NO DM TABLE.");
             
             string[][] data = decoderTable.GetAll(null);

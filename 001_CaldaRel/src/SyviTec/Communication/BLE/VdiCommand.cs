@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using CaldaRel;
 using CaldaRel.Data;
 using CaldaRel.Utilities;
 
@@ -85,10 +86,10 @@ namespace SyviTec.Communication.BLE
 
             MemoryStream ms = new MemoryStream(byteBufferLen);
             ByteBufferWriter writer = new ByteBufferWriter(ms, ByteOrder.BIG_ENDIAN);
-            ((BinaryWriter)writer).Write((byte)0x3b);
+            writer.Write((byte)ServiceId.WriteDataByLocalIdentifier);
             foreach (int k in IdValueSets.Keys)
             {
-                ((BinaryWriter)writer).Write((byte)k);
+                writer.Write((byte)k);
                 writer.Write(IdValueSets[k]);
             }
 
@@ -109,10 +110,10 @@ namespace SyviTec.Communication.BLE
             int byteBufferLen = headerLen + Ids.Count * perLen;
             MemoryStream ms = new MemoryStream(byteBufferLen);
             ByteBufferWriter writer = new ByteBufferWriter(ms, ByteOrder.BIG_ENDIAN);
-            ((BinaryWriter)writer).Write((byte)0x22);
+            writer.Write((byte)ServiceId.ReadDataByCommonIdentifier);
             foreach (int i in Ids)
             {
-                ((BinaryWriter)writer).Write((byte)i);
+                writer.Write((byte)i);
             }
 
             ReadMemoryValueCmd = ms.ToArray();
@@ -137,13 +138,13 @@ namespace SyviTec.Communication.BLE
             MemoryStream ms = new MemoryStream(byteBufferLen);
             ByteBufferWriter writer = new ByteBufferWriter(ms);
             writer.Write((short)(perLen + infoValueLen + tailLen));
-            ((BinaryWriter)writer).Write(cmdFlag);
+            writer.Write(cmdFlag);
 
             foreach (int id in infoIds)
             {
                 writer.Write((short)id);
             }
-            ((BinaryWriter)writer).Write(sum);
+            writer.Write(sum);
 
             byte[] tempTotalValue = ms.ToArray();
             foreach (byte b in tempTotalValue)
@@ -164,19 +165,19 @@ namespace SyviTec.Communication.BLE
             int headerLen = 2;
             int perLen = 1;
             int tailLen = 1;
-            int infoValueLen = (int)infoIds.Count * 2;
+            int infoValueLen = infoIds.Count * 2;
             int byteBufferLen = headerLen + perLen + infoValueLen + tailLen;//2 bytes-total length;1 byte- cmd flag;2* (block count) bytes-$81 values;1byte-sum;
             byte sum = 0;
             byte cmdFlag = 0x09;
             MemoryStream ms = new MemoryStream(byteBufferLen);
             ByteBufferWriter writer = new ByteBufferWriter(ms);
             writer.Write((short)(perLen + infoValueLen + tailLen));
-            ((BinaryWriter)writer).Write(cmdFlag);
+            writer.Write(cmdFlag);
             foreach (int id in infoIds)
             {
                 writer.Write((short)id);
             }
-            ((BinaryWriter)writer).Write(sum);
+            writer.Write(sum);
 
             byte[] tempTotalValue = ms.ToArray();
             foreach (byte b in tempTotalValue)
@@ -203,12 +204,12 @@ namespace SyviTec.Communication.BLE
             MemoryStream ms = new MemoryStream(byteBufferLen);
             ByteBufferWriter writer = new ByteBufferWriter(ms);
             writer.Write((short)(perLen + infoValueLen + tailLen));
-            ((BinaryWriter)writer).Write(cmdFlag);
+            writer.Write(cmdFlag);
             foreach (int id in infoIds)
             {
                 writer.Write((short)id);
             }
-            ((BinaryWriter)writer).Write(sum);
+            writer.Write(sum);
 
             byte[] tempTotalValue = ms.ToArray();
             foreach (byte b in tempTotalValue)
@@ -228,19 +229,19 @@ namespace SyviTec.Communication.BLE
             int headerLen = 2;
             int perLen = 1;
             int tailLen = 1;
-            int infoValueLen = (int)infoIds.Count * 2;
+            int infoValueLen = infoIds.Count * 2;
             int byteBufferLen = headerLen + perLen + infoValueLen + tailLen;//2 bytes-total length;1 byte- cmd flag;2* (block count) bytes-$81 values;1byte-sum;
             byte sum = 0;
             byte cmdFlag = 0x02;
             MemoryStream ms = new MemoryStream(byteBufferLen);
             ByteBufferWriter writer = new ByteBufferWriter(ms);
             writer.Write((short)(perLen + infoValueLen + tailLen));
-            ((BinaryWriter)writer).Write(cmdFlag);
+            writer.Write(cmdFlag);
             foreach (int id in infoIds)
             {
                 writer.Write((short)id);
             }
-            ((BinaryWriter)writer).Write(sum);
+            writer.Write(sum);
 
             byte[] tempTotalValue = ms.ToArray();
             foreach (byte b in tempTotalValue)
