@@ -62,7 +62,7 @@ public class CommandProtocol : LorbefenBleProtocolBase
         ReadValueList.Clear();
 
         WriteValue = cmd.Clone() as byte[];
-        BLEPeripheral.Setting(ProtocolType.Protocol_SEND_AND_READ);
+        BLEPeripheral.Setting(ProtocolType.COMMAND);
         // Blocks the calling thread on the async send until the reply arrives.
         ReadValue = BLEPeripheral.SendAndReadDataAsync(WriteValue).Result;
 

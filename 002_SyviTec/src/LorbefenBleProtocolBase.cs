@@ -146,7 +146,7 @@ public abstract class LorbefenBleProtocolBase
         // Keeps a copy of the command in WriteValue, sends the caller's array, and waits on
         // .Result. It returns -1 for a null or empty reply and 1 otherwise.
         WriteValue = cmd.Clone() as byte[];
-        BLEPeripheral.Setting(ProtocolType.Protocol_SEND_AND_READ);            
+        BLEPeripheral.Setting(ProtocolType.COMMAND);            
         ReadValue = BLEPeripheral.SendAndReadDataAsync(cmd).Result;
         if (ReadValue == null || ReadValue.Length == 0)
             return -1;

@@ -125,7 +125,7 @@ public class StateMachine : MonitorModel
 
     private int pagePos = 0;
 
-    private static readonly Page[] pages = new Page[] { Page.HomePage, Page.LogPage, Page.AD240x320Page, Page.AD320x100Page, Page.LiveDataPage, Page.DtcPage, Page.ShiftPage, Page.ValvePage };
+    private static readonly Page[] pages = new Page[] { Page.Home, Page.Log, Page.Speed0_100, Page.Speed0_400, Page.LiveData, Page.DTC, Page.Shift, Page.Valve };
 
     private static readonly int pageMaxPos = pages.Length;
 
@@ -215,7 +215,7 @@ public class StateMachine : MonitorModel
             SharedPreferencesExtractor.SetBleDeviceName(deviceName);
         }
 
-        SendMessage(StateMachineStatus.DeviceSynchronousWithConvertInfo);
+        SendMessage(StateMachineStatus.Communication_Init);
 
         UIModel.SetProgerssDialogMessage(mContext.Resources.GetString(Resource.String.Running_SyncStr));
         UIModel.CloseReconnectAlertDialog();
@@ -402,22 +402,22 @@ public class StateMachine : MonitorModel
                     {
                         BLEComModel.SetScanTimeout(2 * 1000);
                     }
-                    num = BLEComModel.ComProcess(CommMode.Scan);
+                    num = BLEComModel.ComProcess(CommMode.BLE_INIT);
                     if (num > 0)
                     {
                         StoredBleDeviceName = SharedPreferencesExtractor.GetBleDeviceName();
                         IsDeviceInit = true;
-                        Status = StateMachineStatus.DeviceConnect;
+                        Status = StateMachineStatus.Device_Connect;
                         string showString = mContext.Resources.GetString(Resource.String.State_ConnectingStr) + StoredBleDeviceName + "...";
                         UIModel.SetProgerssDialogMessage(showString);
                     }
 
-                    Status = StateMachineStatus.DeviceConnect;
+                    Status = StateMachineStatus.Device_Connect;
                     Enqueue(Status);
                     
                 }
                 break;
-            case StateMachineStatus.DeviceConnect:
+            case StateMachineStatus.Device_Connect:
                 {
                     if (!connectTimer.IsRunning)
                         connectTimer.Start();
@@ -432,15 +432,15 @@ public class StateMachine : MonitorModel
                         return;
                     }
 
-                    Status = StateMachineStatus.DeviceConnect;
-                    num = BLEComModel.ComProcess(CommMode.Connect);
+                    Status = StateMachineStatus.Device_Connect;
+                    num = BLEComModel.ComProcess(CommMode.CONNECT);
 
                     if (num > 0 || BLEComModel.IsConnected)
                     {
                         myDebug.WriteLine("DeviceConnectCount : {0} ", DeviceConnectCount++);
 
                         UIModel.SetProgerssDialogMessage(mContext.Resources.GetString(Resource.String.State_SyncStr));
-                        Status = StateMachineStatus.DeviceSynchronousWithConvertInfo;
+                        Status = StateMachineStatus.Communication_Init;
 
                         connectTimer.Reset();
                         connectTimer.Stop();
@@ -454,9 +454,9 @@ public class StateMachine : MonitorModel
                     Enqueue(Status);
                 }
                 break;
-            case StateMachineStatus.DeviceSynchronousWithConvertInfo:
+            case StateMachineStatus.Communication_Init:
                 {
-                    Status = StateMachineStatus.DeviceSynchronousWithConvertInfo;
+                    Status = StateMachineStatus.Communication_Init;
 
                     if(IsReadOk == false)
                     {
@@ -464,7 +464,7 @@ public class StateMachine : MonitorModel
                         break;
                     }
 
-                        num = BLEComModel.ComProcess(CommMode.InitByApp);
+                        num = BLEComModel.ComProcess(CommMode.COMMUNICATION_INIT);
                     if (num > 0)
                     {
                         IsCommunicationInited = true;
@@ -474,15 +474,15 @@ public class StateMachine : MonitorModel
 
                         if (BLEComModel.InfoValue != null)
                         {
-                            Status = StateMachineStatus.ReadVinWithConvertInfo;
+                            Status = StateMachineStatus.Communication_LV_ID;
                         }
                         else
                         {
-                            Status = StateMachineStatus.ReadVinWithoutConvertInfo;
+                            Status = StateMachineStatus.Communication_VIN;
                         }
                     }
                     else
-                        Status = StateMachineStatus.DeviceSynchronousWithConvertInfo;
+                        Status = StateMachineStatus.Communication_Init;
 
                     Enqueue(Status);
                 }
@@ -490,7 +490,7 @@ public class StateMachine : MonitorModel
             case StateMachineStatus.ClearMemory:
                 {
                     Status = StateMachineStatus.ClearMemory;
-                    num = BLEComModel.ComProcess(CommMode.Clear);
+                    num = BLEComModel.ComProcess(CommMode.COMMUNICATION_RESET_MEMORY);
                     if (num > 0)
                     {
                         myDebug.WriteLine("Reset Memory Cmd OK.");
@@ -499,32 +499,32 @@ public class StateMachine : MonitorModel
                             String str = System.Text.Encoding.Default.GetString(BLEComModel.InfoValue);
                             if (str.Length == 17 && IsNatural_Number(str))
                             {
-                                Status = StateMachineStatus.CheckAllInfoContentWithConvertInfo;
+                                Status = StateMachineStatus.Communication_LV;
                             }
                             else
                             {
-                                Status = StateMachineStatus.ReadVinWithoutConvertInfo;
+                                Status = StateMachineStatus.Communication_VIN;
                             }
                         }
                         else
                         {
-                            Status = StateMachineStatus.ReadVinWithoutConvertInfo;
+                            Status = StateMachineStatus.Communication_VIN;
                         }
                     }
                     else
                     {
-                        Status = StateMachineStatus.DeviceSynchronousWithConvertInfo;
+                        Status = StateMachineStatus.Communication_Init;
                     }
 
                     Enqueue(Status);
                 }
                 break;
-            case StateMachineStatus.ReadVinWithoutConvertInfo:
+            case StateMachineStatus.Communication_VIN:
                 {
-                    Status = StateMachineStatus.ReadVinWithoutConvertInfo;
+                    Status = StateMachineStatus.Communication_VIN;
                     string vin = mDataModel.BleDeviceInfo.SerialNumber;
                     BLEComModel.SettingCmd(VdiCommand.GetVINCmd);
-                    num = BLEComModel.ComProcess(CommMode.GetVinAndNotWaitRspMode);
+                    num = BLEComModel.ComProcess(CommMode.COMMUNICATION_INFO);
 
                     
 
@@ -544,41 +544,41 @@ public class StateMachine : MonitorModel
 
                         if (mDataModel.AllEcuLvIds.ToList().Count <= 0)
                         {
-                            Status = StateMachineStatus.ReadVinWithConvertInfo;
+                            Status = StateMachineStatus.Communication_LV_ID;
 
                         }
                         else
                         {
-                            Status = StateMachineStatus.CheckAllInfoContentWithConvertInfo;
+                            Status = StateMachineStatus.Communication_LV;
                         }
                     }
                     else if (num <= 0)
                     {
-                        Status = StateMachineStatus.DeviceSynchronousWithConvertInfo;
+                        Status = StateMachineStatus.Communication_Init;
                     }
 
                     Enqueue(Status);
                 }
                 break;
-            case StateMachineStatus.UpdateFuelConsumption:
+            case StateMachineStatus.Communication_FuelConsumption:
                 {
-                    Status = StateMachineStatus.UpdateFuelConsumption;
+                    Status = StateMachineStatus.Communication_FuelConsumption;
                     BLEComModel.SettingCmd(VdiCommand.GetFuelConsumptionCmd);
-                    num = BLEComModel.ComProcess(CommMode.GetVinAndNotWaitRspMode);
+                    num = BLEComModel.ComProcess(CommMode.COMMUNICATION_INFO);
                     if (num > 0)
                     {
                         mDataModel.ConvertInfoValue2FuelConsumption();
                         Status = StateMachineStatus.Idle;
                     }
                     else if (num <= 0)
-                        Status = StateMachineStatus.DeviceSynchronousWithConvertInfo;
+                        Status = StateMachineStatus.Communication_Init;
                     Enqueue(Status);
                 }
                 break;
-            case StateMachineStatus.ReadVinWithConvertInfo:
+            case StateMachineStatus.Communication_LV_ID:
                 {
-                    Status = StateMachineStatus.ReadVinWithConvertInfo;
-                    num = BLEComModel.ComProcess(CommMode.GetVin);
+                    Status = StateMachineStatus.Communication_LV_ID;
+                    num = BLEComModel.ComProcess(CommMode.COMMUNICATION_LV_ID);
                     if (num > 0)
                     {
                         mActivity.RunOnUiThread(() => {
@@ -586,35 +586,35 @@ public class StateMachine : MonitorModel
                                 Toast.MakeText(mContext.ApplicationContext, "All Ecu Lv ID Count : " + mDataModel.AllEcuLvIds.Count, ToastLength.Short).Show();
                         });
 
-                        Status = StateMachineStatus.GetChartLast30mData;
+                        Status = StateMachineStatus.READ_DTC;
 
                         AccordingPageContinueOperation();
                         TheUI.SRC.UIModel.Instance.CloseProgressDialog();
                     }
                     else if(num == -1)
                     {
-                        Status = StateMachineStatus.DeviceSynchronousWithConvertInfo;
+                        Status = StateMachineStatus.Communication_Init;
                     }
 
                     Enqueue(Status);
                 }
                 break;
-            case StateMachineStatus.GetGestureValue:
+            case StateMachineStatus.Communication_Gesture:
                 {
                     BLEComModel.ReadGestureValue();
                 }
                 break;
-            case StateMachineStatus.CheckAllInfoContentWithConvertInfo:
+            case StateMachineStatus.Communication_LV:
                 {
                     if (!BLEComModel.IsConnected)
                     {
                         RemoveAllMessage();
-                        Status = StateMachineStatus.CheckAllInfoContentWithConvertInfo;
+                        Status = StateMachineStatus.Communication_LV;
                         Enqueue(Status);
                         break;
                     }
 
-                    Status = StateMachineStatus.CheckAllInfoContentWithConvertInfo;
+                    Status = StateMachineStatus.Communication_LV;
 
                     if (DataModel == null)
                     {
@@ -632,7 +632,7 @@ public class StateMachine : MonitorModel
                     List<int> addInfoValues = new List<int>();
                     switch (UIModel.CurrentPage)
                     {
-                        case Page.LiveDataPage:
+                        case Page.LiveData:
                             {
                                 List<int> LiveDataPositions = TheUI.LiveDataFragment.LiveDataPositions;
                                 int tempVal = 0;
@@ -692,18 +692,18 @@ public class StateMachine : MonitorModel
                             }
                           
                             break;
-                        case Page.ShiftPage:
+                        case Page.Shift:
                             if (!addInfoValues.Contains(2))
                                 addInfoValues.Add(2);
                             break;
-                        case Page.DtcPage:
+                        case Page.DTC:
                             foreach(int val in DataModel.AllReadinessIDValues.Values)
                             {
                                 if (!addInfoValues.Contains(val))
                                     addInfoValues.Add(val);
                             }
                             break;
-                        case Page.ZeroTo24HundredPage:
+                        case Page.Maintenance:
                             {
                                 addInfoValues.Clear();
 
@@ -720,7 +720,7 @@ public class StateMachine : MonitorModel
                                     addInfoValues.Add(3904);
                             }
                             break;
-                        case Page.ValvePage:
+                        case Page.Valve:
                             {
                                 addInfoValues.Clear();
 
@@ -728,7 +728,7 @@ public class StateMachine : MonitorModel
                                     addInfoValues.Add(30);
                             }
                             break;
-                        case Page.LV123Page:
+                        case Page.LVIcon:
                             {
                                 addInfoValues.Clear();
                                 addInfoValues.AddRange(TheUI.LVIconFragment.mList);
@@ -749,7 +749,7 @@ public class StateMachine : MonitorModel
                             BLEComModel.SettingCmd((byte[])stream.ToArray().Clone());
                         }
 
-                        num = BLEComModel.ComProcess(CommMode.SettingAndNotWaitRspMode);
+                        num = BLEComModel.ComProcess(CommMode.COMMUNICATION_LV);
                         if (num > 0)
                         {
                             Status = StateMachineStatus.Idle;
@@ -758,26 +758,26 @@ public class StateMachine : MonitorModel
                     }
                 }
                 break;
-            case StateMachineStatus.GetChartLast10mData:
+            case StateMachineStatus.StopCyclicSearch:
                 {
-                    Status = StateMachineStatus.GetChartLast10mData;
-                    if (BLEComModel.ComProcess(CommMode.GetChart10) > 0)
+                    Status = StateMachineStatus.StopCyclicSearch;
+                    if (BLEComModel.ComProcess(CommMode.COMMUNICATION_LV_STOP) > 0)
                         Status = StateMachineStatus.Idle;
 
                     Enqueue(Status);
                 }
                 break;
-            case StateMachineStatus.ResetMemory:
+            case StateMachineStatus.Communication_ResetMemory:
                 {
-                    Status = StateMachineStatus.ResetMemory;
-                    if (BLEComModel.ComProcess(CommMode.ResetMemory) > 0)
+                    Status = StateMachineStatus.Communication_ResetMemory;
+                    if (BLEComModel.ComProcess(CommMode.COMMUNICATION_RESET_MEMORY) > 0)
                         Status = StateMachineStatus.Idle;
                 }
                 break;
-            case StateMachineStatus.GetChartLast30mData:
+            case StateMachineStatus.READ_DTC:
                 {
-                    Status = StateMachineStatus.GetChartLast30mData;
-                    if (BLEComModel.ComProcess(CommMode.GetChart30) > 0)
+                    Status = StateMachineStatus.READ_DTC;
+                    if (BLEComModel.ComProcess(CommMode.COMMUNICATION_DTC) > 0)
                         Status = StateMachineStatus.Idle;
 
                     Enqueue(Status);
@@ -792,11 +792,11 @@ public class StateMachine : MonitorModel
                     Enqueue(Status);
                 }
                 break;
-            case StateMachineStatus.ChangeValveMode:
+            case StateMachineStatus.Communication_ACT:
                 {
-                    Status = StateMachineStatus.ChangeValveMode;
+                    Status = StateMachineStatus.Communication_ACT;
 
-                    if (BLEComModel.ComProcess(CommMode.SettingValveMode) > 0)
+                    if (BLEComModel.ComProcess(CommMode.COMMUNICATION_ACT_VALVE) > 0)
                     {
                         Status = StateMachineStatus.Idle;
                         mActivity.RunOnUiThread(() =>
@@ -812,15 +812,15 @@ public class StateMachine : MonitorModel
                     Enqueue(Status);
                 }
                 break;
-            case StateMachineStatus.Setting0_100Start:
+            case StateMachineStatus.Setting_0_100_ON:
                 {
-                    Status = StateMachineStatus.Setting0_100Start;
+                    Status = StateMachineStatus.Setting_0_100_ON;
                     BLEComModel.SettingCmd(VdiCommand.Setting0_100_ON);
-                    if (BLEComModel.ComProcess(CommMode.Setting0_100) > 0)
+                    if (BLEComModel.ComProcess(CommMode.COMMUNICATION_SETTING) > 0)
                     {
                         if(BLEComModel.SettingResultValue != null && BLEComModel.SettingResultValue == true)
                         {
-                            Status = StateMachineStatus.Communication_StartSpeedTimeCalc;
+                            Status = StateMachineStatus.Communication_SpeedTimeCalc;
                             myDebug.WriteLine("Setting_Start0_100 Cmd OK.");
                         }
                         
@@ -830,11 +830,11 @@ public class StateMachine : MonitorModel
                     useLogDataName = 1;
                 }
                 break;
-            case StateMachineStatus.Setting0_100Stop:
+            case StateMachineStatus.Setting_0_100_OFF:
                 {
-                    Status = StateMachineStatus.Setting0_100Stop;
+                    Status = StateMachineStatus.Setting_0_100_OFF;
                     BLEComModel.SettingCmd(VdiCommand.Setting0_100_OFF);
-                    if (BLEComModel.ComProcess(CommMode.Setting0_100) > 0)
+                    if (BLEComModel.ComProcess(CommMode.COMMUNICATION_SETTING) > 0)
                     {
                         if (BLEComModel.SettingResultValue != null && BLEComModel.SettingResultValue == true)
                         {
@@ -845,14 +845,14 @@ public class StateMachine : MonitorModel
                     Enqueue(Status);
                 }
                 break;
-            case StateMachineStatus.Setting0_400Start:
+            case StateMachineStatus.Setting_0_400_ON:
                 {
-                    Status = StateMachineStatus.Setting0_400Start;
+                    Status = StateMachineStatus.Setting_0_400_ON;
                     BLEComModel.SettingCmd(VdiCommand.Setting0_400_ON);
-                    if (BLEComModel.ComProcess(CommMode.Setting0_100) > 0)
+                    if (BLEComModel.ComProcess(CommMode.COMMUNICATION_SETTING) > 0)
                     {
                         if (BLEComModel.SettingResultValue != null && BLEComModel.SettingResultValue == true) {
-                            Status = StateMachineStatus.Communication_StartSpeedTimeCalc;
+                            Status = StateMachineStatus.Communication_SpeedTimeCalc;
                             myDebug.WriteLine("Setting_Start0_400 Cmd OK.");
                         }
                     }
@@ -861,11 +861,11 @@ public class StateMachine : MonitorModel
                     useLogDataName = 2;
                 }
                 break;
-            case StateMachineStatus.Setting0_400Stop:
+            case StateMachineStatus.Setting_0_400_OFF:
                 {
-                    Status = StateMachineStatus.Setting0_400Stop;
+                    Status = StateMachineStatus.Setting_0_400_OFF;
                     BLEComModel.SettingCmd(VdiCommand.Setting0_400_OFF);
-                    if (BLEComModel.ComProcess(CommMode.Setting0_100) > 0)
+                    if (BLEComModel.ComProcess(CommMode.COMMUNICATION_SETTING) > 0)
                     {
                         if (BLEComModel.SettingResultValue != null && BLEComModel.SettingResultValue == true)
                         {
@@ -877,13 +877,13 @@ public class StateMachine : MonitorModel
                 }
                 break;
             case StateMachineStatus.ZeroTo100TimerComplete:
-                BLEComModel.ComProcess(CommMode.LOG_GET_FULL_CMD);
+                BLEComModel.ComProcess(CommMode.COMMUNICATION_LOG);
                 break;
-            case StateMachineStatus.Communication_StartSpeedTimeCalc:
+            case StateMachineStatus.Communication_SpeedTimeCalc:
                 {
-                    Status = StateMachineStatus.Communication_StartSpeedTimeCalc;
+                    Status = StateMachineStatus.Communication_SpeedTimeCalc;
                     BLEComModel.SettingCmd(VdiCommand.StartSpeedTimeCalcCmd);
-                    if (BLEComModel.ComProcess(CommMode.SettingAndNotWaitRspMode) > 0)
+                    if (BLEComModel.ComProcess(CommMode.COMMUNICATION_LV) > 0)
                     {
                         Status = StateMachineStatus.Idle;
                         myDebug.WriteLine("Communication_SpeedTimeCalc Cmd OK.");
@@ -891,11 +891,11 @@ public class StateMachine : MonitorModel
                     Enqueue(Status);
                 }
                 break;
-            case StateMachineStatus.Communication_CleardDTC:
+            case StateMachineStatus.Communication_ClearDTC:
                 {
-                    Status = StateMachineStatus.Communication_CleardDTC;
+                    Status = StateMachineStatus.Communication_ClearDTC;
                     BLEComModel.SettingCmd(VdiCommand.ClearDtcCmd);
-                    if (BLEComModel.ComProcess(CommMode.Setting0_100) > 0)
+                    if (BLEComModel.ComProcess(CommMode.COMMUNICATION_SETTING) > 0)
                     {
                         if (BLEComModel.SettingResultValue != null && BLEComModel.SettingResultValue == true)
                         {
@@ -911,7 +911,7 @@ public class StateMachine : MonitorModel
                     Status = StateMachineStatus.Communication_TestPresent;
                     
                     
-                    int testPresentRes = BLEComModel.ComProcess(CommMode.TestPresent);
+                    int testPresentRes = BLEComModel.ComProcess(CommMode.COMMUNICATION_TEST_PRESENT);
                     if (testPresentRes > 0)
                     {
                         testPresentErrorCount = 0;
@@ -938,14 +938,14 @@ public class StateMachine : MonitorModel
                     Enqueue(Status);
                 }
                 break;
-            case StateMachineStatus.Communication_WriteMemory_For_ValveSunModeBrightness:
+            case StateMachineStatus.Communication_WriteMemory_For_SunModeSetting:
                 {
-                    Status = StateMachineStatus.Communication_WriteMemory_For_ValveSunModeBrightness;
+                    Status = StateMachineStatus.Communication_WriteMemory_For_SunModeSetting;
                     writeMemoryKeyValues.Clear();
                     int st_wmVals = ((TheUI.SettingFragment)mFragmentTable["settingFragment"]).SunBrightness;
                     writeMemoryKeyValues.Add(200, st_wmVals);
                     BLEComModel.SettingCmd(VdiCommand.SettingWriteMemoryCommand(writeMemoryKeyValues));
-                    int writeRes = BLEComModel.ComProcess(CommMode.WriteMemory);
+                    int writeRes = BLEComModel.ComProcess(CommMode.COMMUNICATION_READ_WRITE_MEMORY);
                     if (writeRes > 0)
                     {
                         myDebug.WriteLine("WriteMemory_SunModeBrightness Cmd OK. Write Value : {0}", st_wmVals);
@@ -956,14 +956,14 @@ public class StateMachine : MonitorModel
                     }
                 }            
                 break;
-            case StateMachineStatus.Communication_WriteMemory_For_ValveNightModeBrightness:
+            case StateMachineStatus.Communication_WriteMemory_For_NightModeSetting:
                 {
-                    Status = StateMachineStatus.Communication_WriteMemory_For_ValveNightModeBrightness;
+                    Status = StateMachineStatus.Communication_WriteMemory_For_NightModeSetting;
                     writeMemoryKeyValues.Clear();
                     int st_wmVals = ((TheUI.SettingFragment)mFragmentTable["settingFragment"]).NightBrightness;
                     writeMemoryKeyValues.Add(201, st_wmVals);
                     BLEComModel.SettingCmd(VdiCommand.SettingWriteMemoryCommand(writeMemoryKeyValues));
-                    int writeRes = BLEComModel.ComProcess(CommMode.WriteMemory);
+                    int writeRes = BLEComModel.ComProcess(CommMode.COMMUNICATION_READ_WRITE_MEMORY);
                     if (writeRes > 0)
                     {
                         myDebug.WriteLine("WriteMemory_NightModeBrightness Cmd OK. Write Value : {0}", st_wmVals);
@@ -975,14 +975,14 @@ public class StateMachine : MonitorModel
                 }
                 break;
 
-            case StateMachineStatus.Communication_WriteMemory_For_ValveNormalMode:
+            case StateMachineStatus.Communication_WriteMemory_For_ValveMode_Adjust:
                 {
-                    Status = StateMachineStatus.Communication_WriteMemory_For_ValveNormalMode;
+                    Status = StateMachineStatus.Communication_WriteMemory_For_ValveMode_Adjust;
                     writeMemoryKeyValues.Clear();
                     int st_wmVals = ((TheUI.SettingFragment)mFragmentTable["settingFragment"]).ValveNormalOpenCloseMode;
                     writeMemoryKeyValues.Add(202, st_wmVals);
                     BLEComModel.SettingCmd(VdiCommand.SettingWriteMemoryCommand(writeMemoryKeyValues));
-                    int writeRes = BLEComModel.ComProcess(CommMode.WriteMemory);
+                    int writeRes = BLEComModel.ComProcess(CommMode.COMMUNICATION_READ_WRITE_MEMORY);
                     if (writeRes > 0)
                     {
                         myDebug.WriteLine("WriteMemory_ValveNormalMode Cmd OK. Write Value : {0}", st_wmVals);
@@ -994,14 +994,14 @@ public class StateMachine : MonitorModel
                 }
                 break;
 
-            case StateMachineStatus.Communication_WriteMemory_For_ValveAutoMode1RPM:
+            case StateMachineStatus.Communication_WriteMemory_For_ValveAutoMode1RpmSetting:
                 {
-                    Status = StateMachineStatus.Communication_WriteMemory_For_ValveAutoMode1RPM;
+                    Status = StateMachineStatus.Communication_WriteMemory_For_ValveAutoMode1RpmSetting;
                     writeMemoryKeyValues.Clear();
                     float st_wmVals = ((TheUI.SettingFragment)mFragmentTable["settingFragment"]).GetAutoMode1RpmText();
                     writeMemoryKeyValues.Add(1, st_wmVals);
                     BLEComModel.SettingCmd(VdiCommand.SettingWriteMemoryCommand(writeMemoryKeyValues));
-                    int writeRes = BLEComModel.ComProcess(CommMode.WriteMemory);
+                    int writeRes = BLEComModel.ComProcess(CommMode.COMMUNICATION_READ_WRITE_MEMORY);
                     if (writeRes > 0)
                     {
                         myDebug.WriteLine("WriteMemory_ValveAutoMode1RpmSetting Cmd OK. Write Value : {0}", st_wmVals);
@@ -1012,14 +1012,14 @@ public class StateMachine : MonitorModel
                     }
                 }
                 break;
-            case StateMachineStatus.Communication_WriteMemory_For_ValveAutoMode2RPM:
+            case StateMachineStatus.Communication_WriteMemory_For_ValveAutoMode2RpmSetting:
                 {
-                    Status = StateMachineStatus.Communication_WriteMemory_For_ValveAutoMode2RPM;
+                    Status = StateMachineStatus.Communication_WriteMemory_For_ValveAutoMode2RpmSetting;
                     writeMemoryKeyValues.Clear();
                     float st_wmVals = ((TheUI.SettingFragment)mFragmentTable["settingFragment"]).GetAutoMode2RpmText();
                     writeMemoryKeyValues.Add(4, st_wmVals);
                     BLEComModel.SettingCmd(VdiCommand.SettingWriteMemoryCommand(writeMemoryKeyValues));
-                    int writeRes = BLEComModel.ComProcess(CommMode.WriteMemory);
+                    int writeRes = BLEComModel.ComProcess(CommMode.COMMUNICATION_READ_WRITE_MEMORY);
                     if (writeRes > 0)
                     {
                         myDebug.WriteLine("WriteMemory_ValveAutoMode2RpmSetting Cmd OK. Write Value : {0}", st_wmVals);
@@ -1030,14 +1030,14 @@ public class StateMachine : MonitorModel
                     }
                 }
                 break;
-            case StateMachineStatus.Communication_WriteMemory_For_ValveAutoMode3RPM:
+            case StateMachineStatus.Communication_WriteMemory_For_ValveAutoMode3RpmSetting:
                 {
-                    Status = StateMachineStatus.Communication_WriteMemory_For_ValveAutoMode3RPM;
+                    Status = StateMachineStatus.Communication_WriteMemory_For_ValveAutoMode3RpmSetting;
                     writeMemoryKeyValues.Clear();
                     float st_wmVals = ((TheUI.SettingFragment)mFragmentTable["settingFragment"]).GetAutoMode3RpmText();
                     writeMemoryKeyValues.Add(7, st_wmVals);
                     BLEComModel.SettingCmd(VdiCommand.SettingWriteMemoryCommand(writeMemoryKeyValues));
-                    int writeRes = BLEComModel.ComProcess(CommMode.WriteMemory);
+                    int writeRes = BLEComModel.ComProcess(CommMode.COMMUNICATION_READ_WRITE_MEMORY);
                     if (writeRes > 0)
                     {
                         myDebug.WriteLine("WriteMemory_ValveAutoMode3RpmSetting Cmd OK. Write Value : {0}", st_wmVals);
@@ -1050,14 +1050,14 @@ public class StateMachine : MonitorModel
                 break;
 
 
-            case StateMachineStatus.Communication_WriteMemory_For_ValveAutoMode1TPS:
+            case StateMachineStatus.Communication_WriteMemory_For_ValveAutoMode1TpsSetting:
                 {
-                    Status = StateMachineStatus.Communication_WriteMemory_For_ValveAutoMode1TPS;
+                    Status = StateMachineStatus.Communication_WriteMemory_For_ValveAutoMode1TpsSetting;
                     writeMemoryKeyValues.Clear();
                     float st_wmVals = ((TheUI.SettingFragment)mFragmentTable["settingFragment"]).GetAutoMode1TpsText();
                     writeMemoryKeyValues.Add(2, st_wmVals);
                     BLEComModel.SettingCmd(VdiCommand.SettingWriteMemoryCommand(writeMemoryKeyValues));
-                    int writeRes = BLEComModel.ComProcess(CommMode.WriteMemory);
+                    int writeRes = BLEComModel.ComProcess(CommMode.COMMUNICATION_READ_WRITE_MEMORY);
                     if (writeRes > 0)
                     {
                         myDebug.WriteLine("WriteMemory_ValveAutoMode1TpsSetting Cmd OK. Write Value : {0}", st_wmVals);
@@ -1068,14 +1068,14 @@ public class StateMachine : MonitorModel
                     }
                 }
                 break;
-            case StateMachineStatus.Communication_WriteMemory_For_ValveAutoMode2TPS:
+            case StateMachineStatus.Communication_WriteMemory_For_ValveAutoMode2TpsSetting:
                 {
-                    Status = StateMachineStatus.Communication_WriteMemory_For_ValveAutoMode2TPS;
+                    Status = StateMachineStatus.Communication_WriteMemory_For_ValveAutoMode2TpsSetting;
                     writeMemoryKeyValues.Clear();
                     float st_wmVals = ((TheUI.SettingFragment)mFragmentTable["settingFragment"]).GetAutoMode2TpsText();
                     writeMemoryKeyValues.Add(5, st_wmVals);
                     BLEComModel.SettingCmd(VdiCommand.SettingWriteMemoryCommand(writeMemoryKeyValues));
-                    int writeRes = BLEComModel.ComProcess(CommMode.WriteMemory);
+                    int writeRes = BLEComModel.ComProcess(CommMode.COMMUNICATION_READ_WRITE_MEMORY);
                     if (writeRes > 0)
                     {
                         myDebug.WriteLine("WriteMemory_ValveAutoMode2TpsSetting Cmd OK. Write Value : {0}", st_wmVals);
@@ -1086,14 +1086,14 @@ public class StateMachine : MonitorModel
                     }
                 }
                 break;
-            case StateMachineStatus.Communication_WriteMemory_For_ValveAutoMode3TPS:
+            case StateMachineStatus.Communication_WriteMemory_For_ValveAutoMode3TpsSetting:
                 {
-                    Status = StateMachineStatus.Communication_WriteMemory_For_ValveAutoMode3RPM;
+                    Status = StateMachineStatus.Communication_WriteMemory_For_ValveAutoMode3RpmSetting;
                     writeMemoryKeyValues.Clear();
                     float st_wmVals = ((TheUI.SettingFragment)mFragmentTable["settingFragment"]).GetAutoMode3TpsText();
                     writeMemoryKeyValues.Add(8, st_wmVals);
                     BLEComModel.SettingCmd(VdiCommand.SettingWriteMemoryCommand(writeMemoryKeyValues));
-                    int writeRes = BLEComModel.ComProcess(CommMode.WriteMemory);
+                    int writeRes = BLEComModel.ComProcess(CommMode.COMMUNICATION_READ_WRITE_MEMORY);
                     if (writeRes > 0)
                     {
                         myDebug.WriteLine("WriteMemory_ValveAutoMode3TpsSetting Cmd OK. Write Value : {0}", st_wmVals);
@@ -1105,14 +1105,14 @@ public class StateMachine : MonitorModel
                 }
                 break;
 
-            case StateMachineStatus.Communication_WriteMemory_For_ValveAutoMode1DelayTime:
+            case StateMachineStatus.Communication_WriteMemory_For_ValveAutoMode1DelayTimeSetting:
                 {
-                    Status = StateMachineStatus.Communication_WriteMemory_For_ValveAutoMode1DelayTime;
+                    Status = StateMachineStatus.Communication_WriteMemory_For_ValveAutoMode1DelayTimeSetting;
                     writeMemoryKeyValues.Clear();
                     float st_wmVals = ((TheUI.SettingFragment)mFragmentTable["settingFragment"]).GetAutoMode1DelaytimeText();
                     writeMemoryKeyValues.Add(3, st_wmVals);
                     BLEComModel.SettingCmd(VdiCommand.SettingWriteMemoryCommand(writeMemoryKeyValues));
-                    int writeRes = BLEComModel.ComProcess(CommMode.WriteMemory);
+                    int writeRes = BLEComModel.ComProcess(CommMode.COMMUNICATION_READ_WRITE_MEMORY);
                     if (writeRes > 0)
                     {
                         myDebug.WriteLine("WriteMemory_ValveAutoMode1DelayTimeSetting Cmd OK. Write Value : {0}", st_wmVals);
@@ -1123,14 +1123,14 @@ public class StateMachine : MonitorModel
                     }
                 }
                 break;
-            case StateMachineStatus.Communication_WriteMemory_For_ValveAutoMode2DelayTime:
+            case StateMachineStatus.Communication_WriteMemory_For_ValveAutoMode2DelayTimeSetting:
                 {
-                    Status = StateMachineStatus.Communication_WriteMemory_For_ValveAutoMode2DelayTime;
+                    Status = StateMachineStatus.Communication_WriteMemory_For_ValveAutoMode2DelayTimeSetting;
                     writeMemoryKeyValues.Clear();
                     float st_wmVals = ((TheUI.SettingFragment)mFragmentTable["settingFragment"]).GetAutoMode2DelaytimeText();
                     writeMemoryKeyValues.Add(6, st_wmVals);
                     BLEComModel.SettingCmd(VdiCommand.SettingWriteMemoryCommand(writeMemoryKeyValues));
-                    int writeRes = BLEComModel.ComProcess(CommMode.WriteMemory);
+                    int writeRes = BLEComModel.ComProcess(CommMode.COMMUNICATION_READ_WRITE_MEMORY);
                     if (writeRes > 0)
                     {
                         myDebug.WriteLine("WriteMemory_ValveAutoMode2DelayTimeSetting Cmd OK. Write Value : {0}", st_wmVals);
@@ -1141,14 +1141,14 @@ public class StateMachine : MonitorModel
                     }
                 }
                 break;
-            case StateMachineStatus.Communication_WriteMemory_For_ValveAutoMode3DelayTime:
+            case StateMachineStatus.Communication_WriteMemory_For_ValveAutoMode3DelayTimeSetting:
                 {
-                    Status = StateMachineStatus.Communication_WriteMemory_For_ValveAutoMode3DelayTime;
+                    Status = StateMachineStatus.Communication_WriteMemory_For_ValveAutoMode3DelayTimeSetting;
                     writeMemoryKeyValues.Clear();
                     float st_wmVals = ((TheUI.SettingFragment)mFragmentTable["settingFragment"]).GetAutoMode3DelaytimeText();
                     writeMemoryKeyValues.Add(9, st_wmVals);
                     BLEComModel.SettingCmd(VdiCommand.SettingWriteMemoryCommand(writeMemoryKeyValues));
-                    int writeRes = BLEComModel.ComProcess(CommMode.WriteMemory);
+                    int writeRes = BLEComModel.ComProcess(CommMode.COMMUNICATION_READ_WRITE_MEMORY);
                     if (writeRes > 0)
                     {
                         myDebug.WriteLine("WriteMemory_ValveAutoMode3DelayTimeSetting Cmd OK. Write Value : {0}", st_wmVals);
@@ -1174,7 +1174,7 @@ public class StateMachine : MonitorModel
                 {
                     Status = StateMachineStatus.Communication_WriteMemory_For_ClearFuel;
                     BLEComModel.SettingCmd(VdiCommand.WriteMemory_ClearFuel);
-                    int writeRes = BLEComModel.ComProcess(CommMode.WriteMemory);
+                    int writeRes = BLEComModel.ComProcess(CommMode.COMMUNICATION_READ_WRITE_MEMORY);
                     if (writeRes > 0)
                     {
                         Status = StateMachineStatus.Idle;
@@ -1188,7 +1188,7 @@ public class StateMachine : MonitorModel
                     float setting_value = 0;
                     writeMemoryKeyValues.Add(203, setting_value);
                     BLEComModel.SettingCmd(VdiCommand.SettingWriteMemoryCommand(writeMemoryKeyValues));
-                    int writeRes = BLEComModel.ComProcess(CommMode.WriteMemory);
+                    int writeRes = BLEComModel.ComProcess(CommMode.COMMUNICATION_READ_WRITE_MEMORY);
                     if (writeRes > 0)
                     {
                         myDebug.WriteLine("Communication_WriteMemory_For_ClearODO Cmd OK. Write Value : {0}", setting_value);
@@ -1206,7 +1206,7 @@ public class StateMachine : MonitorModel
                     float setting_value = TheUI.SRC.UIModel.Instance.maintenanceFragment.odoRemind;
                     writeMemoryKeyValues.Add(203, setting_value);
                     BLEComModel.SettingCmd(VdiCommand.SettingWriteMemoryCommand(writeMemoryKeyValues));
-                    int writeRes = BLEComModel.ComProcess(CommMode.WriteMemory);
+                    int writeRes = BLEComModel.ComProcess(CommMode.COMMUNICATION_READ_WRITE_MEMORY);
                     if (writeRes > 0)
                     {
                         myDebug.WriteLine("Communication_WriteMemory_For_SettingODO Cmd OK. Write Value : {0}", setting_value);
@@ -1224,7 +1224,7 @@ public class StateMachine : MonitorModel
                     int setting_value = 0;
                     writeMemoryKeyValues.Add(204, setting_value);
                     BLEComModel.SettingCmd(VdiCommand.SettingWriteMemoryCommand(writeMemoryKeyValues));
-                    int writeRes = BLEComModel.ComProcess(CommMode.WriteMemory);
+                    int writeRes = BLEComModel.ComProcess(CommMode.COMMUNICATION_READ_WRITE_MEMORY);
                     if (writeRes > 0)
                     {
                         myDebug.WriteLine("Communication_WriteMemory_For_ClearTrip Cmd OK. Write Value : {0}", setting_value);
@@ -1242,7 +1242,7 @@ public class StateMachine : MonitorModel
                     float setting_value = TheUI.SRC.UIModel.Instance.maintenanceFragment.tripRemind;
                     writeMemoryKeyValues.Add(204, setting_value);
                     BLEComModel.SettingCmd(VdiCommand.SettingWriteMemoryCommand(writeMemoryKeyValues));
-                    int writeRes = BLEComModel.ComProcess(CommMode.WriteMemory);
+                    int writeRes = BLEComModel.ComProcess(CommMode.COMMUNICATION_READ_WRITE_MEMORY);
                     if (writeRes > 0)
                     {
                         myDebug.WriteLine("Communication_WriteMemory_For_SettingTrip Cmd OK. Write Value : {0}", setting_value);
@@ -1406,13 +1406,13 @@ public class StateMachine : MonitorModel
 
             switch (currentGesturePos)
             {
-                case GesturePos.DirectionLeft:
+                case GesturePos.LEFT:
                     --pagePos;
                     break;
-                case GesturePos.DirectionRight:
+                case GesturePos.RIGHT:
                     ++pagePos;
                     break;
-                case GesturePos.None:
+                case GesturePos.NONE:
                     break;
             }
 
@@ -1445,53 +1445,53 @@ public class StateMachine : MonitorModel
             {
                 switch (mPage)
                 {
-                    case Page.HomePage:
-                        UIModel.CurrentPage = Page.HomePage;
+                    case Page.Home:
+                        UIModel.CurrentPage = Page.Home;
                         UIModel.SwitchFragment(UIModel.FragmentTable["homeFragment"], "homeFragment");
                         break;
-                    case Page.LogPage:
-                        UIModel.CurrentPage = Page.LogPage;
+                    case Page.Log:
+                        UIModel.CurrentPage = Page.Log;
                         UIModel.SwitchFragment(UIModel.FragmentTable["logFragment"], "logFragment");
                         break;
-                    case Page.LiveDataPage:
-                        UIModel.CurrentPage = Page.LiveDataPage;
+                    case Page.LiveData:
+                        UIModel.CurrentPage = Page.LiveData;
                         UIModel.SwitchFragment(UIModel.FragmentTable["liveDataFragment"], "liveDataFragment");
-                        Instance.SendMessage(StateMachineStatus.GetChartLast10mData);
-                        Instance.SendMessage(StateMachineStatus.CheckAllInfoContentWithConvertInfo);
+                        Instance.SendMessage(StateMachineStatus.StopCyclicSearch);
+                        Instance.SendMessage(StateMachineStatus.Communication_LV);
                         break;
-                    case Page.DtcPage:
-                        UIModel.CurrentPage = Page.DtcPage;
+                    case Page.DTC:
+                        UIModel.CurrentPage = Page.DTC;
                         UIModel.SwitchFragment(UIModel.FragmentTable["dtcFragment"], "dtcFragment");
                         DataModel.ClearDtcValues();
                         Instance.RemoveAllMessage();
-                        Instance.SendMessage(StateMachineStatus.GetChartLast30mData);
+                        Instance.SendMessage(StateMachineStatus.READ_DTC);
                         break;
-                    case Page.ShiftPage:
-                        UIModel.CurrentPage = Page.ShiftPage;
+                    case Page.Shift:
+                        UIModel.CurrentPage = Page.Shift;
                         UIModel.SwitchFragment(UIModel.FragmentTable["shiftFragment"], "shiftFragment");
-                        Instance.SendMessage(StateMachineStatus.GetChartLast10mData);
-                        Instance.SendMessage(StateMachineStatus.CheckAllInfoContentWithConvertInfo); 
+                        Instance.SendMessage(StateMachineStatus.StopCyclicSearch);
+                        Instance.SendMessage(StateMachineStatus.Communication_LV); 
                         break;
-                    case Page.ValvePage:
-                        UIModel.CurrentPage = Page.ValvePage;
+                    case Page.Valve:
+                        UIModel.CurrentPage = Page.Valve;
                         UIModel.SwitchFragment(UIModel.FragmentTable["valveFragment"], "valveFragment");
                         break;
-                    case Page.AD240x320Page:
-                        UIModel.CurrentPage = Page.AD240x320Page;
+                    case Page.Speed0_100:
+                        UIModel.CurrentPage = Page.Speed0_100;
                         UIModel.SwitchFragment(UIModel.FragmentTable["zero2HundredFragment"], "zero2HundredFragment");
-                        Instance.SendMessage(StateMachineStatus.GetChartLast10mData);
+                        Instance.SendMessage(StateMachineStatus.StopCyclicSearch);
                         break;
-                    case Page.AD320x100Page:
-                        UIModel.CurrentPage = Page.AD320x100Page;
+                    case Page.Speed0_400:
+                        UIModel.CurrentPage = Page.Speed0_400;
                         UIModel.SwitchFragment(UIModel.FragmentTable["zero24HundredFragment"], "zero24HundredFragment");
-                        Instance.SendMessage(StateMachineStatus.GetChartLast10mData);
+                        Instance.SendMessage(StateMachineStatus.StopCyclicSearch);
                         break;
-                    case Page.LV123Page:
-                        UIModel.CurrentPage = Page.LV123Page;
+                    case Page.LVIcon:
+                        UIModel.CurrentPage = Page.LVIcon;
                         UIModel.SwitchFragment(UIModel.FragmentTable["lVIconFragment"], "lVIconFragment");
-                        Instance.SendMessage(StateMachineStatus.GetChartLast10mData);
+                        Instance.SendMessage(StateMachineStatus.StopCyclicSearch);
                         break;
-                    case Page.VideoPage:
+                    case Page.Setting:
                     case Page.NotConnectedWarningPage:
                     case Page.UnknownDeviceWarningPage:
                     default:
@@ -1525,7 +1525,7 @@ public class StateMachine : MonitorModel
     {
         Status = StateMachineStatus.Communication_ReadMemory_For_Setting;
         BLEComModel.SettingCmd(VdiCommand.ReadMemory_SunModeBrightness);
-        if (BLEComModel.ComProcess(CommMode.WriteMemory) > 0)
+        if (BLEComModel.ComProcess(CommMode.COMMUNICATION_READ_WRITE_MEMORY) > 0)
         {
             int st_rwmVals = mDataModel.ReadMemory_SunModeBrightnessValue;
             mActivity.RunOnUiThread(() => {
@@ -1539,7 +1539,7 @@ public class StateMachine : MonitorModel
         }
 
         BLEComModel.SettingCmd(VdiCommand.ReadMemory_NightModeBrightness);
-        if (BLEComModel.ComProcess(CommMode.WriteMemory) > 0)
+        if (BLEComModel.ComProcess(CommMode.COMMUNICATION_READ_WRITE_MEMORY) > 0)
         {
             int st_rwmVals = mDataModel.ReadMemory_NightModeBrightnessValue;
             mActivity.RunOnUiThread(() => {
@@ -1553,7 +1553,7 @@ public class StateMachine : MonitorModel
         }
 
         BLEComModel.SettingCmd(VdiCommand.ReadMemory_ValveMode);
-        if (BLEComModel.ComProcess(CommMode.WriteMemory) > 0)
+        if (BLEComModel.ComProcess(CommMode.COMMUNICATION_READ_WRITE_MEMORY) > 0)
         {
             int st_rwmVals = mDataModel.ReadMemory_ValveNormalOpenCloseMode;
             bool result = st_rwmVals > 0 ? true : false;
@@ -1568,7 +1568,7 @@ public class StateMachine : MonitorModel
         }
 
         BLEComModel.SettingCmd(VdiCommand.ReadMemory_AutoMode1RPM);
-        if (BLEComModel.ComProcess(CommMode.WriteMemory) > 0)
+        if (BLEComModel.ComProcess(CommMode.COMMUNICATION_READ_WRITE_MEMORY) > 0)
         {
             int st_rwmVals = mDataModel.ReadMemory_ValveAutoMode1RpmValue;
             mActivity.RunOnUiThread(() => {
@@ -1582,7 +1582,7 @@ public class StateMachine : MonitorModel
         }
 
         BLEComModel.SettingCmd(VdiCommand.ReadMemory_AutoMode1TPS);
-        if (BLEComModel.ComProcess(CommMode.WriteMemory) > 0)
+        if (BLEComModel.ComProcess(CommMode.COMMUNICATION_READ_WRITE_MEMORY) > 0)
         {
             float st_rwmVals = mDataModel.ReadMemory_ValveAutoMode1TpsValue;
             mActivity.RunOnUiThread(() => {
@@ -1596,7 +1596,7 @@ public class StateMachine : MonitorModel
         }
 
         BLEComModel.SettingCmd(VdiCommand.ReadMemory_AutoMode1DelayTime);
-        if (BLEComModel.ComProcess(CommMode.WriteMemory) > 0)
+        if (BLEComModel.ComProcess(CommMode.COMMUNICATION_READ_WRITE_MEMORY) > 0)
         {
             int st_rwmVals = mDataModel.ReadMemory_ValveAutoMode1DelayTime;
             mActivity.RunOnUiThread(() => {
@@ -1610,7 +1610,7 @@ public class StateMachine : MonitorModel
         }
 
         BLEComModel.SettingCmd(VdiCommand.ReadMemory_AutoMode2RPM);
-        if (BLEComModel.ComProcess(CommMode.WriteMemory) > 0)
+        if (BLEComModel.ComProcess(CommMode.COMMUNICATION_READ_WRITE_MEMORY) > 0)
         {
             int st_rwmVals = mDataModel.ReadMemory_ValveAutoMode2RpmValue;
             mActivity.RunOnUiThread(() => {
@@ -1624,7 +1624,7 @@ public class StateMachine : MonitorModel
         }
 
         BLEComModel.SettingCmd(VdiCommand.ReadMemory_AutoMode2TPS);
-        if (BLEComModel.ComProcess(CommMode.WriteMemory) > 0)
+        if (BLEComModel.ComProcess(CommMode.COMMUNICATION_READ_WRITE_MEMORY) > 0)
         {
             float st_rwmVals = mDataModel.ReadMemory_ValveAutoMode2TpsValue;
             mActivity.RunOnUiThread(() => {
@@ -1638,7 +1638,7 @@ public class StateMachine : MonitorModel
         }
 
         BLEComModel.SettingCmd(VdiCommand.ReadMemory_AutoMode2DelayTime);
-        if (BLEComModel.ComProcess(CommMode.WriteMemory) > 0)
+        if (BLEComModel.ComProcess(CommMode.COMMUNICATION_READ_WRITE_MEMORY) > 0)
         {
             int st_rwmVals = mDataModel.ReadMemory_ValveAutoMode2DelayTime;
             mActivity.RunOnUiThread(() => {
@@ -1652,7 +1652,7 @@ public class StateMachine : MonitorModel
         }
 
         BLEComModel.SettingCmd(VdiCommand.ReadMemory_AutoMode3RPM);
-        if (BLEComModel.ComProcess(CommMode.WriteMemory) > 0)
+        if (BLEComModel.ComProcess(CommMode.COMMUNICATION_READ_WRITE_MEMORY) > 0)
         {
             int st_rwmVals = mDataModel.ReadMemory_ValveAutoMode3RpmValue;
             mActivity.RunOnUiThread(() => {
@@ -1666,7 +1666,7 @@ public class StateMachine : MonitorModel
         }
 
         BLEComModel.SettingCmd(VdiCommand.ReadMemory_AutoMode3TPS);
-        if (BLEComModel.ComProcess(CommMode.WriteMemory) > 0)
+        if (BLEComModel.ComProcess(CommMode.COMMUNICATION_READ_WRITE_MEMORY) > 0)
         {
             float st_rwmVals = mDataModel.ReadMemory_ValveAutoMode3TpsValue;
             mActivity.RunOnUiThread(() => {
@@ -1680,7 +1680,7 @@ public class StateMachine : MonitorModel
         }
 
         BLEComModel.SettingCmd(VdiCommand.ReadMemory_AutoMode3DelayTime);
-        if (BLEComModel.ComProcess(CommMode.WriteMemory) > 0)
+        if (BLEComModel.ComProcess(CommMode.COMMUNICATION_READ_WRITE_MEMORY) > 0)
         {
             int st_rwmVals = mDataModel.ReadMemory_ValveAutoMode3DelayTime;
             mActivity.RunOnUiThread(() => {
@@ -1700,25 +1700,25 @@ public class StateMachine : MonitorModel
     {
         switch (UIModel.CurrentPage)
         {
-            case Page.LogPage:
-                Instance.SendMessage(StateMachineStatus.UpdateFuelConsumption);
+            case Page.Log:
+                Instance.SendMessage(StateMachineStatus.Communication_FuelConsumption);
                 break;
-            case Page.LiveDataPage:
-                Instance.SendMessage(StateMachineStatus.CheckAllInfoContentWithConvertInfo);
+            case Page.LiveData:
+                Instance.SendMessage(StateMachineStatus.Communication_LV);
                 break;
-            case Page.DtcPage:
+            case Page.DTC:
                 DataModel.ClearDtcValues();
                 Instance.RemoveAllMessage();
-                Instance.SendMessage(StateMachineStatus.GetChartLast30mData);
-                Instance.SendMessage(StateMachineStatus.CheckAllInfoContentWithConvertInfo);
+                Instance.SendMessage(StateMachineStatus.READ_DTC);
+                Instance.SendMessage(StateMachineStatus.Communication_LV);
                 break;
-            case Page.ValvePage:
-                Instance.SendMessage(StateMachineStatus.CheckAllInfoContentWithConvertInfo);
+            case Page.Valve:
+                Instance.SendMessage(StateMachineStatus.Communication_LV);
                 break;
-            case Page.ShiftPage:
-                Instance.SendMessage(StateMachineStatus.CheckAllInfoContentWithConvertInfo);
+            case Page.Shift:
+                Instance.SendMessage(StateMachineStatus.Communication_LV);
                 break;
-            case Page.VideoPage:
+            case Page.Setting:
                 Instance.SendMessage(StateMachineStatus.Communication_ReadMemory_For_Setting);
                 break;
             default:

@@ -13,17 +13,6 @@ public enum LiveDataIconItemNames
     OIL_PRESSURE,           // 機油壓
     TROTTLE,                // TP開度
     INTAKE_TEMP,            // IAT進氣溫
-    OilTemperature = OIL_TEMPERATURE,
-    Speed = SPEED,
-    Rpm = RPM,
-    WaterTemperature = WATER_TEMPERATURE,
-    Boost = BOOST,
-    FuelPressure = FUEL_PRESSURE,
-    Battery = BATTERY,
-    ExhaustTemperature = EXHAUST_TEMPERATURE,
-    OilPressure = OIL_PRESSURE,
-    ThrottlePosition = TROTTLE,
-    IntakeTemperature = INTAKE_TEMP,
 }
 
 //EX 00 01 02等號

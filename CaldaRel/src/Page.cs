@@ -88,20 +88,4 @@ public enum Page
 
     NotConnectedWarningPage = 41,
     UnknownDeviceWarningPage = 42,
-
-    ZeroToHundred = Speed0_100,
-    ZeroTo400 = Speed0_400,
-    ValveSetting = Valve,
-
-    HomePage = Home,
-    LogPage = Log,
-    LiveDataPage = LiveData,
-    DtcPage = DTC,
-    ShiftPage = Shift,
-    ValvePage = ValveSetting,
-    LV123Page = LVIcon,
-    AD240x320Page = ZeroToHundred,
-    AD320x100Page = ZeroTo400,
-    VideoPage = Setting,
-    ZeroTo24HundredPage = Maintenance,
 }

@@ -37,17 +37,6 @@ public enum ValveMode
 	LOWER,
 	TEST,
 	SOFT_RESET,
-
-	ValveOFF = OFF_MODE,
-	ValveON = ON_MODE,
-	ValveAuto1 = AUTO1_MODE,
-	ValveAuto2 = AUTO2_MODE,
-	ValveAuto3 = AUTO3_MODE,
-	Const1 = OFF_MODE,
-	Const2 = ON_MODE,
-	Auto1 = AUTO1_MODE,
-	Auto2 = AUTO2_MODE,
-	Auto3 = AUTO3_MODE,
 }
 
 /// <summary>

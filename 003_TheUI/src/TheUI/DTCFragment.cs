@@ -132,7 +132,7 @@ namespace TheUI {
             btnClearDTC.Enabled = false;
             mList.Clear();
             mList.Add(GetNoDtcData());
-            StateMachine.Instance.SendMessage(StateMachineStatus.DTC_CLEAR);
+            StateMachine.Instance.SendMessage(StateMachineStatus.Communication_ClearDTC);
             Thread.Sleep(50);
             StateMachine.Instance.SendMessage(StateMachineStatus.READ_DTC);
             Thread.Sleep(50);

@@ -138,8 +138,8 @@ namespace TheUI {
                         int?[] selectedEcus = dicCids.Keys.ToArray();
                         // START_LIVE_DATA_READING is sent before IDLE, and the selected keys are
                         // stored only after both.
-                        StateMachine.Instance.SendMessage(StateMachineStatus.START_LIVE_DATA_READING);
-                        StateMachine.Instance.SendMessage(StateMachineStatus.IDLE);
+                        StateMachine.Instance.SendMessage(StateMachineStatus.Communication_LV);
+                        StateMachine.Instance.SendMessage(StateMachineStatus.Idle);
                         ldDidalogCallBack.StoreSelectedCheckBox(selectedEcus);  // 存吃過的ECU
                     }
                 });

@@ -142,7 +142,7 @@ namespace TheUI {
             // brand text is exactly empty; the EMPTY placeholder from InitView does not match.
             if (!hidden && StateMachine.BLEComModel.IsConnected && tvBrand.Text.Equals("")) {
                 StateMachine.BLEComModel.SettingCmd(VdiCommand.GetVINCmd);
-                StateMachine.BLEComModel.SetMessageQueue(CommMode.DMode);
+                StateMachine.BLEComModel.SetMessageQueue(CommMode.COMMUNICATION_INFO);
             }
         }
 

@@ -128,10 +128,10 @@ namespace TheUI
             if (mList.Count == 2 || mList.Count == 4 || mList.Count == 6)
             {
                 // 通知statemachine live data 状态机正在活跃，需要停止之前的message，防止发送数据产生冲千
-                StateMachine.Instance.SendMessage(StateMachineStatus.LiveDataDialogActive);
+                StateMachine.Instance.SendMessage(StateMachineStatus.StopCyclicSearch);
 
                 // start live data communicaiong
-                StateMachine.Instance.SendMessage(StateMachineStatus.EntrageLiveData);
+                StateMachine.Instance.SendMessage(StateMachineStatus.Communication_LV);
 
                 display.SetItems(mListShows);
                 display.Show(true);

@@ -190,7 +190,7 @@ namespace TheUI
             this.SettingLvDataPos(0, 1, 2, 3);
 
             // 通知state machine当前场景在Live data
-            StateMachine.Instance.SendMessage(StateMachineStatus.EntrageLiveData);
+            StateMachine.Instance.SendMessage(StateMachineStatus.Communication_LV);
             
             dmData.ID = 2; //RPM
             dmData.MultipleRate = 1000;
@@ -505,7 +505,7 @@ namespace TheUI
             string[] items = null;
             var flag = string.Concat(v.Tag);
             //通知state machine当前状态是live data的dialog被打开，要停止communication
-            StateMachine.Instance.SendMessage(StateMachineStatus.LiveDataDialogActive);
+            StateMachine.Instance.SendMessage(StateMachineStatus.StopCyclicSearch);
             if (selectedPosition[0] != null)
             {
                 items = new string[selectedPosition.Length];

@@ -84,10 +84,10 @@ namespace TheUI
                 else
                 {
                     // 通知statemachine live data 状态机正在活跃，需要停止之前的message，防止发送数据产生冲千
-                    StateMachine.Instance.SendMessage(StateMachineStatus.LiveDataDialogActive);
+                    StateMachine.Instance.SendMessage(StateMachineStatus.StopCyclicSearch);
 
                     // start live data communicaiong
-                    StateMachine.Instance.SendMessage(StateMachineStatus.EntrageLiveData);
+                    StateMachine.Instance.SendMessage(StateMachineStatus.Communication_LV);
                     
                     LiveDataFragment.Instance.ChangeGaugeByChoice(this.datas.ElementAt(indexOfGauge), indexOfGauge);
                 }

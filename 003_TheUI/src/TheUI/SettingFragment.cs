@@ -119,9 +119,9 @@ namespace TheUI
 					edtMode1RPM.Enabled = false;
 					edtMode1DelayTime.Enabled = false;
 
-					StateMachine.Instance.SendMessage (StateMachineStatus.AUTOMODE_SET);
-					StateMachine.Instance.SendMessage (StateMachineStatus.AUTOMODE_SET_RPM);
-					StateMachine.Instance.SendMessage (StateMachineStatus.AUTOMODE_SET_TPS);
+					StateMachine.Instance.SendMessage (StateMachineStatus.Communication_WriteMemory_For_ValveAutoMode1DelayTimeSetting);
+					StateMachine.Instance.SendMessage (StateMachineStatus.Communication_WriteMemory_For_ValveAutoMode1RpmSetting);
+					StateMachine.Instance.SendMessage (StateMachineStatus.Communication_WriteMemory_For_ValveAutoMode1TpsSetting);
 				} else {
 					edtMode1TPS.Enabled = true;
 					edtMode1RPM.Enabled = true;
@@ -141,9 +141,9 @@ namespace TheUI
 					edtMode2RPM.Enabled = false;
 					edtMode2DelayTime.Enabled = false;
 
-					StateMachine.Instance.SendMessage (StateMachineStatus.AUTOMODE_SET2);
-					StateMachine.Instance.SendMessage (StateMachineStatus.AUTOMODE_SET2_RPM);
-					StateMachine.Instance.SendMessage (StateMachineStatus.AUTOMODE_SET2_TPS);
+					StateMachine.Instance.SendMessage (StateMachineStatus.Communication_WriteMemory_For_ValveAutoMode2DelayTimeSetting);
+					StateMachine.Instance.SendMessage (StateMachineStatus.Communication_WriteMemory_For_ValveAutoMode2RpmSetting);
+					StateMachine.Instance.SendMessage (StateMachineStatus.Communication_WriteMemory_For_ValveAutoMode2TpsSetting);
 				} else {
 					edtMode2TPS.Enabled = true;
 					edtMode2RPM.Enabled = true;
@@ -163,9 +163,9 @@ namespace TheUI
 					edtMode3RPM.Enabled = false;
 					edtMode3DelayTime.Enabled = false;
 
-					StateMachine.Instance.SendMessage (StateMachineStatus.AUTOMODE_SET3);
-					StateMachine.Instance.SendMessage (StateMachineStatus.AUTOMODE_SET3_RPM);
-					StateMachine.Instance.SendMessage (StateMachineStatus.AUTOMODE_SET3_TPS);
+					StateMachine.Instance.SendMessage (StateMachineStatus.Communication_WriteMemory_For_ValveAutoMode3DelayTimeSetting);
+					StateMachine.Instance.SendMessage (StateMachineStatus.Communication_WriteMemory_For_ValveAutoMode3RpmSetting);
+					StateMachine.Instance.SendMessage (StateMachineStatus.Communication_WriteMemory_For_ValveAutoMode3TpsSetting);
 				} else {
 					edtMode3TPS.Enabled = true;
 					edtMode3RPM.Enabled = true;
@@ -340,7 +340,7 @@ namespace TheUI
 				valveNormalOpenCloseValue = 0;
 				valveSwitchString = "N.O. Mode";
 			}
-			StateMachine.Instance.SendMessage (StateMachineStatus.SEND_VALVE_COMMAND);
+			StateMachine.Instance.SendMessage (StateMachineStatus.Communication_WriteMemory_For_ValveMode_Adjust);
 			System.Console.WriteLine ("ValveSwitch_CheckedChange, Current : {0}", valveSwitchString);
 		}
 
@@ -583,7 +583,7 @@ namespace TheUI
 
 			public void OnStopTrackingTouch (SeekBar seekBar)
 			{
-				StateMachine.Instance.SendMessage (StateMachineStatus.SEND_SUN_LIGHT);
+				StateMachine.Instance.SendMessage (StateMachineStatus.Communication_WriteMemory_For_SunModeSetting);
 				Console.WriteLine ("Sun OnStopTrackingTouch");
 			}
 		}
@@ -612,7 +612,7 @@ namespace TheUI
 
 			public void OnStopTrackingTouch (SeekBar seekBar)
 			{
-				StateMachine.Instance.SendMessage (StateMachineStatus.SEND_NIGHT_LIGHT);
+				StateMachine.Instance.SendMessage (StateMachineStatus.Communication_WriteMemory_For_NightModeSetting);
 				Console.WriteLine ("Night OnStopTrackingTouch");
 			}
 		}

@@ -179,7 +179,7 @@ namespace TheUI {
             var minMode = Enum.GetValues(typeof(ValveMode)).Cast<int>().Min();
             var maxMode = Enum.GetValues(typeof(ValveMode)).Cast<int>().Max();
             if (position >= minMode && position <= maxMode) {
-                StateMachine.Instance.SendMessage(StateMachineStatus.SEND_VALVE_MODE_CMD);
+                StateMachine.Instance.SendMessage(StateMachineStatus.Communication_ACT);
             }
         }
 

@@ -96,8 +96,8 @@ namespace TheUI
 
             if (e.IsChecked && !isActNotWork)
             {
-                StateMachine.DataModel.ValveMode = ValveMode.ValveAuto3;
-                StateMachine.Instance.SendMessage(StateMachineStatus.SetValveMode);
+                StateMachine.DataModel.ValveMode = ValveMode.AUTO3_MODE;
+                StateMachine.Instance.SendMessage(StateMachineStatus.Communication_ACT);
 
                 PrevRadioGroupCheckedButtonID = CurrentRadioGroupCheckedButtonID;
             }
@@ -111,8 +111,8 @@ namespace TheUI
 
             if (e.IsChecked && !isActNotWork)
             {
-                StateMachine.DataModel.ValveMode = ValveMode.ValveAuto2;
-                StateMachine.Instance.SendMessage(StateMachineStatus.SetValveMode);
+                StateMachine.DataModel.ValveMode = ValveMode.AUTO2_MODE;
+                StateMachine.Instance.SendMessage(StateMachineStatus.Communication_ACT);
 
                 PrevRadioGroupCheckedButtonID = CurrentRadioGroupCheckedButtonID;
             }
@@ -126,8 +126,8 @@ namespace TheUI
 
             if (e.IsChecked && !isActNotWork)
             {
-                StateMachine.DataModel.ValveMode = ValveMode.ValveAuto1;
-                StateMachine.Instance.SendMessage(StateMachineStatus.SetValveMode);
+                StateMachine.DataModel.ValveMode = ValveMode.AUTO1_MODE;
+                StateMachine.Instance.SendMessage(StateMachineStatus.Communication_ACT);
 
                 PrevRadioGroupCheckedButtonID = CurrentRadioGroupCheckedButtonID;
             }
@@ -141,8 +141,8 @@ namespace TheUI
 
             if (e.IsChecked && !isActNotWork)
             {
-                StateMachine.DataModel.ValveMode = ValveMode.ValveOFF;
-                StateMachine.Instance.SendMessage(StateMachineStatus.SetValveMode);
+                StateMachine.DataModel.ValveMode = ValveMode.OFF_MODE;
+                StateMachine.Instance.SendMessage(StateMachineStatus.Communication_ACT);
 
                 PrevRadioGroupCheckedButtonID = CurrentRadioGroupCheckedButtonID;
             }
@@ -156,8 +156,8 @@ namespace TheUI
 
             if (rbValveON.Checked && !isActNotWork)
             {
-                StateMachine.DataModel.ValveMode = ValveMode.ValveON;
-                StateMachine.Instance.SendMessage(StateMachineStatus.SetValveMode);
+                StateMachine.DataModel.ValveMode = ValveMode.ON_MODE;
+                StateMachine.Instance.SendMessage(StateMachineStatus.Communication_ACT);
 
                 PrevRadioGroupCheckedButtonID = CurrentRadioGroupCheckedButtonID;
             }

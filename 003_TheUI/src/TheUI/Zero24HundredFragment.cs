@@ -88,7 +88,7 @@ namespace TheUI
             {
                 tvTime.Text = "00.00";
                 btnStart.Text = "STOP";
-                StateMachine.Instance.SendMessage(StateMachineStatus.StartAcc24100);
+                StateMachine.Instance.SendMessage(StateMachineStatus.Setting_0_400_ON);
                 StateMachine.DataModel.ClearLvDatas();
 
                 SetDisplayChartButton(false);
@@ -98,7 +98,7 @@ namespace TheUI
             {
                 btnStart.Text = "START";
                 StateMachine.Instance.SendMessage(StateMachineStatus.StopAccIgnoreTimer);
-                StateMachine.Instance.SendMessage(StateMachineStatus.StoreAcc24100);
+                StateMachine.Instance.SendMessage(StateMachineStatus.Setting_0_400_OFF);
                 StateMachine.DataModel.ClearLvDatas();
 
                 SetDisplayChartButton();

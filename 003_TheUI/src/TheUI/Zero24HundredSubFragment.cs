@@ -142,7 +142,7 @@ namespace TheUI
                         stream.CopyTo(memStream);
 
                         int N = (int)(memStream.Length / 14);//14 bytes
-                        ByteBufferReader reader = new ByteBufferReader(memStream, ByteOrder.LittleEndian);
+                        ByteBufferReader reader = new ByteBufferReader(memStream, ByteOrder.LITTLE_ENDIAN);
                         memStream.Position = 0;
 
                         ushort tmpTimeVlue = 0;

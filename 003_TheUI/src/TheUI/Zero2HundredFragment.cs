@@ -88,7 +88,7 @@ namespace TheUI
             {
                 tvTime.Text = "00.00";
                 btnStart.Text = "STOP";
-                StateMachine.Instance.SendMessage(StateMachineStatus.StartAcc0100);
+                StateMachine.Instance.SendMessage(StateMachineStatus.Setting_0_100_ON);
                 StateMachine.DataModel.ClearLvDatas();
 
                 SetDisplayChartButton(false);
@@ -98,7 +98,7 @@ namespace TheUI
             {
                 btnStart.Text = "START";
                 StateMachine.Instance.SendMessage(StateMachineStatus.StopAccIgnoreTimer);
-                StateMachine.Instance.SendMessage(StateMachineStatus.StoreAcc0100);
+                StateMachine.Instance.SendMessage(StateMachineStatus.Setting_0_100_OFF);
                 StateMachine.DataModel.ClearLvDatas();
 
                 SetDisplayChartButton();

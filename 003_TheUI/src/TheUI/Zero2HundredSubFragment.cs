@@ -177,7 +177,7 @@ namespace TheUI
                         // division drops a partial tail, for example 100 bytes gives 7 records and
                         // leaves 2 bytes unread.
                         int N = (int)(memStream.Length / 14);//14 bytes
-                        ByteBufferReader reader = new ByteBufferReader(memStream, ByteOrder.LittleEndian);
+                        ByteBufferReader reader = new ByteBufferReader(memStream, ByteOrder.LITTLE_ENDIAN);
                         // CopyTo leaves the position at the end, so it is rewound before any
                         // record is read.
                         memStream.Position = 0;

@@ -171,7 +171,7 @@ namespace TheUI
             btnClear_tvAVG.Click += (sender, e) =>
             {
                 // パワーサイクル
-                StateMachine.Instance.SendMessage(StateMachineStatus.SelfReset);
+                StateMachine.Instance.SendMessage(StateMachineStatus.Communication_WriteMemory_For_ClearFuel);
                 StateMachine.DataModel.FuelConsumption = 0;
                 this.tvAvgFuel.Text = "0.0";
             };

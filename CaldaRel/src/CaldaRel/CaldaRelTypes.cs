@@ -156,12 +156,6 @@ namespace CaldaRel
         NONE = 0,
         LEFT = 1,
         RIGHT = 2,
-        None = NONE,
-        DirectionLeft = LEFT,
-        DirectionRight = RIGHT,
-        Undefined = NONE,
-        Left = LEFT,
-        Right = RIGHT,
     }
 
     public enum HardwareVersion

@@ -106,7 +106,7 @@ namespace TheUI.SRC
             if (mComTask == null)
             {
                 mCts = new CancellationTokenSource();
-                SetMessageQueue(CommMode.BLEDEVICECONNECT);
+                SetMessageQueue(CommMode.CONNECT);
 
                 mComTask = Task.Run(() => {
                     while (true)
@@ -408,20 +408,20 @@ namespace TheUI.SRC
 
                 switch (msg)
                 {
-                    case CommMode.INIT:
+                    case CommMode.BLE_INIT:
                         if (mBLECentral.InitAsync().Result == true)
                         {
                             return 1;
                         }
 
                         return -1;
-                    case CommMode.BLEDEVICESCAN:
+                    case CommMode.SCAN:
                         mBLECentral.StartScanning();
                         break;
-                    case CommMode.BLEDEVICESCANSTOP:
+                    case CommMode.STOP_SCAN:
                         mBLECentral.StopScanning();
                         break;
-                    case CommMode.BLEDEVICECONNECT:
+                    case CommMode.CONNECT:
                         if (mBLECentral != null && !mBLECentral.IsConnected)
                         {
                             if (mBLECentral.Connect())
@@ -432,17 +432,17 @@ namespace TheUI.SRC
                             return -1;
                         }
                         return -1;
-                    case CommMode.BLEDEVICEDISCONNECT:
+                    case CommMode.DISCONNECT:
                         mBLECentral.Disconnect();
                         break;
-                    case CommMode.INIT_CMD:
+                    case CommMode.COMMUNICATION_INIT:
                         
                         if (mBLECentral.IsConnected)
                         {
                             IsAlreadGetLvIDs = false;
                             VdiCommand.GetDMItemMultiBlockIdCmd[0] = 0x00;
                             VdiCommand.GetDtcItemMultiBlockIdCmd[0] = 0x00;
-                            mBLECentral.Setting(ProtocolType.CONTROLLER);
+                            mBLECentral.Setting(ProtocolType.SETTING);
 
                             resultVal = mBLECentral.SendAndReadDataAsync(VdiCommand.InitCmd).Result;
                             recvLen = (resultVal == null ? -1 : resultVal.Length);
@@ -455,10 +455,10 @@ namespace TheUI.SRC
                         }
                         
                         return -1;
-                    case CommMode.ERASE_CMD:
+                    case CommMode.COMMUNICATION_RESET_MEMORY:
                         if (mBLECentral.IsConnected)
                         {
-                            mBLECentral.Setting(ProtocolType.CONTROLLER);
+                            mBLECentral.Setting(ProtocolType.SETTING);
                             resultVal = mBLECentral.SendAndReadDataAsync(VdiCommand.eraseMemoryCmd).Result;
                             recvLen = (resultVal == null ? -1 : resultVal.Length);
                             if (recvLen > 0)
@@ -468,12 +468,12 @@ namespace TheUI.SRC
                         }
 
                         return -1;
-                    case CommMode.ACTVALVECONTROL_CMD:
+                    case CommMode.COMMUNICATION_ACT_VALVE:
                         {
                             int valveNum = StateMachine.DataModel.ValveValue;
                             if (valveNum != 0)
                             {
-                                mBLECentral.Setting(ProtocolType.CONTROLLER);
+                                mBLECentral.Setting(ProtocolType.SETTING);
                                 VdiCommand.ActValveControlCmd[2] = (byte)valveNum;
                                 resultVal = mBLECentral.SendAndReadDataAsync(VdiCommand.ActValveControlCmd).Result;
                                 recvLen = (resultVal == null ? -1 : resultVal.Length);
@@ -494,10 +494,10 @@ namespace TheUI.SRC
 
                             return -1;
                         }
-                    case CommMode.GET_LVIDS_CMD:        //get id list
+                    case CommMode.COMMUNICATION_LV_ID:        //get id list
                         if (IsAlreadGetLvIDs == false)
                         {
-                            mBLECentral.Setting(ProtocolType.CONNECTION);
+                            mBLECentral.Setting(ProtocolType.DATA_MONITOR_ITEM);
                             resultVal = mBLECentral.SendAndReadDataAsync(VdiCommand.GetDMItemMultiBlockIdCmd).Result;
 
                             recvLen = (resultVal == null ? -1 : resultVal.Length);
@@ -539,9 +539,9 @@ namespace TheUI.SRC
                         }
 
                         return -1;
-                    case CommMode.LV_RUN_CMD:
+                    case CommMode.COMMUNICATION_LV:
                         mDataModel.SettingSelectedLvIds(mCmdBuffer);
-                        mBLECentral.Setting(ProtocolType.READ);
+                        mBLECentral.Setting(ProtocolType.DATA_MONITOR);
                         resultVal = mBLECentral.SendAndReadDataAsync((byte[])mCmdBuffer.Clone()).Result;
 
                         recvLen = (resultVal == null ? -1 : resultVal.Length);
@@ -550,18 +550,18 @@ namespace TheUI.SRC
                             return recvLen;
                         }
                         return -1;
-                    case CommMode.LV_READ_LVIDS:
+                    case CommMode.COMMUNICATION_READ_LV_VALUE:
                         {
                             byte[] recvLvData = mBLECentral.GetLvDataValue();
                             mDataModel.UnpackLvDatas(recvLvData);
 
-                            SetMessageQueue(CommMode.LV_READ_LVIDS);
+                            SetMessageQueue(CommMode.COMMUNICATION_READ_LV_VALUE);
                         }
                         break;
-                    case CommMode.LV_STOP_CMD:
+                    case CommMode.COMMUNICATION_LV_STOP:
                         mDataModel.ClearLvDatas();
 
-                        mBLECentral.Setting(ProtocolType.READ);
+                        mBLECentral.Setting(ProtocolType.DATA_MONITOR);
                         resultVal = mBLECentral.SendAndReadDataAsync(VdiCommand.StopLVCmd).Result;
                         recvLen = (resultVal == null ? -1 : resultVal.Length);
                         if (recvLen > 0)
@@ -569,8 +569,8 @@ namespace TheUI.SRC
                             return recvLen;
                         }
                         return 1;
-                    case CommMode.DTC_CMD:
-                        mBLECentral.Setting(ProtocolType.CONTROLLER);
+                    case CommMode.COMMUNICATION_DTC:
+                        mBLECentral.Setting(ProtocolType.SETTING);
                         resultVal = mBLECentral.SendAndReadDataAsync(VdiCommand.DtcSettingCmd).Result;
                         recvLen = (resultVal == null ? -1 : resultVal.Length);
                         if (recvLen <= 0)
@@ -583,7 +583,7 @@ namespace TheUI.SRC
                             return -1;
                         }
 
-                        mBLECentral.Setting(ProtocolType.DATA);
+                        mBLECentral.Setting(ProtocolType.DTC);
 
                         int dtcBlockCount;
                         do
@@ -653,8 +653,8 @@ namespace TheUI.SRC
                         }
 
                         return 1;
-                    case CommMode.READ_CUSTOM_CMD:
-                        mBLECentral.Setting(ProtocolType.CONTROLLER);
+                    case CommMode.COMMUNICATION_SETTING:
+                        mBLECentral.Setting(ProtocolType.SETTING);
                         resultVal = mBLECentral.SendAndReadDataAsync(mCmdBuffer).Result;
                         recvLen = resultVal == null ? -1 : resultVal.Length;
                         if (recvLen > 0)
@@ -663,7 +663,7 @@ namespace TheUI.SRC
                         }
 
                         return -1;
-                    case CommMode.INFO_CMD:
+                    case CommMode.COMMUNICATION_INFO:
                         mBLECentral.Setting(ProtocolType.INFO);
                         resultVal = mBLECentral.SendAndReadDataAsync(mCmdBuffer).Result;
                         recvLen = (resultVal == null ? -1 : resultVal.Length);
@@ -674,10 +674,10 @@ namespace TheUI.SRC
                         }
 
                         return -1;
-                    case CommMode.LOG_GET_FULL_CMD:     // get all log
+                    case CommMode.COMMUNICATION_LOG:     // get all log
                         if (mBLECentral.IsConnected)
                         {
-                            mBLECentral.Setting(ProtocolType.GENERAL);
+                            mBLECentral.Setting(ProtocolType.LOG);
                             resultVal = mBLECentral.SendAndReadDataAsync(VdiCommand.GetLogItemMultiBlockIdCmd).Result;
                             recvLen = (resultVal == null ? -1 : resultVal.Length);
                             if (recvLen > 0)
@@ -720,8 +720,8 @@ namespace TheUI.SRC
                         }
 
                         return -1;
-                    case CommMode.IPD_RW:
-                        mBLECentral.Setting(ProtocolType.RALVAZA);
+                    case CommMode.COMMUNICATION_READ_WRITE_MEMORY:
+                        mBLECentral.Setting(ProtocolType.READ_WRITE_MEMORY);
                         resultVal = mBLECentral.SendAndReadDataAsync(mCmdBuffer).Result;
                         recvLen = (resultVal == null ? -1 : resultVal.Length);
                         if (recvLen > 0)
@@ -730,13 +730,13 @@ namespace TheUI.SRC
                         }
 
                         return -1;
-                    case CommMode.SEND_TESTPRESENT:
+                    case CommMode.COMMUNICATION_TEST_PRESENT:
                         recvLen = mBLECentral.WriteTestPresentCharacteristic();
                         if(recvLen == -100) {
                             IsSendInitCommand = false;
                         }
                         return recvLen;
-                    case CommMode.INFO_GATEWAY_IDENTIFICATION_CMD:
+                    case CommMode.COMMUNICATION_COMMAND:
                         byte[] cmd = new byte[4] { 0x81, 0x04, 0x03, 0xE8 };
                         recvLen = ((LorbefenBleProtocolBase)mBLECentral.CommandProtocol).WriteValueProcess(cmd);
 

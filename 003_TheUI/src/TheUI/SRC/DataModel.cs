@@ -980,49 +980,49 @@ namespace TheUI.SRC
         /// <summary>LV Icon 機油溫度: 取得其通訊規格ID</summary>
         public List<uint> LvIcon_OilTemperature_CommunicationIDs
         {
-            get {  return DmIconDBHelper?.GetLvIconIdList(LiveDataIconItemNames.OilTemperature); }
+            get {  return DmIconDBHelper?.GetLvIconIdList(LiveDataIconItemNames.OIL_TEMPERATURE); }
         }
 
         /// <summary>LV Icon 車速: 取得其通訊規格ID</summary>
         public List<uint> LvIcon_Speed_CommunicationIDs
         {
-            get {  return DmIconDBHelper?.GetLvIconIdList(LiveDataIconItemNames.Speed); }
+            get {  return DmIconDBHelper?.GetLvIconIdList(LiveDataIconItemNames.SPEED); }
         }
 
         /// <summary>LV Icon 轉速: 取得其通訊規格ID</summary>
         public List<uint> LvIcon_Rpm_CommunicationIDs
         {
-            get { return DmIconDBHelper?.GetLvIconIdList(LiveDataIconItemNames.Rpm); }
+            get { return DmIconDBHelper?.GetLvIconIdList(LiveDataIconItemNames.RPM); }
         }
 
         /// <summary>LV Icon 水溫: 取得其通訊規格ID</summary>
         public List<uint> LvIcon_WaterTemperature_CommunicationIDs
         {
-            get { return DmIconDBHelper?.GetLvIconIdList(LiveDataIconItemNames.WaterTemperature); }
+            get { return DmIconDBHelper?.GetLvIconIdList(LiveDataIconItemNames.WATER_TEMPERATURE); }
         }
 
         /// <summary>LV Icon 進氣歧管壓力: 取得其通訊規格ID</summary>
         public List<uint> LvIcon_Boost_CommunicationIDs
         {
-            get { return DmIconDBHelper?.GetLvIconIdList(LiveDataIconItemNames.Boost); }
+            get { return DmIconDBHelper?.GetLvIconIdList(LiveDataIconItemNames.BOOST); }
         }
 
         /// <summary>LV Icon 油軌壓力: 取得其通訊規格ID</summary>
         public List<uint> LvIcon_FuelPressure_CommunicationIDs
         {
-            get { return DmIconDBHelper?.GetLvIconIdList(LiveDataIconItemNames.FuelPressure); }
+            get { return DmIconDBHelper?.GetLvIconIdList(LiveDataIconItemNames.FUEL_PRESSURE); }
         }
 
         /// <summary>LV Icon 蓄電池電壓: 取得其通訊規格ID</summary>
         public List<uint> LvIcon_Battery_CommunicationIDs
         {
-            get { return DmIconDBHelper?.GetLvIconIdList(LiveDataIconItemNames.Battery); }
+            get { return DmIconDBHelper?.GetLvIconIdList(LiveDataIconItemNames.BATTERY); }
         }
 
         /// <summary>LV Icon 排氣溫度: 取得其通訊規格ID</summary>
         public List<uint> LvIcon_ExhaustTemperature_CommunicationIDs
         {
-            get { return DmIconDBHelper?.GetLvIconIdList(LiveDataIconItemNames.ExhaustTemperature); }
+            get { return DmIconDBHelper?.GetLvIconIdList(LiveDataIconItemNames.EXHAUST_TEMPERATURE); }
         }
 
         /// <summary>LV Icon 空燃比: 取得其通訊規格ID</summary>
@@ -1034,19 +1034,19 @@ namespace TheUI.SRC
         /// <summary>LV Icon 機油壓力: 取得其通訊規格ID</summary>
         public List<uint> LvIcon_OilPressure_CommunicationIDs
         {
-            get { return DmIconDBHelper?.GetLvIconIdList(LiveDataIconItemNames.OilPressure); }
+            get { return DmIconDBHelper?.GetLvIconIdList(LiveDataIconItemNames.OIL_PRESSURE); }
         }
 
         /// <summary>LV Icon 節氣門開度: 取得其通訊規格ID</summary>
         public List<uint> LvIcon_ThrottlePosition_CommunicationIDs
         {
-            get { return DmIconDBHelper?.GetLvIconIdList(LiveDataIconItemNames.ThrottlePosition); }
+            get { return DmIconDBHelper?.GetLvIconIdList(LiveDataIconItemNames.TROTTLE); }
         }
 
         /// <summary>LV Icon 進氣溫度: 取得其通訊規格ID</summary>
         public List<uint> LvIcon_IntakeTemperature_CommunicationIDs
         {
-            get { return DmIconDBHelper?.GetLvIconIdList(LiveDataIconItemNames.IntakeTemperature); }
+            get { return DmIconDBHelper?.GetLvIconIdList(LiveDataIconItemNames.INTAKE_TEMP); }
         }
         #endregion
 

@@ -34,13 +34,13 @@ namespace TheUI.SRC
                 return;
             }
 
-            if (StateMachine.DataModel.VdiUnpacker.GesturePosValue == GesturePos.DirectionRight)
+            if (StateMachine.DataModel.VdiUnpacker.GesturePosValue == GesturePos.RIGHT)
             {
-                StateMachine.DataModel.VdiUnpacker.GesturePosValue = GesturePos.None;
+                StateMachine.DataModel.VdiUnpacker.GesturePosValue = GesturePos.NONE;
             }
             else
             {
-                StateMachine.DataModel.VdiUnpacker.GesturePosValue = GesturePos.DirectionRight;
+                StateMachine.DataModel.VdiUnpacker.GesturePosValue = GesturePos.RIGHT;
             }
         }
     }

@@ -151,7 +151,7 @@ namespace TheUI.SRC
                     progressDialog.SetMessage(mContext.Resources.GetString(Resource.String.ConnectMessage));
                     progressDialog.Show();
                     StateMachine.Instance.RemoveAllMessage();
-                    StateMachine.Instance.SendMessage(StateMachineStatus.ScanBLEDeviceByMac);
+                    StateMachine.Instance.SendMessage(StateMachineStatus.DeviceSynchronous);
                 });
 
                 reconnectAlertDialog.SetButton2(mContext.Resources.GetString(Resource.String.Cancel), (sender, args) =>
@@ -220,7 +220,7 @@ namespace TheUI.SRC
                     progressDialog.SetMessage(mContext.Resources.GetString(Resource.String.RescanMessage));
                     progressDialog.Show();
                     StateMachine.Instance.RemoveAllMessage();
-                    StateMachine.Instance.SendMessage(StateMachineStatus.ScanBLEDeviceByMac);
+                    StateMachine.Instance.SendMessage(StateMachineStatus.DeviceSynchronous);
                 });
 
                 rescanAlertDialog.SetButton2(mContext.Resources.GetString(Resource.String.Cancel), (sender, args) =>
@@ -276,7 +276,7 @@ namespace TheUI.SRC
                 doActAlertDialog.SetButton("Yes", (sender, args) =>
                 {
                     doActAlertDialog.Dismiss();
-                    StateMachine.Instance.SendMessage(StateMachineStatus.DoAct);
+                    StateMachine.Instance.SendMessage(StateMachineStatus.Communication_ACT);
                     if (valveFragment != null)
                     {
                         valveFragment.PrevRadioGroupCheckedButtonID = valveFragment.CurrentRadioGroupCheckedButtonID;
@@ -749,7 +749,7 @@ namespace TheUI.SRC
                     SwitchFragment(settingFragment, nameof(settingFragment));
                     CurrentPage = Page.Setting;
                     StateMachine.Instance.SendMessage(StateMachineStatus.StopCyclicSearch);
-                    StateMachine.Instance.SendMessage(StateMachineStatus.UpdateUISetting);
+                    StateMachine.Instance.SendMessage(StateMachineStatus.Communication_ReadMemory_For_Setting);
                 }
             };
 
@@ -766,16 +766,16 @@ namespace TheUI.SRC
                     SwitchFragment(logFragment, nameof(logFragment));
                     CurrentPage = Page.Log;
                     StateMachine.Instance.SendMessage(StateMachineStatus.StopCyclicSearch);
-                    StateMachine.Instance.SendMessage(StateMachineStatus.UpdateUILogValue);
+                    StateMachine.Instance.SendMessage(StateMachineStatus.Communication_FuelConsumption);
                 }
             };
 
             btn0_100.Click += delegate
             {
-                if (CurrentPage != Page.ZeroToHundred)
+                if (CurrentPage != Page.Speed0_100)
                 {
                     SwitchFragment(zero2HundredFragment, nameof(zero2HundredFragment));
-                    CurrentPage = Page.ZeroToHundred;
+                    CurrentPage = Page.Speed0_100;
                     StateMachine.Instance.SendMessage(StateMachineStatus.StopCyclicSearch);
                     zero2HundredFragment.OffStartButton();
                 }
@@ -783,10 +783,10 @@ namespace TheUI.SRC
 
             btn0_400.Click += delegate
             {
-                if (CurrentPage != Page.ZeroTo400)
+                if (CurrentPage != Page.Speed0_400)
                 {
                     SwitchFragment(zero24HundredFragment, nameof(zero24HundredFragment));
-                    CurrentPage = Page.ZeroTo400;
+                    CurrentPage = Page.Speed0_400;
                     StateMachine.Instance.SendMessage(StateMachineStatus.StopCyclicSearch);
                     zero24HundredFragment.OffStartButton();
                 }
@@ -799,7 +799,7 @@ namespace TheUI.SRC
                     SwitchFragment(liveDataFragment, nameof(liveDataFragment));
                     CurrentPage = Page.LiveData;
                     StateMachine.Instance.SendMessage(StateMachineStatus.StopCyclicSearch);
-                    StateMachine.Instance.SendMessage(StateMachineStatus.updateUILiveData);
+                    StateMachine.Instance.SendMessage(StateMachineStatus.Communication_LV);
                 }
             };
 
@@ -811,9 +811,9 @@ namespace TheUI.SRC
                     CurrentPage = Page.DTC;
                     StateMachine.DataModel.ClearDtcValues();
                     StateMachine.Instance.RemoveAllMessage();
-                    StateMachine.Instance.SendMessage(StateMachineStatus.ClearDtc);
+                    StateMachine.Instance.SendMessage(StateMachineStatus.READ_DTC);
                     StateMachine.Instance.SendMessage(StateMachineStatus.StopCyclicSearch);
-                    StateMachine.Instance.SendMessage(StateMachineStatus.updateUILiveData);
+                    StateMachine.Instance.SendMessage(StateMachineStatus.Communication_LV);
                 }
             };
 
@@ -824,18 +824,18 @@ namespace TheUI.SRC
                     SwitchFragment(shiftFragment, nameof(shiftFragment));
                     CurrentPage = Page.Shift;
                     StateMachine.Instance.SendMessage(StateMachineStatus.StopCyclicSearch);
-                    StateMachine.Instance.SendMessage(StateMachineStatus.updateUILiveData);
+                    StateMachine.Instance.SendMessage(StateMachineStatus.Communication_LV);
                 }
             };
 
             btnValve.Click += delegate
             {
-                if (CurrentPage != Page.ValveSetting)
+                if (CurrentPage != Page.Valve)
                 {
                     SwitchFragment(valveFragment, nameof(valveFragment));
-                    CurrentPage = Page.ValveSetting;
+                    CurrentPage = Page.Valve;
                     StateMachine.Instance.SendMessage(StateMachineStatus.StopCyclicSearch);
-                    StateMachine.Instance.SendMessage(StateMachineStatus.updateUILiveData);
+                    StateMachine.Instance.SendMessage(StateMachineStatus.Communication_LV);
                 }
             };
 
@@ -846,7 +846,7 @@ namespace TheUI.SRC
                     SwitchFragment(maintenanceFragment, nameof(maintenanceFragment));
                     CurrentPage = Page.Maintenance;
                     StateMachine.Instance.SendMessage(StateMachineStatus.StopCyclicSearch);
-                    StateMachine.Instance.SendMessage(StateMachineStatus.updateUILiveData);
+                    StateMachine.Instance.SendMessage(StateMachineStatus.Communication_LV);
                 }
             };
 
@@ -1557,19 +1557,19 @@ namespace TheUI.SRC
                             {
                                 default:
                                     break;
-                                case ValveMode.Const1:// close
+                                case ValveMode.OFF_MODE:// close
                                     valveFragment.SetRadioButtonOffEnable(true);
                                     break;
-                                case ValveMode.Const2://open
+                                case ValveMode.ON_MODE://open
                                     valveFragment.SetRadioButtonOnEnable(true);
                                     break;
-                                case ValveMode.Auto1:
+                                case ValveMode.AUTO1_MODE:
                                     valveFragment.SetRadioButtonAuto1Enable(true);
                                     break;
-                                case ValveMode.Auto2:
+                                case ValveMode.AUTO2_MODE:
                                     valveFragment.SetRadioButtonAuto2Enable(true);
                                     break;
-                                case ValveMode.Auto3:
+                                case ValveMode.AUTO3_MODE:
                                     valveFragment.SetRadioButtonAuto3Enable(true);
                                     break;
 
@@ -1629,10 +1629,10 @@ namespace TheUI.SRC
                 case Page.Shift:
                     shiftFragment.UpdateTimerValue.Invoke();
                     break;
-                case Page.ZeroToHundred:
+                case Page.Speed0_100:
                     zero2HundredFragment.UpdateTimerValue.Invoke();
                     break;
-                case Page.ZeroTo400:
+                case Page.Speed0_400:
                     zero24HundredFragment.UpdateTimerValue.Invoke();
                     break;
                 case Page.DTC:
@@ -1641,7 +1641,7 @@ namespace TheUI.SRC
                 case Page.Maintenance:
                     maintenanceFragment.UpdateTimerValue.Invoke();
                     break;
-                case Page.ValveSetting:
+                case Page.Valve:
                     valveFragment.UpdateTimerValue.Invoke();
                     break;
                 case Page.LVIcon:

@@ -2,8 +2,7 @@ namespace CaldaRel.Data
 {
     public enum ByteOrder
     {
-        LITTLE_EBDIAN,
+        LITTLE_ENDIAN,
         BIG_ENDIAN,
-        LittleEndian = LITTLE_EBDIAN,
     }
 }

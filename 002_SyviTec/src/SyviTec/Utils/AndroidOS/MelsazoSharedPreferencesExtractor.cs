@@ -21,7 +21,7 @@ namespace SyviTec.Utils.AndroidOS
         /// </summary>
         public MelsazoAbsorberManufactureYear GetAbsorberManufactureYear()
         {
-            return (MelsazoAbsorberManufactureYear)GetValue(SharedPreferenceNames.ABSORBER_MANUFACTURE_YEAR_KF.ToString(), (int)MelsazoAbsorberManufactureYear.YEAR_2017);
+            return (MelsazoAbsorberManufactureYear)GetValue(SharedPreferenceNames.ABSORBER_MANUFACTURE_YEAR_KF.ToString(), (int)MelsazoAbsorberManufactureYear.After2015);
         }
 
         /// <summary>

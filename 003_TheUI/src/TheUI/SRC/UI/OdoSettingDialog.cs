@@ -125,14 +125,14 @@ namespace TheUI.SRC.UI
                     StateMachine.Instance.SharedPreferencesExtractor.SetRemindODOValue(v);
                     odoFragment.odoRemind = v;
 
-                    StateMachine.Instance.SendMessage(StateMachineStatus.TRIGGER_ODO_SET);
+                    StateMachine.Instance.SendMessage(StateMachineStatus.Communication_WriteMemory_For_SettingODO);
                 }
                 else if (odoFragment.setting == MaintenanceFragment.SettingEnum.SetTrip)
                 {
                     StateMachine.Instance.SharedPreferencesExtractor.SetRemindTripValue(v);
                     odoFragment.tripRemind = v;
 
-                    StateMachine.Instance.SendMessage(StateMachineStatus.TRIGGER_TRIP_SET);
+                    StateMachine.Instance.SendMessage(StateMachineStatus.Communication_WriteMemory_For_SettingTrip);
                 }
                 else if (odoFragment.setting == MaintenanceFragment.SettingEnum.SetMaintenance)
                 {
@@ -156,7 +156,7 @@ namespace TheUI.SRC.UI
                     StateMachine.Instance.SharedPreferencesExtractor.SetRemindODOValue(0);
                     odoFragment.odoRemind = 0;
 
-                    StateMachine.Instance.SendMessage(StateMachineStatus.TRIGGER_ODO_RESET);
+                    StateMachine.Instance.SendMessage(StateMachineStatus.Communication_WriteMemory_For_ClearODO);
                 }
                
                 dialog.Dismiss();

@@ -35,7 +35,6 @@ public enum MelsazoAbsorberManufactureYear
     /// </summary>
     [Description("2015以後")]
     After2015=0x01,
-    YEAR_2017 = After2015,
 }
 
 /// <summary>

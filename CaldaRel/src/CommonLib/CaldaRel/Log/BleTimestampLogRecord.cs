@@ -25,19 +25,6 @@ namespace CommonLib.CaldaRel.Log
             START_DISCOVER_SERVICES,
             STOP_DISCOVER_SERVICES,
             DISCOVER_SERVICES_PERIOD,
-
-            Start_Scan_BLE_Devices = START_SCAN,
-            Stop_Scan_BLE_Devices = STOP_SCAN,
-            Stopped_Scan_BLE_Devices = SCAN_PERIOD,
-            Start_Connect_GATT_Server = START_CONNECT,
-            Connected_To_GATT_Server = STOP_CONNECT,
-            Start_Service_Discovery_GATT_Server = START_DISCOVER_SERVICES,
-            Discovering_Services_GATT_Server = START_DISCOVER_SERVICES,
-            Got_Supported_Services_GATT_Server = STOP_DISCOVER_SERVICES,
-            Stopped_Service_Discovery_GATT_Server = DISCOVER_SERVICES_PERIOD,
-            Start_Disconnect_GATT_Server = START_DISCONNECT,
-            Disconnected_To_GATT_Server = STOP_DISCONNECT,
-            Closed_GATT_Server = DISCONNECT_PERIOD,
         }
 
         /// <summary>

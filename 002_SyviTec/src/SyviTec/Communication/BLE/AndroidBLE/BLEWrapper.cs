@@ -89,7 +89,7 @@ namespace SyviTec.Communication.BLE.AndroidBLE
         protected Dictionary<string, BluetoothDevice> mBluetoothDevices = new Dictionary<string, BluetoothDevice>();
 
         // Selected BLE Protocol Type
-        protected ProtocolType mProtocolType = ProtocolType.Lv;
+        protected ProtocolType mProtocolType = ProtocolType.DATA_MONITOR_ITEM;
 
         // BluetoothGatt connection status
         protected volatile bool mConnected = false;
@@ -702,7 +702,7 @@ namespace SyviTec.Communication.BLE.AndroidBLE
                 scanTimer.Start();
                 if (mBluetoothAdapter != null)
                 {
-                    timestampRecord.PrintDebugWithTimestamp(BleTimestampLogRecord.BleProcessLogStates.Start_Scan_BLE_Devices);
+                    timestampRecord.PrintDebugWithTimestamp(BleTimestampLogRecord.BleProcessLogStates.START_SCAN);
 
                     IsScanning = true;
                     mParent.RunOnUiThread(() =>
@@ -729,14 +729,14 @@ namespace SyviTec.Communication.BLE.AndroidBLE
 
             if (mBluetoothAdapter != null)
             {
-                timestampRecord.PrintDebugWithTimestamp(BleTimestampLogRecord.BleProcessLogStates.Stop_Scan_BLE_Devices);
+                timestampRecord.PrintDebugWithTimestamp(BleTimestampLogRecord.BleProcessLogStates.STOP_SCAN);
 
                 mBluetoothAdapter.StopLeScan(this);
                 Thread.Sleep(500);
                 IsScanning = false;
             }
             scanTimer.Stop();
-            timestampRecord.PrintDebugWithTimestamp(BleTimestampLogRecord.BleProcessLogStates.Stopped_Scan_BLE_Devices);
+            timestampRecord.PrintDebugWithTimestamp(BleTimestampLogRecord.BleProcessLogStates.SCAN_PERIOD);
         }
         #endregion
 
@@ -820,7 +820,7 @@ namespace SyviTec.Communication.BLE.AndroidBLE
             connectTimer.Start();
 
             Thread.Sleep(START_GATT_DELAY);
-            timestampRecord.PrintDebugWithTimestamp(BleTimestampLogRecord.BleProcessLogStates.Start_Connect_GATT_Server);
+            timestampRecord.PrintDebugWithTimestamp(BleTimestampLogRecord.BleProcessLogStates.START_CONNECT);
             mBluetoothGatt = this.mBluetoothDevice.ConnectGatt(mParent, false, this);
             refreshDeviceCache(mBluetoothGatt);
             if (mBluetoothGatt != null)
@@ -868,7 +868,7 @@ namespace SyviTec.Communication.BLE.AndroidBLE
             if (mBluetoothGatt != null
                 && mBluetoothGatt.Device.Address.Equals(deviceAddress))
             {
-                timestampRecord.PrintDebugWithTimestamp(BleTimestampLogRecord.BleProcessLogStates.Start_Connect_GATT_Server);
+                timestampRecord.PrintDebugWithTimestamp(BleTimestampLogRecord.BleProcessLogStates.START_CONNECT);
                 refreshDeviceCache(mBluetoothGatt);
                 return mBluetoothGatt.Connect();
             }
@@ -878,7 +878,7 @@ namespace SyviTec.Communication.BLE.AndroidBLE
                 return false;
 
 
-            timestampRecord.PrintDebugWithTimestamp(BleTimestampLogRecord.BleProcessLogStates.Start_Connect_GATT_Server);
+            timestampRecord.PrintDebugWithTimestamp(BleTimestampLogRecord.BleProcessLogStates.START_CONNECT);
             mBluetoothGatt = this.mBluetoothDevice.ConnectGatt(mParent, false, this);
             refreshDeviceCache(mBluetoothGatt);
             return true;
@@ -898,7 +898,7 @@ namespace SyviTec.Communication.BLE.AndroidBLE
         {
             if (mConnected && mBluetoothGatt != null)
             {
-                timestampRecord.PrintDebugWithTimestamp(BleTimestampLogRecord.BleProcessLogStates.Start_Disconnect_GATT_Server);
+                timestampRecord.PrintDebugWithTimestamp(BleTimestampLogRecord.BleProcessLogStates.START_DISCONNECT);
                 mBluetoothGatt.Disconnect();
                 refreshDeviceCache(mBluetoothGatt);
                 mBluetoothGatt.Close();
@@ -1129,7 +1129,7 @@ namespace SyviTec.Communication.BLE.AndroidBLE
 
         public void InitGestureValue()
         {
-            mGesturePos = GesturePos.Undefined;
+            mGesturePos = GesturePos.NONE;
             mReadGestureValue = null;
         }
 
@@ -1291,7 +1291,7 @@ namespace SyviTec.Communication.BLE.AndroidBLE
         {
             if (mBluetoothGatt != null && !IsDiscoverService)
             {
-                timestampRecord.PrintDebugWithTimestamp(BleTimestampLogRecord.BleProcessLogStates.Discovering_Services_GATT_Server);
+                timestampRecord.PrintDebugWithTimestamp(BleTimestampLogRecord.BleProcessLogStates.START_DISCOVER_SERVICES);
                 mParent.RunOnUiThread(new Action(() =>
                 {
                     if (tv != null)
@@ -1384,8 +1384,8 @@ namespace SyviTec.Communication.BLE.AndroidBLE
                 }));
             }
 
-            timestampRecord.PrintDebugWithTimestamp(BleTimestampLogRecord.BleProcessLogStates.Got_Supported_Services_GATT_Server);
-            timestampRecord.PrintDebugWithTimestamp(BleTimestampLogRecord.BleProcessLogStates.Stopped_Service_Discovery_GATT_Server);
+            timestampRecord.PrintDebugWithTimestamp(BleTimestampLogRecord.BleProcessLogStates.STOP_DISCOVER_SERVICES);
+            timestampRecord.PrintDebugWithTimestamp(BleTimestampLogRecord.BleProcessLogStates.DISCOVER_SERVICES_PERIOD);
         }
 
         /// <summary>
@@ -1960,43 +1960,43 @@ namespace SyviTec.Communication.BLE.AndroidBLE
             mProtocolType = protocolType;
             switch (protocolType)
             {
-                case ProtocolType.Lv:
+                case ProtocolType.DATA_MONITOR_ITEM:
 
                     return SettingUuid(LorbefenUuid.DM_ITEM_SERVICE_UUID, LorbefenUuid.DM_ITEM_MULTIPLE_BLOCK_SEND, LorbefenUuid.DM_ITEM_MULTIPLE_BLOCK_RECV);
 
-                case ProtocolType.Lvpkg:
+                case ProtocolType.DATA_MONITOR:
 
                     return SettingUuid(LorbefenUuid.DM_SERVICE_UUID, LorbefenUuid.DM_SEND_UUID, LorbefenUuid.DM_RECV_UUID);
 
-                case ProtocolType.Info:
+                case ProtocolType.INFO:
 
                     return SettingUuid(LorbefenUuid.INFO_SERVICE_UUID, LorbefenUuid.INFO_SEND_UUID, LorbefenUuid.INFO_RECV_UUID);
 
-                case ProtocolType.Dtc:
+                case ProtocolType.DTC:
 
                     return SettingUuid(LorbefenUuid.DTC_SERVICE_UUID, LorbefenUuid.DTC_MULTIPLE_BLOCK_SEND_UUID, LorbefenUuid.DTC_MULTIPLE_BLOCK_RECV_UUID);
-                case ProtocolType.Setting:
+                case ProtocolType.SETTING:
 
                     return SettingUuid(LorbefenUuid.SETTING_SERVICE_UUID, LorbefenUuid.SETTING_SEND_UUID, LorbefenUuid.SETTING_RECV_UUID);
 
-                case ProtocolType.Log:
+                case ProtocolType.LOG:
 
                     return SettingUuid(LorbefenUuid.LOG_SERVICE_UUID, LorbefenUuid.LOG_MULTIPLE_BLOCK_SEND_UUID, LorbefenUuid.LOG_MULTIPLE_BLOCK_RECV_UUID);
 
-                case ProtocolType.RW:
+                case ProtocolType.READ_WRITE_MEMORY:
 
                     return SettingUuid(LorbefenUuid.RW_SERVICE_UUID, LorbefenUuid.RW_SEND_UUID, LorbefenUuid.RW_RECV_UUID);
-                case ProtocolType.Gesture:
+                case ProtocolType.CUSTOM_AND_GESTURE:
 
                     return SettingUuid(LorbefenUuid.CUSTOM_SERVICE_UUID, null, LorbefenUuid.CUSTOM_READ_UUID);
 
-                case ProtocolType.TestPresent:
+                case ProtocolType.TEST_PRESENT:
 
                     return SettingUuid(LorbefenUuid.CUSTOM_SERVICE_UUID, LorbefenUuid.CUSTOM_WRITE_UUID, null);
 
-                case ProtocolType.Common:
+                case ProtocolType.COMMAND:
                     return SettingUuid(CommandProtocol.ServiceUuid, CommandProtocol.WriteUuid, CommandProtocol.ReadUuid);
-                case ProtocolType.EcuExistCheck:
+                case ProtocolType.ECU_EXIST_CHECK:
                     return SettingUuid(LorbefenUuid.ECU_EXIST_CHECK_SERVICE_UUID, null, LorbefenUuid.ECU_EXIST_CHECK_READ_UUID);
                 default:
                     break;
@@ -2018,36 +2018,36 @@ namespace SyviTec.Communication.BLE.AndroidBLE
 
         protected void InitRawValue()
         {
-            if (mProtocolType == ProtocolType.Setting)
+            if (mProtocolType == ProtocolType.SETTING)
             {
                 InitSettingValue();
             }
-            else if (mProtocolType == ProtocolType.Lv)
+            else if (mProtocolType == ProtocolType.DATA_MONITOR_ITEM)
             {
                 InitLvIdValue();
                 InitLvIdCount();
             }
-            else if (mProtocolType == ProtocolType.Lvpkg)
+            else if (mProtocolType == ProtocolType.DATA_MONITOR)
             {
                 InitLvDataValue();
             }
-            else if (mProtocolType == ProtocolType.Info)
+            else if (mProtocolType == ProtocolType.INFO)
             {
                 InitInfoValue();
             }
-            else if (mProtocolType == ProtocolType.Log)
+            else if (mProtocolType == ProtocolType.LOG)
             {
                 InitLogValue();
             }
-            else if (mProtocolType == ProtocolType.RW)
+            else if (mProtocolType == ProtocolType.READ_WRITE_MEMORY)
             {
                 InitRWMemoryValue();
             }
-            else if (mProtocolType == ProtocolType.Dtc)
+            else if (mProtocolType == ProtocolType.DTC)
             {
                 InitDTCValue();
             }
-            else if (mProtocolType == ProtocolType.Common)
+            else if (mProtocolType == ProtocolType.COMMAND)
             {
                 CommandProtocol.InitReadValue();
             }
@@ -2088,7 +2088,7 @@ namespace SyviTec.Communication.BLE.AndroidBLE
             {
                 lock (BLE_OP_LOCKER)
                 {
-                    if (mProtocolType == ProtocolType.Setting)
+                    if (mProtocolType == ProtocolType.SETTING)
                     {
                         if (GetSettingValue() != null
                             && GetSettingValue()[0] == 1)
@@ -2097,7 +2097,7 @@ namespace SyviTec.Communication.BLE.AndroidBLE
                             return recvLen;
                         }
                     }
-                    else if (mProtocolType == ProtocolType.Lv)
+                    else if (mProtocolType == ProtocolType.DATA_MONITOR_ITEM)
                     {
                         if (GetLvIdValue() != null && GetLvIdValue() != null)
                         {
@@ -2106,7 +2106,7 @@ namespace SyviTec.Communication.BLE.AndroidBLE
                             return recvLen;
                         }
                     }
-                    else if (mProtocolType == ProtocolType.Lvpkg)
+                    else if (mProtocolType == ProtocolType.DATA_MONITOR)
                     {
                         lvUnpacker.Setting(cmd);
                         if (GetLvDataValue() != null)
@@ -2115,7 +2115,7 @@ namespace SyviTec.Communication.BLE.AndroidBLE
                             return recvLen;
                         }
                     }
-                    else if (mProtocolType == ProtocolType.Info)
+                    else if (mProtocolType == ProtocolType.INFO)
                     {
                         if (GetInfoValue() != null)
                         {
@@ -2123,7 +2123,7 @@ namespace SyviTec.Communication.BLE.AndroidBLE
                             return recvLen;
                         }
                     }
-                    else if (mProtocolType == ProtocolType.Dtc)
+                    else if (mProtocolType == ProtocolType.DTC)
                     {
                         if (GetDTCValue() != null)
                         {
@@ -2131,7 +2131,7 @@ namespace SyviTec.Communication.BLE.AndroidBLE
                             return recvLen;
                         }
                     }
-                    else if (mProtocolType == ProtocolType.Gesture)
+                    else if (mProtocolType == ProtocolType.CUSTOM_AND_GESTURE)
                     {
                         if (GetGetsuteValue() != null)
                         {
@@ -2139,7 +2139,7 @@ namespace SyviTec.Communication.BLE.AndroidBLE
                             return recvLen;
                         }
                     }
-                    else if (mProtocolType == ProtocolType.Common)
+                    else if (mProtocolType == ProtocolType.COMMAND)
                     {
                         if (CommandProtocol.ReadValue != null)
                         {
@@ -2314,16 +2314,16 @@ namespace SyviTec.Communication.BLE.AndroidBLE
             {
                 lock (BLE_OP_LOCKER)
                 {
-                    if (mProtocolType == ProtocolType.Setting && GetSettingValue() != null && GetSettingValue()[0] == (byte)1)
+                    if (mProtocolType == ProtocolType.SETTING && GetSettingValue() != null && GetSettingValue()[0] == (byte)1)
                     {
                         return GetSettingValue().Clone() as byte[];
                     }
-                    else if (mProtocolType == ProtocolType.Lv && GetLvIdValue() != null && GetLvIdValue() != null)
+                    else if (mProtocolType == ProtocolType.DATA_MONITOR_ITEM && GetLvIdValue() != null && GetLvIdValue() != null)
                     {
                         mLvIdCount = GetLvIdValue()[0];
                         return GetLvIdValue().Clone() as byte[];
                     }
-                    else if (mProtocolType == ProtocolType.Lvpkg)
+                    else if (mProtocolType == ProtocolType.DATA_MONITOR)
                     {
                         lvUnpacker.Setting(cmd);
                         if (GetLvDataValue() != null)
@@ -2333,27 +2333,27 @@ namespace SyviTec.Communication.BLE.AndroidBLE
                             return GetLvDataValue().Clone() as byte[];
                         }
                     }
-                    else if (mProtocolType == ProtocolType.Info && GetInfoValue() != null)
+                    else if (mProtocolType == ProtocolType.INFO && GetInfoValue() != null)
                     {
                         return GetInfoValue().Clone() as byte[];
                     }
-                    else if (mProtocolType == ProtocolType.Dtc && GetDTCValue() != null)
+                    else if (mProtocolType == ProtocolType.DTC && GetDTCValue() != null)
                     {
                         return GetDTCValue().Clone() as byte[];
                     }
-                    else if (mProtocolType == ProtocolType.Gesture && GetGetsuteValue() != null)
+                    else if (mProtocolType == ProtocolType.CUSTOM_AND_GESTURE && GetGetsuteValue() != null)
                     {
                         return GetGetsuteValue().Clone() as byte[];
                     }
-                    else if (mProtocolType == ProtocolType.RW && GetRWMemoryValue() != null)
+                    else if (mProtocolType == ProtocolType.READ_WRITE_MEMORY && GetRWMemoryValue() != null)
                     {
                         return GetRWMemoryValue().Clone() as byte[];
                     }
-                    else if (mProtocolType == ProtocolType.Log && GetLogValue() != null)
+                    else if (mProtocolType == ProtocolType.LOG && GetLogValue() != null)
                     {
                         return GetLogValue().Clone() as byte[];
                     }
-                    else if (mProtocolType == ProtocolType.Common)
+                    else if (mProtocolType == ProtocolType.COMMAND)
                     {
                         if (CommandProtocol.ReadValue != null)
                         {
@@ -2553,16 +2553,16 @@ namespace SyviTec.Communication.BLE.AndroidBLE
                         switch (mReadGestureValue[0])
                         {
                             case 0x00:
-                                mGesturePos = GesturePos.Undefined;
+                                mGesturePos = GesturePos.NONE;
                                 break;
                             case 0x01:
-                                mGesturePos = GesturePos.Left;
+                                mGesturePos = GesturePos.LEFT;
                                 break;
                             case 0x02:
-                                mGesturePos = GesturePos.Right;
+                                mGesturePos = GesturePos.RIGHT;
                                 break;
                             default:
-                                mGesturePos = GesturePos.Undefined;
+                                mGesturePos = GesturePos.NONE;
                                 break;
                         }
                         lvUnpacker.GesturePosValue = mGesturePos;
@@ -2731,7 +2731,7 @@ namespace SyviTec.Communication.BLE.AndroidBLE
             if (mReadRWMemoryValue[0] == (byte)0x62)
             {
                 MemoryStream cmdStream = new MemoryStream(mReadRWMemoryValue);
-                CaldaRel.Data.ByteBufferReader responseReader = new CaldaRel.Data.ByteBufferReader(cmdStream, CaldaRel.Data.ByteOrder.LittleEndian);
+                CaldaRel.Data.ByteBufferReader responseReader = new CaldaRel.Data.ByteBufferReader(cmdStream, CaldaRel.Data.ByteOrder.LITTLE_ENDIAN);
 
                 int pack_size = (mReadRWMemoryValue.Length - 1) / 4;
 
@@ -2804,7 +2804,7 @@ namespace SyviTec.Communication.BLE.AndroidBLE
             if (mReadRWMemoryValue[0] == (byte)0x62)
             {
                 MemoryStream cmdStream = new MemoryStream(mReadRWMemoryValue);
-                CaldaRel.Data.ByteBufferReader responseReader = new CaldaRel.Data.ByteBufferReader(cmdStream, CaldaRel.Data.ByteOrder.LittleEndian);
+                CaldaRel.Data.ByteBufferReader responseReader = new CaldaRel.Data.ByteBufferReader(cmdStream, CaldaRel.Data.ByteOrder.LITTLE_ENDIAN);
 
                 int pack_size = (mReadRWMemoryValue.Length - 1) / 4;
 
@@ -2865,8 +2865,8 @@ namespace SyviTec.Communication.BLE.AndroidBLE
             {
                 MemoryStream cmdStream = new MemoryStream(mCurrentCmd);
                 MemoryStream responseStream = new MemoryStream(mReadRWMemoryValue);
-                CaldaRel.Data.ByteBufferReader cmdReader = new CaldaRel.Data.ByteBufferReader(cmdStream, CaldaRel.Data.ByteOrder.LittleEndian);
-                CaldaRel.Data.ByteBufferReader responseReader = new CaldaRel.Data.ByteBufferReader(responseStream, CaldaRel.Data.ByteOrder.LittleEndian);
+                CaldaRel.Data.ByteBufferReader cmdReader = new CaldaRel.Data.ByteBufferReader(cmdStream, CaldaRel.Data.ByteOrder.LITTLE_ENDIAN);
+                CaldaRel.Data.ByteBufferReader responseReader = new CaldaRel.Data.ByteBufferReader(responseStream, CaldaRel.Data.ByteOrder.LITTLE_ENDIAN);
 
                 int counts = (mReadRWMemoryValue.Length - 1) / 4;
 
@@ -3126,9 +3126,9 @@ namespace SyviTec.Communication.BLE.AndroidBLE
             if (newState == ProfileState.Connected)
             {
 
-                timestampRecord.PrintDebugWithTimestamp(BleTimestampLogRecord.BleProcessLogStates.Connected_To_GATT_Server);
+                timestampRecord.PrintDebugWithTimestamp(BleTimestampLogRecord.BleProcessLogStates.STOP_CONNECT);
 
-                timestampRecord.PrintDebugWithTimestamp(BleTimestampLogRecord.BleProcessLogStates.Start_Service_Discovery_GATT_Server);
+                timestampRecord.PrintDebugWithTimestamp(BleTimestampLogRecord.BleProcessLogStates.START_DISCOVER_SERVICES);
 
 
                 Thread.Sleep(2000);
@@ -3143,7 +3143,7 @@ namespace SyviTec.Communication.BLE.AndroidBLE
             else if (newState == ProfileState.Disconnected)
             {
 
-                timestampRecord.PrintDebugWithTimestamp(BleTimestampLogRecord.BleProcessLogStates.Start_Disconnect_GATT_Server);
+                timestampRecord.PrintDebugWithTimestamp(BleTimestampLogRecord.BleProcessLogStates.START_DISCONNECT);
 
                 mConnected = false;
                 if (gatt != null)
@@ -3159,9 +3159,9 @@ namespace SyviTec.Communication.BLE.AndroidBLE
                     BLEDisconnetedAction();
                 }
 
-                timestampRecord.PrintDebugWithTimestamp(BleTimestampLogRecord.BleProcessLogStates.Disconnected_To_GATT_Server);
+                timestampRecord.PrintDebugWithTimestamp(BleTimestampLogRecord.BleProcessLogStates.STOP_DISCONNECT);
 
-                timestampRecord.PrintDebugWithTimestamp(BleTimestampLogRecord.BleProcessLogStates.Closed_GATT_Server);
+                timestampRecord.PrintDebugWithTimestamp(BleTimestampLogRecord.BleProcessLogStates.DISCONNECT_PERIOD);
             }
         }
 

@@ -111,42 +111,6 @@ public enum CommMode
 
     GET_LVIDS_READ_CMD,
     ValveSelfCheck,
-
-    INIT = BLE_INIT,
-    BLEDEVICESCAN = SCAN,
-    BLEDEVICESCANSTOP = STOP_SCAN,
-    BLEDEVICECONNECT = CONNECT,
-    BLEDEVICEDISCONNECT = DISCONNECT,
-    INIT_CMD = COMMUNICATION_INIT,
-    ERASE_CMD = COMMUNICATION_RESET_MEMORY,
-    ACTVALVECONTROL_CMD = COMMUNICATION_ACT_VALVE,
-    GET_LVIDS_CMD = COMMUNICATION_LV_ID,
-    LV_RUN_CMD = COMMUNICATION_LV,
-    LV_READ_LVIDS = COMMUNICATION_READ_LV_VALUE,
-    LV_STOP_CMD = COMMUNICATION_LV_STOP,
-    DTC_CMD = COMMUNICATION_DTC,
-    READ_CUSTOM_CMD = COMMUNICATION_SETTING,
-    INFO_CMD = COMMUNICATION_INFO,
-    LOG_GET_FULL_CMD = COMMUNICATION_LOG,
-    IPD_RW = COMMUNICATION_READ_WRITE_MEMORY,
-    SEND_TESTPRESENT = COMMUNICATION_TEST_PRESENT,
-    INFO_GATEWAY_IDENTIFICATION_CMD = COMMUNICATION_COMMAND,
-
-    Scan = INIT,
-    Connect = BLEDEVICECONNECT,
-    InitByApp = INIT_CMD,
-    Clear = ERASE_CMD,
-    ResetMemory = ERASE_CMD,
-    GetVinAndNotWaitRspMode = INFO_CMD,
-    GetVin = GET_LVIDS_CMD,
-    SettingAndNotWaitRspMode = LV_RUN_CMD,
-    Setting0_100 = READ_CUSTOM_CMD,
-    SettingValveMode = ACTVALVECONTROL_CMD,
-    WriteMemory = IPD_RW,
-    TestPresent = SEND_TESTPRESENT,
-    DMode = INFO_CMD,
-    GetChart10 = LV_STOP_CMD,
-    GetChart30 = DTC_CMD,
 }
 
 //指定要連結的協議種類
@@ -194,25 +158,6 @@ public enum ProtocolType
     /// 1.功能表的[Test Function]右列有一個checkBoxECU Exist
     /// </summary>
     ECU_EXIST_CHECK,
-
-    Lv = DATA_MONITOR_ITEM,
-    Lvpkg = DATA_MONITOR,
-    Info = INFO,
-    Dtc = DTC,
-    Setting = SETTING,
-    Log = LOG,
-    RW = READ_WRITE_MEMORY,
-    Gesture = CUSTOM_AND_GESTURE,
-    TestPresent = TEST_PRESENT,
-    Common = COMMAND,
-    EcuExistCheck = ECU_EXIST_CHECK,
-    Protocol_SEND_AND_READ = COMMAND,
-    CONTROLLER = Setting,
-    CONNECTION = Lv,
-    READ = Lvpkg,
-    DATA = Dtc,
-    GENERAL = Log,
-    RALVAZA = RW,
 }
 
 namespace CommonLib.CaldaRel.Enum.Communication
