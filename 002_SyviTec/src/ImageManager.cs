@@ -38,7 +38,6 @@ public class ImageManager
     {
         if (resName.Contains("."))
         {
-            int getLen = resName.Length;
             int getIndex = resName.IndexOf(".");
             try
             {

@@ -197,8 +197,8 @@ public class StateMachine : MonitorModel
             simulator.Start();
         }
 
-        BLEComModel.BLEConnetedAction = BLEConnectedMethod;
-        BLEComModel.BLEDisconnetedAction = BLEDisconnectedMethod;
+        BLEComModel.BLEConnectedAction = BLEConnectedMethod;
+        BLEComModel.BLEDisconnectedAction = BLEDisconnectedMethod;
 
         BLEComModel.BLEScanFailedAction = BLEScanFailedMethod;
         BLEComModel.BLEDiscoveredDeviceAction = BLEDiscoveredDeviceMethod;

@@ -778,7 +778,7 @@ namespace TheUI.SRC
 
         }
 
-        public BLEWrapper.CustomFunc BLEConnetedAction
+        public BLEWrapper.CustomFunc BLEConnectedAction
         {
             set
             {
@@ -787,11 +787,11 @@ namespace TheUI.SRC
                     return;
                 }
 
-                mBLECentral.BLEConnetedAction = value;
+                mBLECentral.BLEConnectedAction = value;
             }
         }
 
-        public BLEWrapper.CustomFunc BLEDisconnetedAction
+        public BLEWrapper.CustomFunc BLEDisconnectedAction
         {
             set
             {
@@ -800,7 +800,7 @@ namespace TheUI.SRC
                     return;
                 }
 
-                mBLECentral.BLEDisconnetedAction = value;
+                mBLECentral.BLEDisconnectedAction = value;
             }
         }
 

@@ -60,7 +60,7 @@ namespace SyviTec.Utils.AndroidOS
         /// <summary>
         /// 儲存 後避震器模式 (雙缸或單缸)
         /// </summary>
-        public void SetReartAbsorberIndividualMode(MelsazoAbsorberIndividualMode mode)
+        public void SetRearAbsorberIndividualMode(MelsazoAbsorberIndividualMode mode)
         {
             SetValue(SharedPreferenceNames.REAR_ABSORBER_INDIVIDUAL_KF.ToString(), (int)mode);
         }

@@ -98,7 +98,7 @@ namespace ZalteVio.SyviTec.Utils
         /// Gets the langauge.
         /// </summary>
         /// <value>The langauge.</value>
-        public string Langauge
+        public string Language
         {
             get
             {

@@ -136,7 +136,7 @@ namespace SyviTec.Communication.BLE.AndroidBLE
         private CaldaRel.Data.Unpacker.BleVdiDataUnpacker lvUnpacker;
 
         //Platform Unpacker for Dtc
-        private CaldaRel.Data.Unpacker.IDataUnpacker dtcUnpakcer;
+        private CaldaRel.Data.Unpacker.IDataUnpacker dtcUnpacker;
 
         //Value Area for IPERW
         private RALVAZAReadWriteMemoryValue ralvazaReadWriteMemoryValue;
@@ -147,12 +147,12 @@ namespace SyviTec.Communication.BLE.AndroidBLE
         /// <summary>
         /// BLE Connected Callback .
         /// </summary>
-        public CustomFunc BLEConnetedAction = null;
+        public CustomFunc BLEConnectedAction = null;
 
         /// <summary>
         /// BLE Disconneted Callback .
         /// </summary>
-        public CustomFunc BLEDisconnetedAction = null;
+        public CustomFunc BLEDisconnectedAction = null;
 
         /// <summary>
         /// BLE Discovered Service Callback .
@@ -496,7 +496,7 @@ namespace SyviTec.Communication.BLE.AndroidBLE
         /// <param name="unpacker"> DTC unpacker </param>
         public void BindDtcUnpacker(CaldaRel.Data.Unpacker.IDataUnpacker unpacker)
         {
-            dtcUnpakcer = unpacker;
+            dtcUnpacker = unpacker;
         }
 
         /// <summary>
@@ -1059,7 +1059,7 @@ namespace SyviTec.Communication.BLE.AndroidBLE
 
         #region BLE Device Characteristic Property
 
-        protected string ConvertProsToString(int props)
+        protected string ConvertPropsToString(int props)
         {
             string ret = "";
             int bitmap = 0;
@@ -1211,7 +1211,7 @@ namespace SyviTec.Communication.BLE.AndroidBLE
             return mReadLvDataRawValue;
         }
 
-        public byte[] GetGetsuteValue()
+        public byte[] GetGestureValue()
         {
             return mReadGestureValue;
         }
@@ -1340,21 +1340,21 @@ namespace SyviTec.Communication.BLE.AndroidBLE
                 {
                     if (SerialNumberCh == null)
                     {
-                        if (GetBleUuidAssignNumber(ch.Uuid) == 0x2A25)
+                        if (GetBleUuidAssignNumber(ch.Uuid) == (int)BleUuidAssignNumber.DIS_SerialNumberCh)
                         {
                             SerialNumberCh = ch;
                         }
                     }
                     if (FirmwareRevisionCh == null)
                     {
-                        if (GetBleUuidAssignNumber(ch.Uuid) == 0x2A26)
+                        if (GetBleUuidAssignNumber(ch.Uuid) == (int)BleUuidAssignNumber.DIS_FirmwareRevisionCh)
                         {
                             FirmwareRevisionCh = ch;
                         }
                     }
                     if (SoftwareRevisionCh == null)
                     {
-                        if (GetBleUuidAssignNumber(ch.Uuid) == 0x2A28)
+                        if (GetBleUuidAssignNumber(ch.Uuid) == (int)BleUuidAssignNumber.DIS_SoftwareRevisionCh)
                         {
                             SoftwareRevisionCh = ch;
                         }
@@ -1375,12 +1375,11 @@ namespace SyviTec.Communication.BLE.AndroidBLE
             }
 
             Android.Util.Log.Debug(CLASS_NAME, result);
-            string temp_result = result;
             if (tv != null)
             {
                 mParent.RunOnUiThread(new Action(() =>
                 {
-                    tv.Text = temp_result;
+                    tv.Text = result;
                 }));
             }
 
@@ -2101,7 +2100,7 @@ namespace SyviTec.Communication.BLE.AndroidBLE
                     {
                         if (GetLvIdValue() != null && GetLvIdValue() != null)
                         {
-                            mLvIdCount = (int)GetLvIdValue()[0];
+                            mLvIdCount = GetLvIdValue()[0];
                             recvLen = GetLvIdValue().Length;
                             return recvLen;
                         }
@@ -2133,9 +2132,9 @@ namespace SyviTec.Communication.BLE.AndroidBLE
                     }
                     else if (mProtocolType == ProtocolType.CUSTOM_AND_GESTURE)
                     {
-                        if (GetGetsuteValue() != null)
+                        if (GetGestureValue() != null)
                         {
-                            recvLen = GetGetsuteValue().Length;
+                            recvLen = GetGestureValue().Length;
                             return recvLen;
                         }
                     }
@@ -2192,10 +2191,7 @@ namespace SyviTec.Communication.BLE.AndroidBLE
             mCurrentCmd = cmd;
 
             //讀寫
-            long start = Environment.TickCount;
-            var resultWrite = await WriteDataAsync(cmd);
-
-            recvLen = resultWrite;
+            recvLen = await WriteDataAsync(cmd);
 
             if (recvLen < 0)
             {
@@ -2203,7 +2199,6 @@ namespace SyviTec.Communication.BLE.AndroidBLE
             }
 
             recvLen = 0;
-            start = Environment.TickCount;
             try
             {
                 Thread.Sleep(1);
@@ -2213,9 +2208,7 @@ namespace SyviTec.Communication.BLE.AndroidBLE
                 e.PrintStackTrace();
             }
 
-            var resultRead = await ReadDataAsync(cmd);
-
-            return resultRead;
+            return await ReadDataAsync(cmd);
         }
 
         private async Task<int> WriteDataAsync(byte[] cmd)
@@ -2283,7 +2276,6 @@ namespace SyviTec.Communication.BLE.AndroidBLE
             {
                 if (isWriteOk)
                 {
-                    long end = Environment.TickCount;
                     return 1;
                 }
 
@@ -2314,7 +2306,7 @@ namespace SyviTec.Communication.BLE.AndroidBLE
             {
                 lock (BLE_OP_LOCKER)
                 {
-                    if (mProtocolType == ProtocolType.SETTING && GetSettingValue() != null && GetSettingValue()[0] == (byte)1)
+                    if (mProtocolType == ProtocolType.SETTING && GetSettingValue() != null && GetSettingValue()[0] == 1)
                     {
                         return GetSettingValue().Clone() as byte[];
                     }
@@ -2341,9 +2333,9 @@ namespace SyviTec.Communication.BLE.AndroidBLE
                     {
                         return GetDTCValue().Clone() as byte[];
                     }
-                    else if (mProtocolType == ProtocolType.CUSTOM_AND_GESTURE && GetGetsuteValue() != null)
+                    else if (mProtocolType == ProtocolType.CUSTOM_AND_GESTURE && GetGestureValue() != null)
                     {
-                        return GetGetsuteValue().Clone() as byte[];
+                        return GetGestureValue().Clone() as byte[];
                     }
                     else if (mProtocolType == ProtocolType.READ_WRITE_MEMORY && GetRWMemoryValue() != null)
                     {
@@ -2370,7 +2362,6 @@ namespace SyviTec.Communication.BLE.AndroidBLE
                     e.PrintStackTrace();
                 }
             } while (Environment.TickCount - start <= readTimeoutMillisec);
-            long end = Environment.TickCount;
 
             return null;
         }
@@ -2493,7 +2484,7 @@ namespace SyviTec.Communication.BLE.AndroidBLE
 
                     if (sendCmd != null)
                     {
-                        if (sendCmd.Length == 2 && sendCmd[0] == (byte)0xFF && sendCmd[1] == (byte)0xFF)
+                        if (sendCmd.Length == 2 && sendCmd[0] == 0xFF && sendCmd[1] == 0xFF)
                         {
                             dmMonitorStopwatch.Stop();
                             Android.Util.Log.Debug(CLASS_NAME, "############ DmMonitorStopwatch Stop");
@@ -2635,7 +2626,7 @@ namespace SyviTec.Communication.BLE.AndroidBLE
                     {
                         if (mReadRWMemoryValue.Length == 1)
                         {
-                            if (mReadRWMemoryValue[0] == (byte)0x7B)
+                            if (mReadRWMemoryValue[0] == 0x7B)
                             {
                                 mRWMemoryIsOK = true;
                             }
@@ -2668,7 +2659,7 @@ namespace SyviTec.Communication.BLE.AndroidBLE
 
                             mDTCBlocks = mReadDTCValue[0];
                             if (sendCmd != null && sendCmd.Length == 1 &&
-                                sendCmd[0] == (byte)0x00 && mDTCBlocks != 255)
+                                sendCmd[0] == 0x00 && mDTCBlocks != 255)
                             {
                                 dtcs.Clear();
                                 isDtcOperationOk = false;
@@ -2676,13 +2667,13 @@ namespace SyviTec.Communication.BLE.AndroidBLE
                         }
                         else
                         {
-                            if (dtcUnpakcer != null)
+                            if (dtcUnpacker != null)
                             {
                                 dtcs.Add(mReadDTCValue);
                                 if (mCurrentCmd != null && mCurrentCmd.Length == 1 && mCurrentCmd[0] == mDTCBlocks)
                                 {
                                     InitDTCBlocksCount();
-                                    dtcUnpakcer.Unpack(dtcs, this.firmwareRevisionNum, "");
+                                    dtcUnpacker.Unpack(dtcs, this.firmwareRevisionNum, "");
                                     isDtcOperationOk = true;
                                 }
                             }
@@ -2728,12 +2719,10 @@ namespace SyviTec.Communication.BLE.AndroidBLE
 
         private void SetRWMemoryValueForRALVAZA(byte[] currentCmd)
         {
-            if (mReadRWMemoryValue[0] == (byte)0x62)
+            if (mReadRWMemoryValue[0] == 0x62)
             {
                 MemoryStream cmdStream = new MemoryStream(mReadRWMemoryValue);
                 CaldaRel.Data.ByteBufferReader responseReader = new CaldaRel.Data.ByteBufferReader(cmdStream, CaldaRel.Data.ByteOrder.LITTLE_ENDIAN);
-
-                int pack_size = (mReadRWMemoryValue.Length - 1) / 4;
 
                 responseReader.ReadByte(); //Seq  第一byte
 
@@ -2745,40 +2734,40 @@ namespace SyviTec.Communication.BLE.AndroidBLE
                 {
                     switch (currentCmd[1])
                     {
-                        case 0xc8:
+                        case (byte)ReadWriteMemoryID.SunModeBrightness:
                             ralvazaReadWriteMemoryValue.SunModeBrightnessValue = (int)tempValue;
                             break;
-                        case 0xc9:
+                        case (byte)ReadWriteMemoryID.NightModeBrightness:
                             ralvazaReadWriteMemoryValue.NightModeBrightnessValue = (int)tempValue;
                             break;
-                        case 0xca:
+                        case (byte)ReadWriteMemoryID.ValveOpenCloseMode:
                             ralvazaReadWriteMemoryValue.ValveNormalOpenCloseMode = (int)tempValue;
                             break;
-                        case 0x01:
+                        case (byte)ReadWriteMemoryID.ValveAuto1Mode_RPM:
                             ralvazaReadWriteMemoryValue.AutoMode1RPM = (int)tempValue;
                             break;
-                        case 0x02:
+                        case (byte)ReadWriteMemoryID.ValveAuto1Mode_TPS:
                             ralvazaReadWriteMemoryValue.AutoMode1TPS = tempValue;
                             break;
-                        case 0x03:
+                        case (byte)ReadWriteMemoryID.ValveAuto1Mode_DelayTime:
                             ralvazaReadWriteMemoryValue.AutoMode1DelayTime = (int)tempValue;
                             break;
-                        case 0x04:
+                        case (byte)ReadWriteMemoryID.ValveAuto2Mode_RPM:
                             ralvazaReadWriteMemoryValue.AutoMode2RPM = (int)tempValue;
                             break;
-                        case 0x05:
+                        case (byte)ReadWriteMemoryID.ValveAuto2Mode_TPS:
                             ralvazaReadWriteMemoryValue.AutoMode2TPS = tempValue;
                             break;
-                        case 0x06:
+                        case (byte)ReadWriteMemoryID.ValveAuto2Mode_DelayTime:
                             ralvazaReadWriteMemoryValue.AutoMode2DelayTime = (int)tempValue;
                             break;
-                        case 0x07:
+                        case (byte)ReadWriteMemoryID.ValveAuto3Mode_RPM:
                             ralvazaReadWriteMemoryValue.AutoMode3RPM = (int)tempValue;
                             break;
-                        case 0x08:
+                        case (byte)ReadWriteMemoryID.ValveAuto3Mode_TPS:
                             ralvazaReadWriteMemoryValue.AutoMode3TPS = tempValue;
                             break;
-                        case 0x09:
+                        case (byte)ReadWriteMemoryID.ValveAuto3Mode_DelayTime:
                             ralvazaReadWriteMemoryValue.AutoMode3DelayTime = (int)tempValue;
                             break;
                         default:
@@ -2801,12 +2790,10 @@ namespace SyviTec.Communication.BLE.AndroidBLE
             {
                 return;
             }
-            if (mReadRWMemoryValue[0] == (byte)0x62)
+            if (mReadRWMemoryValue[0] == 0x62)
             {
                 MemoryStream cmdStream = new MemoryStream(mReadRWMemoryValue);
                 CaldaRel.Data.ByteBufferReader responseReader = new CaldaRel.Data.ByteBufferReader(cmdStream, CaldaRel.Data.ByteOrder.LITTLE_ENDIAN);
-
-                int pack_size = (mReadRWMemoryValue.Length - 1) / 4;
 
                 responseReader.ReadByte(); //Seq  第一byte
 
@@ -2816,40 +2803,40 @@ namespace SyviTec.Communication.BLE.AndroidBLE
 
                 switch (currentCmd[1])
                 {
-                    case 0x65:
+                    case (byte)ReadWriteMemoryID.FrontAbsorber_ComfortableMode_Compress:
                         mFrontAbsorberComfortableSetting.CompressValue = (int)tempValue;
                         break;
-                    case 0x64:
+                    case (byte)ReadWriteMemoryID.FrontAbsorber_ComfortableMode_Extend:
                         mFrontAbsorberComfortableSetting.ExtendValue = (int)tempValue;
                         break;
-                    case 0x69:
+                    case (byte)ReadWriteMemoryID.FrontAbsorber_NormalMode_Compress:
                         mFrontAbsorberNormalSetting.CompressValue = (int)tempValue;
                         break;
-                    case 0x68:
+                    case (byte)ReadWriteMemoryID.FrontAbsorber_NormalMode_Extend:
                         mFrontAbsorberNormalSetting.ExtendValue = (int)tempValue;
                         break;
-                    case 0x6D:
+                    case (byte)ReadWriteMemoryID.FrontAbsorber_SportMode_Compress:
                         mFrontAbsorberSportSetting.CompressValue = (int)tempValue;
                         break;
-                    case 0x6C:
+                    case (byte)ReadWriteMemoryID.FrontAbsorber_SportMode_Extend:
                         mFrontAbsorberSportSetting.ExtendValue = (int)tempValue;
                         break;
-                    case 0x67:
+                    case (byte)ReadWriteMemoryID.RearAbsorber_ComfortableMode_Compress:
                         mRearAbsorberComfortableSetting.CompressValue = (int)tempValue;
                         break;
-                    case 0x66:
+                    case (byte)ReadWriteMemoryID.RearAbsorber_ComfortableMode_Extend:
                         mRearAbsorberComfortableSetting.ExtendValue = (int)tempValue;
                         break;
-                    case 0x6B:
+                    case (byte)ReadWriteMemoryID.RearAbsorber_NormalMode_Compress:
                         mRearAbsorberNormalSetting.CompressValue = (int)tempValue;
                         break;
-                    case 0x6A:
+                    case (byte)ReadWriteMemoryID.RearAbsorber_NormalMode_Extend:
                         mRearAbsorberNormalSetting.ExtendValue = (int)tempValue;
                         break;
-                    case 0x6F:
+                    case (byte)ReadWriteMemoryID.RearAbsorber_SportMode_Compress:
                         mRearAbsorberSportSetting.CompressValue = (int)tempValue;
                         break;
-                    case 0x6E:
+                    case (byte)ReadWriteMemoryID.RearAbsorber_SportMode_Extend:
                         mRearAbsorberSportSetting.ExtendValue = (int)tempValue;
                         break;
                     default:
@@ -2861,7 +2848,7 @@ namespace SyviTec.Communication.BLE.AndroidBLE
 
         private void SetRWMemoryValues()
         {
-            if (mReadRWMemoryValue[0] == (byte)0x62)
+            if (mReadRWMemoryValue[0] == 0x62)
             {
                 MemoryStream cmdStream = new MemoryStream(mCurrentCmd);
                 MemoryStream responseStream = new MemoryStream(mReadRWMemoryValue);
@@ -2911,7 +2898,7 @@ namespace SyviTec.Communication.BLE.AndroidBLE
                     }
 
                     //Melsazo CalInfoProtocol
-                    if (GetBleUuidAssignNumber(characteristic.Uuid) == 0x2A25)
+                    if (GetBleUuidAssignNumber(characteristic.Uuid) == (int)BleUuidAssignNumber.DIS_SerialNumberCh)
                     {
                         byte[] tmp = characteristic.GetValue().Clone() as byte[];
                         SerialNumberStr = System.Text.Encoding.UTF8.GetString(tmp);
@@ -2921,7 +2908,7 @@ namespace SyviTec.Communication.BLE.AndroidBLE
                         }
                     }
 
-                    if (GetBleUuidAssignNumber(characteristic.Uuid) == 0x2A26)
+                    if (GetBleUuidAssignNumber(characteristic.Uuid) == (int)BleUuidAssignNumber.DIS_FirmwareRevisionCh)
                     {
                         byte[] tmp = characteristic.GetValue().Clone() as byte[];
                         FirmwareRevisionStr = System.Text.Encoding.UTF8.GetString(tmp);
@@ -2935,7 +2922,7 @@ namespace SyviTec.Communication.BLE.AndroidBLE
                         }
                     }
 
-                    if (GetBleUuidAssignNumber(characteristic.Uuid) == 0x2A28)
+                    if (GetBleUuidAssignNumber(characteristic.Uuid) == (int)BleUuidAssignNumber.DIS_SoftwareRevisionCh)
                     {
                         byte[] tmp = characteristic.GetValue().Clone() as byte[];
                         SoftwareRevisionStr = System.Text.Encoding.UTF8.GetString(tmp);
@@ -3038,9 +3025,9 @@ namespace SyviTec.Communication.BLE.AndroidBLE
                     connectTimer.Stop();
                 }
 
-                if (this.BLEConnetedAction != null)
+                if (this.BLEConnectedAction != null)
                 {
-                    BLEConnetedAction();
+                    BLEConnectedAction();
                 }
 
                 IsDiscoverService = false;
@@ -3154,9 +3141,9 @@ namespace SyviTec.Communication.BLE.AndroidBLE
                 InitGattDeviceInfoServiceCharacteristics();
                 ResetNotificationEnabledList();
                 //Disonnection Callback Action
-                if (this.BLEDisconnetedAction != null)
+                if (this.BLEDisconnectedAction != null)
                 {
-                    BLEDisconnetedAction();
+                    BLEDisconnectedAction();
                 }
 
                 timestampRecord.PrintDebugWithTimestamp(BleTimestampLogRecord.BleProcessLogStates.STOP_DISCONNECT);
