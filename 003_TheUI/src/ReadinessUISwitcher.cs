@@ -7,6 +7,7 @@ using Android.Graphics;
 using Android.Content;
 using Android.App;
 using Android.OS;
+using TheUI;
 
 	class ReadinessUISwitcher
 	{
@@ -121,110 +122,110 @@ using Android.OS;
 			if (mView == null)
 				return;
 
-			drMIS_Ok = mActivity.Resources.GetDrawable(2130837867);
-			drFUE_Ok = mActivity.Resources.GetDrawable(2130837675);
-			drCCM_Ok = mActivity.Resources.GetDrawable(2130837658);
-			drCAT_Ok = mActivity.Resources.GetDrawable(2130837655);
-			drHCA_Ok = mActivity.Resources.GetDrawable(2130837693);
-			drEVA_Ok = mActivity.Resources.GetDrawable(2130837670);
-			drAIR_Ok = mActivity.Resources.GetDrawable(2130837592);
-			drACR_Ok = mActivity.Resources.GetDrawable(2130837589);
-			drO2S_Ok = mActivity.Resources.GetDrawable(2130837883);
-			drHTR_Ok = mActivity.Resources.GetDrawable(2130837699);
-			drEGR_Ok = mActivity.Resources.GetDrawable(2130837664);
+			drMIS_Ok = mActivity.Resources.GetDrawable(Resource.Drawable.readiness_mis_ok);
+			drFUE_Ok = mActivity.Resources.GetDrawable(Resource.Drawable.readiness_fue_ok);
+			drCCM_Ok = mActivity.Resources.GetDrawable(Resource.Drawable.readiness_ccm_ok);
+			drCAT_Ok = mActivity.Resources.GetDrawable(Resource.Drawable.readiness_cat_ok);
+			drHCA_Ok = mActivity.Resources.GetDrawable(Resource.Drawable.readiness_hca_ok);
+			drEVA_Ok = mActivity.Resources.GetDrawable(Resource.Drawable.readiness_eva_ok);
+			drAIR_Ok = mActivity.Resources.GetDrawable(Resource.Drawable.readiness_air_ok);
+			drACR_Ok = mActivity.Resources.GetDrawable(Resource.Drawable.readiness_acr_ok);
+			drO2S_Ok = mActivity.Resources.GetDrawable(Resource.Drawable.readiness_o2s_ok);
+			drHTR_Ok = mActivity.Resources.GetDrawable(Resource.Drawable.readiness_htr_ok);
+			drEGR_Ok = mActivity.Resources.GetDrawable(Resource.Drawable.readiness_egr_ok);
 
-			drHCC_Ok = mActivity.Resources.GetDrawable(2130837696);
-			drNOX_Ok = mActivity.Resources.GetDrawable(2130837880);
-			drBPS_Ok = mActivity.Resources.GetDrawable(2130837622);
-			drDPF_Ok = mActivity.Resources.GetDrawable(2130837661);
-
-
-			drMIS_Failed = mActivity.Resources.GetDrawable(2130837868);
-			drFUE_Failed = mActivity.Resources.GetDrawable(2130837676);
-			drCCM_Failed = mActivity.Resources.GetDrawable(2130837659);
-			drCAT_Failed = mActivity.Resources.GetDrawable(2130837656);
-			drHCA_Failed = mActivity.Resources.GetDrawable(2130837694);
-			drEVA_Failed = mActivity.Resources.GetDrawable(2130837671);
-			drAIR_Failed = mActivity.Resources.GetDrawable(2130837593);
-			drACR_Failed = mActivity.Resources.GetDrawable(2130837590);
-			drO2S_Failed = mActivity.Resources.GetDrawable(2130837884);
-			drHTR_Failed = mActivity.Resources.GetDrawable(2130837700);
-			drEGR_Failed = mActivity.Resources.GetDrawable(2130837665);
-
-			drHCC_Failed = mActivity.Resources.GetDrawable(2130837697);
-			drNOX_Failed = mActivity.Resources.GetDrawable(2130837881);
-			drBPS_Failed = mActivity.Resources.GetDrawable(2130837623);
-			drDPF_Failed = mActivity.Resources.GetDrawable(2130837662);
+			drHCC_Ok = mActivity.Resources.GetDrawable(Resource.Drawable.readiness_hcc_ok);
+			drNOX_Ok = mActivity.Resources.GetDrawable(Resource.Drawable.readiness_nox_ok);
+			drBPS_Ok = mActivity.Resources.GetDrawable(Resource.Drawable.readiness_bps_ok);
+			drDPF_Ok = mActivity.Resources.GetDrawable(Resource.Drawable.readiness_dpf_ok);
 
 
-			drMIS_None = mActivity.Resources.GetDrawable(2130837866);
-			drFUE_None = mActivity.Resources.GetDrawable(2130837674);
-			drCCM_None = mActivity.Resources.GetDrawable(2130837657);
-			drCAT_None = mActivity.Resources.GetDrawable(2130837654);
-			drHCA_None = mActivity.Resources.GetDrawable(2130837692);
-			drEVA_None = mActivity.Resources.GetDrawable(2130837669);
-			drAIR_None = mActivity.Resources.GetDrawable(2130837591);
-			drACR_None = mActivity.Resources.GetDrawable(2130837588);
-			drO2S_None = mActivity.Resources.GetDrawable(2130837882);
-			drHTR_None = mActivity.Resources.GetDrawable(2130837698);
-			drEGR_None = mActivity.Resources.GetDrawable(2130837663);
+			drMIS_Failed = mActivity.Resources.GetDrawable(Resource.Drawable.readiness_mis_failed);
+			drFUE_Failed = mActivity.Resources.GetDrawable(Resource.Drawable.readiness_fue_failed);
+			drCCM_Failed = mActivity.Resources.GetDrawable(Resource.Drawable.readiness_ccm_failed);
+			drCAT_Failed = mActivity.Resources.GetDrawable(Resource.Drawable.readiness_cat_failed);
+			drHCA_Failed = mActivity.Resources.GetDrawable(Resource.Drawable.readiness_hca_failed);
+			drEVA_Failed = mActivity.Resources.GetDrawable(Resource.Drawable.readiness_eva_failed);
+			drAIR_Failed = mActivity.Resources.GetDrawable(Resource.Drawable.readiness_air_failed);
+			drACR_Failed = mActivity.Resources.GetDrawable(Resource.Drawable.readiness_acr_failed);
+			drO2S_Failed = mActivity.Resources.GetDrawable(Resource.Drawable.readiness_o2s_failed);
+			drHTR_Failed = mActivity.Resources.GetDrawable(Resource.Drawable.readiness_htr_failed);
+			drEGR_Failed = mActivity.Resources.GetDrawable(Resource.Drawable.readiness_egr_failed);
 
-			drHCC_None = mActivity.Resources.GetDrawable(2130837695);
-			drNOX_None = mActivity.Resources.GetDrawable(2130837879);
-			drBPS_None = mActivity.Resources.GetDrawable(2130837621);
-			drDPF_None = mActivity.Resources.GetDrawable(2130837660);
+			drHCC_Failed = mActivity.Resources.GetDrawable(Resource.Drawable.readiness_hcc_failed);
+			drNOX_Failed = mActivity.Resources.GetDrawable(Resource.Drawable.readiness_nox_failed);
+			drBPS_Failed = mActivity.Resources.GetDrawable(Resource.Drawable.readiness_bps_failed);
+			drDPF_Failed = mActivity.Resources.GetDrawable(Resource.Drawable.readiness_dpf_failed);
 
 
-			onDrawables.Add(103, drMIS_Ok);
-			onDrawables.Add(104, drFUE_Ok);
-			onDrawables.Add(105, drCCM_Ok);
-			onDrawables.Add(106, drCAT_Ok);
-			onDrawables.Add(107, drHCA_Ok);
-			onDrawables.Add(108, drEVA_Ok);
-			onDrawables.Add(109, drAIR_Ok);
-			onDrawables.Add(110, drACR_Ok);
-			onDrawables.Add(111, drO2S_Ok);
-			onDrawables.Add(112, drHTR_Ok);
-			onDrawables.Add(113, drEGR_Ok);
+			drMIS_None = mActivity.Resources.GetDrawable(Resource.Drawable.readiness_mis_none);
+			drFUE_None = mActivity.Resources.GetDrawable(Resource.Drawable.readiness_fue_none);
+			drCCM_None = mActivity.Resources.GetDrawable(Resource.Drawable.readiness_ccm_none);
+			drCAT_None = mActivity.Resources.GetDrawable(Resource.Drawable.readiness_cat_none);
+			drHCA_None = mActivity.Resources.GetDrawable(Resource.Drawable.readiness_hca_none);
+			drEVA_None = mActivity.Resources.GetDrawable(Resource.Drawable.readiness_eva_none);
+			drAIR_None = mActivity.Resources.GetDrawable(Resource.Drawable.readiness_air_none);
+			drACR_None = mActivity.Resources.GetDrawable(Resource.Drawable.readiness_acr_none);
+			drO2S_None = mActivity.Resources.GetDrawable(Resource.Drawable.readiness_o2s_none);
+			drHTR_None = mActivity.Resources.GetDrawable(Resource.Drawable.readiness_htr_none);
+			drEGR_None = mActivity.Resources.GetDrawable(Resource.Drawable.readiness_egr_none);
 
-			onDrawables.Add(10000, drHCC_Ok);
-			onDrawables.Add(10001, drNOX_Ok);
-			onDrawables.Add(10002, drBPS_Ok);
-			onDrawables.Add(10003, drDPF_Ok);
+			drHCC_None = mActivity.Resources.GetDrawable(Resource.Drawable.readiness_hcc_none);
+			drNOX_None = mActivity.Resources.GetDrawable(Resource.Drawable.readiness_nox_none);
+			drBPS_None = mActivity.Resources.GetDrawable(Resource.Drawable.readiness_bps_none);
+			drDPF_None = mActivity.Resources.GetDrawable(Resource.Drawable.readiness_dpf_none);
 
-			offDrawables.Add(103, drMIS_Failed);
-			offDrawables.Add(104, drFUE_Failed);
-			offDrawables.Add(105, drCCM_Failed);
-			offDrawables.Add(106, drCAT_Failed);
-			offDrawables.Add(107, drHCA_Failed);
-			offDrawables.Add(108, drEVA_Failed);
-			offDrawables.Add(109, drAIR_Failed);
-			offDrawables.Add(110, drACR_Failed);
-			offDrawables.Add(111, drO2S_Failed);
-			offDrawables.Add(112, drHTR_Failed);
-			offDrawables.Add(113, drEGR_Failed);
 
-			offDrawables.Add(10000, drHCC_Failed);
-			offDrawables.Add(10001, drNOX_Failed);
-			offDrawables.Add(10002, drBPS_Failed);
-			offDrawables.Add(10003, drDPF_Failed);
+			onDrawables.Add((int)ReadinessAllIDs.MIS, drMIS_Ok);
+			onDrawables.Add((int)ReadinessAllIDs.FUE, drFUE_Ok);
+			onDrawables.Add((int)ReadinessAllIDs.CCM, drCCM_Ok);
+			onDrawables.Add((int)ReadinessAllIDs.CAT, drCAT_Ok);
+			onDrawables.Add((int)ReadinessAllIDs.HCA, drHCA_Ok);
+			onDrawables.Add((int)ReadinessAllIDs.EVA, drEVA_Ok);
+			onDrawables.Add((int)ReadinessAllIDs.AIR, drAIR_Ok);
+			onDrawables.Add((int)ReadinessAllIDs.ACR, drACR_Ok);
+			onDrawables.Add((int)ReadinessAllIDs.O2S, drO2S_Ok);
+			onDrawables.Add((int)ReadinessAllIDs.HTR, drHTR_Ok);
+			onDrawables.Add((int)ReadinessAllIDs.EGR, drEGR_Ok);
 
-			noneDrawables.Add(103, drMIS_None);
-			noneDrawables.Add(104, drFUE_None);
-			noneDrawables.Add(105, drCCM_None);
-			noneDrawables.Add(106, drCAT_None);
-			noneDrawables.Add(107, drHCA_None);
-			noneDrawables.Add(108, drEVA_None);
-			noneDrawables.Add(109, drAIR_None);
-			noneDrawables.Add(110, drACR_None);
-			noneDrawables.Add(111, drO2S_None);
-			noneDrawables.Add(112, drHTR_None);
-			noneDrawables.Add(113, drEGR_None);
+			onDrawables.Add((int)ReadinessAllIDs.HCC, drHCC_Ok);
+			onDrawables.Add((int)ReadinessAllIDs.NOX, drNOX_Ok);
+			onDrawables.Add((int)ReadinessAllIDs.BPS, drBPS_Ok);
+			onDrawables.Add((int)ReadinessAllIDs.DPF, drDPF_Ok);
 
-			noneDrawables.Add(10000, drHCC_None);
-			noneDrawables.Add(10001, drNOX_None);
-			noneDrawables.Add(10002, drBPS_None);
-			noneDrawables.Add(10003, drDPF_None);
+			offDrawables.Add((int)ReadinessAllIDs.MIS, drMIS_Failed);
+			offDrawables.Add((int)ReadinessAllIDs.FUE, drFUE_Failed);
+			offDrawables.Add((int)ReadinessAllIDs.CCM, drCCM_Failed);
+			offDrawables.Add((int)ReadinessAllIDs.CAT, drCAT_Failed);
+			offDrawables.Add((int)ReadinessAllIDs.HCA, drHCA_Failed);
+			offDrawables.Add((int)ReadinessAllIDs.EVA, drEVA_Failed);
+			offDrawables.Add((int)ReadinessAllIDs.AIR, drAIR_Failed);
+			offDrawables.Add((int)ReadinessAllIDs.ACR, drACR_Failed);
+			offDrawables.Add((int)ReadinessAllIDs.O2S, drO2S_Failed);
+			offDrawables.Add((int)ReadinessAllIDs.HTR, drHTR_Failed);
+			offDrawables.Add((int)ReadinessAllIDs.EGR, drEGR_Failed);
+
+			offDrawables.Add((int)ReadinessAllIDs.HCC, drHCC_Failed);
+			offDrawables.Add((int)ReadinessAllIDs.NOX, drNOX_Failed);
+			offDrawables.Add((int)ReadinessAllIDs.BPS, drBPS_Failed);
+			offDrawables.Add((int)ReadinessAllIDs.DPF, drDPF_Failed);
+
+			noneDrawables.Add((int)ReadinessAllIDs.MIS, drMIS_None);
+			noneDrawables.Add((int)ReadinessAllIDs.FUE, drFUE_None);
+			noneDrawables.Add((int)ReadinessAllIDs.CCM, drCCM_None);
+			noneDrawables.Add((int)ReadinessAllIDs.CAT, drCAT_None);
+			noneDrawables.Add((int)ReadinessAllIDs.HCA, drHCA_None);
+			noneDrawables.Add((int)ReadinessAllIDs.EVA, drEVA_None);
+			noneDrawables.Add((int)ReadinessAllIDs.AIR, drAIR_None);
+			noneDrawables.Add((int)ReadinessAllIDs.ACR, drACR_None);
+			noneDrawables.Add((int)ReadinessAllIDs.O2S, drO2S_None);
+			noneDrawables.Add((int)ReadinessAllIDs.HTR, drHTR_None);
+			noneDrawables.Add((int)ReadinessAllIDs.EGR, drEGR_None);
+
+			noneDrawables.Add((int)ReadinessAllIDs.HCC, drHCC_None);
+			noneDrawables.Add((int)ReadinessAllIDs.NOX, drNOX_None);
+			noneDrawables.Add((int)ReadinessAllIDs.BPS, drBPS_None);
+			noneDrawables.Add((int)ReadinessAllIDs.DPF, drDPF_None);
 		}
 
 		private void InitImage()
@@ -232,39 +233,39 @@ using Android.OS;
 			if (mView == null)
 				return;
 
-			imgMIS = mView.FindViewById<ImageView>(2131427422);
-			imgFUE = mView.FindViewById<ImageView>(2131427423);
-			imgCCM = mView.FindViewById<ImageView>(2131427424);
-			imgCAT = mView.FindViewById<ImageView>(2131427425);
-			imgHCA = mView.FindViewById<ImageView>(2131427426);
-			imgEVA = mView.FindViewById<ImageView>(2131427427);
-			imgAIR = mView.FindViewById<ImageView>(2131427430);
-			imgACR = mView.FindViewById<ImageView>(2131427437);
-			imgO2S = mView.FindViewById<ImageView>(2131427431);
-			imgHTR = mView.FindViewById<ImageView>(2131427432);
-			imgEGR = mView.FindViewById<ImageView>(2131427433);
+			imgMIS = mView.FindViewById<ImageView>(Resource.Id.imgMIS);
+			imgFUE = mView.FindViewById<ImageView>(Resource.Id.imgFUE);
+			imgCCM = mView.FindViewById<ImageView>(Resource.Id.imgCCM);
+			imgCAT = mView.FindViewById<ImageView>(Resource.Id.imgCAT);
+			imgHCA = mView.FindViewById<ImageView>(Resource.Id.imgHCA);
+			imgEVA = mView.FindViewById<ImageView>(Resource.Id.imgEVA);
+			imgAIR = mView.FindViewById<ImageView>(Resource.Id.imgAIR);
+			imgACR = mView.FindViewById<ImageView>(Resource.Id.imgACR);
+			imgO2S = mView.FindViewById<ImageView>(Resource.Id.imgO2S);
+			imgHTR = mView.FindViewById<ImageView>(Resource.Id.imgHTR);
+			imgEGR = mView.FindViewById<ImageView>(Resource.Id.imgEGR);
 
-			imgHCC = mView.FindViewById<ImageView>(2131427428);
-			imgNOX = mView.FindViewById<ImageView>(2131427429);
-			imgBPS = mView.FindViewById<ImageView>(2131427434);
-			imgDPF = mView.FindViewById<ImageView>(2131427436);
+			imgHCC = mView.FindViewById<ImageView>(Resource.Id.imgHCC);
+			imgNOX = mView.FindViewById<ImageView>(Resource.Id.imgNOX);
+			imgBPS = mView.FindViewById<ImageView>(Resource.Id.imgBPS);
+			imgDPF = mView.FindViewById<ImageView>(Resource.Id.imgDPF);
 
-			images.Add(103, imgMIS);
-			images.Add(104, imgFUE);
-			images.Add(105, imgCCM);
-			images.Add(106, imgCAT);
-			images.Add(107, imgHCA);
-			images.Add(108, imgEVA);
-			images.Add(109, imgAIR);
-			images.Add(110, imgACR);
-			images.Add(111, imgO2S);
-			images.Add(112, imgHTR);
-			images.Add(113, imgEGR);
+			images.Add((int)ReadinessAllIDs.MIS, imgMIS);
+			images.Add((int)ReadinessAllIDs.FUE, imgFUE);
+			images.Add((int)ReadinessAllIDs.CCM, imgCCM);
+			images.Add((int)ReadinessAllIDs.CAT, imgCAT);
+			images.Add((int)ReadinessAllIDs.HCA, imgHCA);
+			images.Add((int)ReadinessAllIDs.EVA, imgEVA);
+			images.Add((int)ReadinessAllIDs.AIR, imgAIR);
+			images.Add((int)ReadinessAllIDs.ACR, imgACR);
+			images.Add((int)ReadinessAllIDs.O2S, imgO2S);
+			images.Add((int)ReadinessAllIDs.HTR, imgHTR);
+			images.Add((int)ReadinessAllIDs.EGR, imgEGR);
 
-			images.Add(10000, imgHCC);
-			images.Add(10001, imgNOX);
-			images.Add(10002, imgBPS);
-			images.Add(10003, imgDPF);
+			images.Add((int)ReadinessAllIDs.HCC, imgHCC);
+			images.Add((int)ReadinessAllIDs.NOX, imgNOX);
+			images.Add((int)ReadinessAllIDs.BPS, imgBPS);
+			images.Add((int)ReadinessAllIDs.DPF, imgDPF);
 		}
 
 		private Boolean IsDataChanged(int readinessId, float prevValue, float currentValue, float newValue)

@@ -14,6 +14,7 @@ using SyviTec.Communication.BLE;
 using SyviTec.Communication.BLE.AndroidBLE;
 using CaldaRel;
 using CaldaRel.Data;
+using CommonLib.CaldaRel.Enum.Communication;
 using TheUI;
 using TheUI.SRC;
 using Java.IO;
@@ -286,7 +287,7 @@ public class StateMachine : MonitorModel
             }
 
             UIModel.SetValueCircleProgressDialog(CurrentBlockIndex);
-            myDebug.WriteLine("Get LogRawValue Process : {0:0.00} %", ((float)(CurrentBlockIndex + 1) / (float)(AllLogBlocks) * 100.0f));
+            myDebug.WriteLine("Get LogRawValue Process : {0:0.00} %", ((float)(CurrentBlockIndex + 1) / AllLogBlocks * 100.0f));
         }
         
 
@@ -396,11 +397,11 @@ public class StateMachine : MonitorModel
 
                     if (StoredBleDeviceName.Equals(""))
                     {
-                        BLEComModel.SetScanTimeout(10 * 1000);
+                        BLEComModel.SetScanTimeout(AppAttributes.DefaultScanTimeout);
                     }
                     else
                     {
-                        BLEComModel.SetScanTimeout(2 * 1000);
+                        BLEComModel.SetScanTimeout(AppAttributes.CustomScanTimeout);
                     }
                     num = BLEComModel.ComProcess(CommMode.BLE_INIT);
                     if (num > 0)
@@ -652,49 +653,49 @@ public class StateMachine : MonitorModel
                                         addInfoValues.Add((int)TheUI.LiveDataFragment.Instance.dmData.ID);
                                 }
 
-                                if(!addInfoValues.Contains(2))
-                                    addInfoValues.Add(2);
+                                if(!addInfoValues.Contains((int)LiveDataItemsSN.RPM))
+                                    addInfoValues.Add((int)LiveDataItemsSN.RPM);
 
-                                if (AllEcuLvIDs.Contains(115))
+                                if (AllEcuLvIDs.Contains((int)LiveDataItemsSN.Fuel_System_1_Status))
                                 {
-                                    if (!addInfoValues.Contains(115))
-                                        addInfoValues.Add(115);
+                                    if (!addInfoValues.Contains((int)LiveDataItemsSN.Fuel_System_1_Status))
+                                        addInfoValues.Add((int)LiveDataItemsSN.Fuel_System_1_Status);
                                 }
 
-                                if (AllEcuLvIDs.Contains(116))
+                                if (AllEcuLvIDs.Contains((int)LiveDataItemsSN.Fuel_System_2_Status))
                                 {
-                                    if (!addInfoValues.Contains(116))
-                                        addInfoValues.Add(116);
+                                    if (!addInfoValues.Contains((int)LiveDataItemsSN.Fuel_System_2_Status))
+                                        addInfoValues.Add((int)LiveDataItemsSN.Fuel_System_2_Status);
                                 }
 
-                                if (AllEcuLvIDs.Contains(198))
+                                if (AllEcuLvIDs.Contains((int)LiveDataItemsSN.Equivalence_Ratio_lambda_B1_S1))
                                 {
-                                    if (!addInfoValues.Contains(198))
-                                        addInfoValues.Add(198);
+                                    if (!addInfoValues.Contains((int)LiveDataItemsSN.Equivalence_Ratio_lambda_B1_S1))
+                                        addInfoValues.Add((int)LiveDataItemsSN.Equivalence_Ratio_lambda_B1_S1);
                                 }
                                 else
                                 {
-                                    if (!addInfoValues.Contains(144))
-                                        addInfoValues.Add(144);
+                                    if (!addInfoValues.Contains((int)LiveDataItemsSN.Oxygen_Sensor_Output_Voltage_B1_S1))
+                                        addInfoValues.Add((int)LiveDataItemsSN.Oxygen_Sensor_Output_Voltage_B1_S1);
                                 }
 
-                                if (AllEcuLvIDs.Contains(206))
+                                if (AllEcuLvIDs.Contains((int)LiveDataItemsSN.Equivalence_Ratio_lambda_B2_S1))
                                 {
-                                    if (!addInfoValues.Contains(206))
-                                        addInfoValues.Add(206);
+                                    if (!addInfoValues.Contains((int)LiveDataItemsSN.Equivalence_Ratio_lambda_B2_S1))
+                                        addInfoValues.Add((int)LiveDataItemsSN.Equivalence_Ratio_lambda_B2_S1);
                                 }
                                 else
                                 {
-                                    if (!addInfoValues.Contains(152))
-                                        addInfoValues.Add(152);
+                                    if (!addInfoValues.Contains((int)LiveDataItemsSN.Oxygen_Sensor_Output_Voltage_B2_S1))
+                                        addInfoValues.Add((int)LiveDataItemsSN.Oxygen_Sensor_Output_Voltage_B2_S1);
                                 }
 
                             }
                           
                             break;
                         case Page.Shift:
-                            if (!addInfoValues.Contains(2))
-                                addInfoValues.Add(2);
+                            if (!addInfoValues.Contains((int)LiveDataItemsSN.RPM))
+                                addInfoValues.Add((int)LiveDataItemsSN.RPM);
                             break;
                         case Page.DTC:
                             foreach(int val in DataModel.AllReadinessIDValues.Values)
@@ -707,25 +708,25 @@ public class StateMachine : MonitorModel
                             {
                                 addInfoValues.Clear();
 
-                                if (!addInfoValues.Contains(3900))
-                                    addInfoValues.Add(3900);
+                                if (!addInfoValues.Contains((int)LiveDataItemsSN.ODO))
+                                    addInfoValues.Add((int)LiveDataItemsSN.ODO);
 
-                                if (!addInfoValues.Contains(3901))
-                                    addInfoValues.Add(3901);
+                                if (!addInfoValues.Contains((int)LiveDataItemsSN.FuelConsumption))
+                                    addInfoValues.Add((int)LiveDataItemsSN.FuelConsumption);
 
-                                if (!addInfoValues.Contains(3902))
-                                    addInfoValues.Add(3902);
+                                if (!addInfoValues.Contains((int)LiveDataItemsSN.InstantaneousFuelConsumption))
+                                    addInfoValues.Add((int)LiveDataItemsSN.InstantaneousFuelConsumption);
 
-                                if (!addInfoValues.Contains(3904))
-                                    addInfoValues.Add(3904);
+                                if (!addInfoValues.Contains((int)LiveDataItemsSN.Trip))
+                                    addInfoValues.Add((int)LiveDataItemsSN.Trip);
                             }
                             break;
                         case Page.Valve:
                             {
                                 addInfoValues.Clear();
 
-                                if (!addInfoValues.Contains(30))
-                                    addInfoValues.Add(30);
+                                if (!addInfoValues.Contains((int)LiveDataItemsSN.ValveControlStatus))
+                                    addInfoValues.Add((int)LiveDataItemsSN.ValveControlStatus);
                             }
                             break;
                         case Page.LVIcon:
@@ -922,7 +923,7 @@ public class StateMachine : MonitorModel
                     }
                     else
                     {
-                        if(testPresentRes == -100)
+                        if(testPresentRes == (int)CommErrorCode.WriteCommandError)
                         {
                             if (BLEComModel.IsConnected && testPresentErrorCount >= 2)
                             {
@@ -943,7 +944,7 @@ public class StateMachine : MonitorModel
                     Status = StateMachineStatus.Communication_WriteMemory_For_SunModeSetting;
                     writeMemoryKeyValues.Clear();
                     int st_wmVals = ((TheUI.SettingFragment)mFragmentTable["settingFragment"]).SunBrightness;
-                    writeMemoryKeyValues.Add(200, st_wmVals);
+                    writeMemoryKeyValues.Add((int)ReadWriteMemoryID.SunModeBrightness, st_wmVals);
                     BLEComModel.SettingCmd(VdiCommand.SettingWriteMemoryCommand(writeMemoryKeyValues));
                     int writeRes = BLEComModel.ComProcess(CommMode.COMMUNICATION_READ_WRITE_MEMORY);
                     if (writeRes > 0)
@@ -961,7 +962,7 @@ public class StateMachine : MonitorModel
                     Status = StateMachineStatus.Communication_WriteMemory_For_NightModeSetting;
                     writeMemoryKeyValues.Clear();
                     int st_wmVals = ((TheUI.SettingFragment)mFragmentTable["settingFragment"]).NightBrightness;
-                    writeMemoryKeyValues.Add(201, st_wmVals);
+                    writeMemoryKeyValues.Add((int)ReadWriteMemoryID.NightModeBrightness, st_wmVals);
                     BLEComModel.SettingCmd(VdiCommand.SettingWriteMemoryCommand(writeMemoryKeyValues));
                     int writeRes = BLEComModel.ComProcess(CommMode.COMMUNICATION_READ_WRITE_MEMORY);
                     if (writeRes > 0)
@@ -980,7 +981,7 @@ public class StateMachine : MonitorModel
                     Status = StateMachineStatus.Communication_WriteMemory_For_ValveMode_Adjust;
                     writeMemoryKeyValues.Clear();
                     int st_wmVals = ((TheUI.SettingFragment)mFragmentTable["settingFragment"]).ValveNormalOpenCloseMode;
-                    writeMemoryKeyValues.Add(202, st_wmVals);
+                    writeMemoryKeyValues.Add((int)ReadWriteMemoryID.ValveOpenCloseMode, st_wmVals);
                     BLEComModel.SettingCmd(VdiCommand.SettingWriteMemoryCommand(writeMemoryKeyValues));
                     int writeRes = BLEComModel.ComProcess(CommMode.COMMUNICATION_READ_WRITE_MEMORY);
                     if (writeRes > 0)
@@ -999,7 +1000,7 @@ public class StateMachine : MonitorModel
                     Status = StateMachineStatus.Communication_WriteMemory_For_ValveAutoMode1RpmSetting;
                     writeMemoryKeyValues.Clear();
                     float st_wmVals = ((TheUI.SettingFragment)mFragmentTable["settingFragment"]).GetAutoMode1RpmText();
-                    writeMemoryKeyValues.Add(1, st_wmVals);
+                    writeMemoryKeyValues.Add((int)ReadWriteMemoryID.ValveAuto1Mode_RPM, st_wmVals);
                     BLEComModel.SettingCmd(VdiCommand.SettingWriteMemoryCommand(writeMemoryKeyValues));
                     int writeRes = BLEComModel.ComProcess(CommMode.COMMUNICATION_READ_WRITE_MEMORY);
                     if (writeRes > 0)
@@ -1017,7 +1018,7 @@ public class StateMachine : MonitorModel
                     Status = StateMachineStatus.Communication_WriteMemory_For_ValveAutoMode2RpmSetting;
                     writeMemoryKeyValues.Clear();
                     float st_wmVals = ((TheUI.SettingFragment)mFragmentTable["settingFragment"]).GetAutoMode2RpmText();
-                    writeMemoryKeyValues.Add(4, st_wmVals);
+                    writeMemoryKeyValues.Add((int)ReadWriteMemoryID.ValveAuto2Mode_RPM, st_wmVals);
                     BLEComModel.SettingCmd(VdiCommand.SettingWriteMemoryCommand(writeMemoryKeyValues));
                     int writeRes = BLEComModel.ComProcess(CommMode.COMMUNICATION_READ_WRITE_MEMORY);
                     if (writeRes > 0)
@@ -1035,7 +1036,7 @@ public class StateMachine : MonitorModel
                     Status = StateMachineStatus.Communication_WriteMemory_For_ValveAutoMode3RpmSetting;
                     writeMemoryKeyValues.Clear();
                     float st_wmVals = ((TheUI.SettingFragment)mFragmentTable["settingFragment"]).GetAutoMode3RpmText();
-                    writeMemoryKeyValues.Add(7, st_wmVals);
+                    writeMemoryKeyValues.Add((int)ReadWriteMemoryID.ValveAuto3Mode_RPM, st_wmVals);
                     BLEComModel.SettingCmd(VdiCommand.SettingWriteMemoryCommand(writeMemoryKeyValues));
                     int writeRes = BLEComModel.ComProcess(CommMode.COMMUNICATION_READ_WRITE_MEMORY);
                     if (writeRes > 0)
@@ -1055,7 +1056,7 @@ public class StateMachine : MonitorModel
                     Status = StateMachineStatus.Communication_WriteMemory_For_ValveAutoMode1TpsSetting;
                     writeMemoryKeyValues.Clear();
                     float st_wmVals = ((TheUI.SettingFragment)mFragmentTable["settingFragment"]).GetAutoMode1TpsText();
-                    writeMemoryKeyValues.Add(2, st_wmVals);
+                    writeMemoryKeyValues.Add((int)ReadWriteMemoryID.ValveAuto1Mode_TPS, st_wmVals);
                     BLEComModel.SettingCmd(VdiCommand.SettingWriteMemoryCommand(writeMemoryKeyValues));
                     int writeRes = BLEComModel.ComProcess(CommMode.COMMUNICATION_READ_WRITE_MEMORY);
                     if (writeRes > 0)
@@ -1073,7 +1074,7 @@ public class StateMachine : MonitorModel
                     Status = StateMachineStatus.Communication_WriteMemory_For_ValveAutoMode2TpsSetting;
                     writeMemoryKeyValues.Clear();
                     float st_wmVals = ((TheUI.SettingFragment)mFragmentTable["settingFragment"]).GetAutoMode2TpsText();
-                    writeMemoryKeyValues.Add(5, st_wmVals);
+                    writeMemoryKeyValues.Add((int)ReadWriteMemoryID.ValveAuto2Mode_TPS, st_wmVals);
                     BLEComModel.SettingCmd(VdiCommand.SettingWriteMemoryCommand(writeMemoryKeyValues));
                     int writeRes = BLEComModel.ComProcess(CommMode.COMMUNICATION_READ_WRITE_MEMORY);
                     if (writeRes > 0)
@@ -1091,7 +1092,7 @@ public class StateMachine : MonitorModel
                     Status = StateMachineStatus.Communication_WriteMemory_For_ValveAutoMode3RpmSetting;
                     writeMemoryKeyValues.Clear();
                     float st_wmVals = ((TheUI.SettingFragment)mFragmentTable["settingFragment"]).GetAutoMode3TpsText();
-                    writeMemoryKeyValues.Add(8, st_wmVals);
+                    writeMemoryKeyValues.Add((int)ReadWriteMemoryID.ValveAuto3Mode_TPS, st_wmVals);
                     BLEComModel.SettingCmd(VdiCommand.SettingWriteMemoryCommand(writeMemoryKeyValues));
                     int writeRes = BLEComModel.ComProcess(CommMode.COMMUNICATION_READ_WRITE_MEMORY);
                     if (writeRes > 0)
@@ -1110,7 +1111,7 @@ public class StateMachine : MonitorModel
                     Status = StateMachineStatus.Communication_WriteMemory_For_ValveAutoMode1DelayTimeSetting;
                     writeMemoryKeyValues.Clear();
                     float st_wmVals = ((TheUI.SettingFragment)mFragmentTable["settingFragment"]).GetAutoMode1DelaytimeText();
-                    writeMemoryKeyValues.Add(3, st_wmVals);
+                    writeMemoryKeyValues.Add((int)ReadWriteMemoryID.ValveAuto1Mode_DelayTime, st_wmVals);
                     BLEComModel.SettingCmd(VdiCommand.SettingWriteMemoryCommand(writeMemoryKeyValues));
                     int writeRes = BLEComModel.ComProcess(CommMode.COMMUNICATION_READ_WRITE_MEMORY);
                     if (writeRes > 0)
@@ -1128,7 +1129,7 @@ public class StateMachine : MonitorModel
                     Status = StateMachineStatus.Communication_WriteMemory_For_ValveAutoMode2DelayTimeSetting;
                     writeMemoryKeyValues.Clear();
                     float st_wmVals = ((TheUI.SettingFragment)mFragmentTable["settingFragment"]).GetAutoMode2DelaytimeText();
-                    writeMemoryKeyValues.Add(6, st_wmVals);
+                    writeMemoryKeyValues.Add((int)ReadWriteMemoryID.ValveAuto2Mode_DelayTime, st_wmVals);
                     BLEComModel.SettingCmd(VdiCommand.SettingWriteMemoryCommand(writeMemoryKeyValues));
                     int writeRes = BLEComModel.ComProcess(CommMode.COMMUNICATION_READ_WRITE_MEMORY);
                     if (writeRes > 0)
@@ -1146,7 +1147,7 @@ public class StateMachine : MonitorModel
                     Status = StateMachineStatus.Communication_WriteMemory_For_ValveAutoMode3DelayTimeSetting;
                     writeMemoryKeyValues.Clear();
                     float st_wmVals = ((TheUI.SettingFragment)mFragmentTable["settingFragment"]).GetAutoMode3DelaytimeText();
-                    writeMemoryKeyValues.Add(9, st_wmVals);
+                    writeMemoryKeyValues.Add((int)ReadWriteMemoryID.ValveAuto3Mode_DelayTime, st_wmVals);
                     BLEComModel.SettingCmd(VdiCommand.SettingWriteMemoryCommand(writeMemoryKeyValues));
                     int writeRes = BLEComModel.ComProcess(CommMode.COMMUNICATION_READ_WRITE_MEMORY);
                     if (writeRes > 0)
@@ -1186,7 +1187,7 @@ public class StateMachine : MonitorModel
                     Status = StateMachineStatus.Communication_WriteMemory_For_ClearODO;
                     writeMemoryKeyValues.Clear();
                     float setting_value = 0;
-                    writeMemoryKeyValues.Add(203, setting_value);
+                    writeMemoryKeyValues.Add((int)ReadWriteMemoryID.ODO_Memory, setting_value);
                     BLEComModel.SettingCmd(VdiCommand.SettingWriteMemoryCommand(writeMemoryKeyValues));
                     int writeRes = BLEComModel.ComProcess(CommMode.COMMUNICATION_READ_WRITE_MEMORY);
                     if (writeRes > 0)
@@ -1204,7 +1205,7 @@ public class StateMachine : MonitorModel
                     Status = StateMachineStatus.Communication_WriteMemory_For_SettingODO;
                     writeMemoryKeyValues.Clear();
                     float setting_value = TheUI.SRC.UIModel.Instance.maintenanceFragment.odoRemind;
-                    writeMemoryKeyValues.Add(203, setting_value);
+                    writeMemoryKeyValues.Add((int)ReadWriteMemoryID.ODO_Memory, setting_value);
                     BLEComModel.SettingCmd(VdiCommand.SettingWriteMemoryCommand(writeMemoryKeyValues));
                     int writeRes = BLEComModel.ComProcess(CommMode.COMMUNICATION_READ_WRITE_MEMORY);
                     if (writeRes > 0)
@@ -1222,7 +1223,7 @@ public class StateMachine : MonitorModel
                     Status = StateMachineStatus.Communication_WriteMemory_For_ClearTrip;
                     writeMemoryKeyValues.Clear();
                     int setting_value = 0;
-                    writeMemoryKeyValues.Add(204, setting_value);
+                    writeMemoryKeyValues.Add((int)ReadWriteMemoryID.Trip_Memory, setting_value);
                     BLEComModel.SettingCmd(VdiCommand.SettingWriteMemoryCommand(writeMemoryKeyValues));
                     int writeRes = BLEComModel.ComProcess(CommMode.COMMUNICATION_READ_WRITE_MEMORY);
                     if (writeRes > 0)
@@ -1240,7 +1241,7 @@ public class StateMachine : MonitorModel
                     Status = StateMachineStatus.Communication_WriteMemory_For_SettingTrip;
                     writeMemoryKeyValues.Clear();
                     float setting_value = TheUI.SRC.UIModel.Instance.maintenanceFragment.tripRemind;
-                    writeMemoryKeyValues.Add(204, setting_value);
+                    writeMemoryKeyValues.Add((int)ReadWriteMemoryID.Trip_Memory, setting_value);
                     BLEComModel.SettingCmd(VdiCommand.SettingWriteMemoryCommand(writeMemoryKeyValues));
                     int writeRes = BLEComModel.ComProcess(CommMode.COMMUNICATION_READ_WRITE_MEMORY);
                     if (writeRes > 0)

@@ -111,8 +111,6 @@ using System.Linq;
 
         private void AnimateSeries(TChart chart)
         {
-            Random r = new Random();
-
             tChart.AutoRepaint = false;
 
             double xval, yval;
@@ -257,10 +255,10 @@ using System.Linq;
                 fastLine1.Color = System.Drawing.Color.FromKnownColor(KnownColor.LightGreen);
 
             }
-            ((Series)fastLine1).Clear();
+            fastLine1.Clear();
 
             for (int t = 0; t < 100; t++)
-                ((Series)fastLine1).Add(t * 5, crandom.Next(1, 100));
+                fastLine1.Add(t * 5, crandom.Next(1, 100));
 
 
             fastLine1.DrawAllPoints = false;
@@ -275,7 +273,7 @@ using System.Linq;
                 fastLine1.Title = "RPM";
             }
 
-            ((Series)fastLine1).Clear();
+            fastLine1.Clear();
 
             for (int i = 0; i < xVals.Count; i++)
             {
@@ -285,7 +283,7 @@ using System.Linq;
                 if (yVals[i] > yMax)
                     yMax = yVals[i];
 
-                ((Series)fastLine1).Add(xVals[i], yVals[i]);
+                fastLine1.Add(xVals[i], yVals[i]);
             }
 
             fastLine1.DrawAllPoints = false;
@@ -300,10 +298,10 @@ using System.Linq;
                 fastLine2.Color = System.Drawing.Color.FromKnownColor(KnownColor.SkyBlue);
 
             }
-            ((Series)fastLine2).Clear();
+            fastLine2.Clear();
 
             for (int t = 0; t < 100; t++)
-                ((Series)fastLine2).Add(t * 5, crandom.Next(1, 100));
+                fastLine2.Add(t * 5, crandom.Next(1, 100));
 
             fastLine2.DrawAllPoints = false;
         }
@@ -317,14 +315,14 @@ using System.Linq;
                 fastLine2.Title = "VSS";
             }
 
-            ((Series)fastLine2).Clear();
+            fastLine2.Clear();
 
             for (int i = 0; i < xVals.Count; i++)
             {
                 if (yVals[i] > yMax)
                     yMax = yVals[i];
 
-                ((Series)fastLine2).Add(xVals[i], yVals[i]);
+                fastLine2.Add(xVals[i], yVals[i]);
             }
 
             fastLine2.DrawAllPoints = false;
@@ -339,10 +337,10 @@ using System.Linq;
                 fastLine3.Color = System.Drawing.Color.FromKnownColor(KnownColor.Red);
 
             }
-            ((Series)fastLine3).Clear();
+            fastLine3.Clear();
 
             for (int t = 0; t < 100; t++)
-                ((Series)fastLine3).Add(t * 5, crandom.Next(1, 100));
+                fastLine3.Add(t * 5, crandom.Next(1, 100));
 
 
             fastLine3.DrawAllPoints = false;
@@ -357,14 +355,14 @@ using System.Linq;
                 fastLine3.Title = "TPS";
             }
 
-            ((Series)fastLine3).Clear();
+            fastLine3.Clear();
 
             for (int i = 0; i < xVals.Count; i++)
             {
                 if (yVals[i] > yMax)
                     yMax = yVals[i];
 
-                ((Series)fastLine3).Add(xVals[i], yVals[i]);
+                fastLine3.Add(xVals[i], yVals[i]);
             }
 
             fastLine3.DrawAllPoints = false;

@@ -90,7 +90,7 @@ namespace TheUI {
             tvArea.Text = "EMPTY";
             tvVIN.Text = "EMPTY";
 
-            YouTubePlayerFragment youTubePlayerFragment = (YouTubePlayerFragment)base.ChildFragmentManager.FindFragmentById<YouTubePlayerFragment>(Resource.Id.home_youtub_fragment);
+            YouTubePlayerFragment youTubePlayerFragment = base.ChildFragmentManager.FindFragmentById<YouTubePlayerFragment>(Resource.Id.home_youtub_fragment);
             // The player arrives later through MyYouTube.OnInitializationSuccess, not from this
             // call.
             youTubePlayerFragment.Initialize(YOUTUBE_API_KEY, mYouTube);
@@ -115,8 +115,7 @@ namespace TheUI {
         /// RemindLogoPath.
         /// </summary>
         public void SetLogo(string logoPngFile) {
-            Bitmap myBitmap;
-            myBitmap = myBitmap = BitmapFactory.DecodeFile(new File(logoPngFile).AbsolutePath);
+            Bitmap myBitmap = BitmapFactory.DecodeFile(new File(logoPngFile).AbsolutePath);
             if (myBitmap != null) {
                 ivLogo.SetImageBitmap(myBitmap);
             }

@@ -192,7 +192,7 @@ namespace TheUI
             // 通知state machine当前场景在Live data
             StateMachine.Instance.SendMessage(StateMachineStatus.Communication_LV);
             
-            dmData.ID = 2; //RPM
+            dmData.ID = (uint)LiveDataItemsSN.RPM;
             dmData.MultipleRate = 1000;
             dmData.MaxValue = 8;
         }
@@ -224,10 +224,6 @@ namespace TheUI
             this.InitDrawable();
 
             view = inflater.Inflate(Resource.Layout.LiveDataFragment, container, false);
-
-            ViewGroup mainLayout = view.FindViewById<ViewGroup>(Resource.Id.liveDataLayout_mainLayout);
-
-            RelativeLayout.LayoutParams layoutParams = new RelativeLayout.LayoutParams(-1, -1);
 
             mRpmGaugeView = (LiveDataRPMGaugeView)view.FindViewById(Resource.Id.liveData_rpmGaugeView);
             mRpmGaugeView.SetTargetValue(0);
@@ -430,13 +426,13 @@ namespace TheUI
 
             switch (lvId)
             { 
-                case 144:
+                case (int)LiveDataItemsSN.Oxygen_Sensor_Output_Voltage_B1_S1:
                     if (value > 0.45f)
                         tempDr = drRichRed;
                     else
                         tempDr = drLeanBlue;
                     break;
-                case 198:
+                case (int)LiveDataItemsSN.Equivalence_Ratio_lambda_B1_S1:
                     if (value < 1)
                         tempDr = drRichRed;
                     else
@@ -463,13 +459,13 @@ namespace TheUI
 
             switch (lvId)
             {
-                case 152:
+                case (int)LiveDataItemsSN.Oxygen_Sensor_Output_Voltage_B2_S1:
                     if (value > 0.45f)
                         tempDr = drRichRed;
                     else
                         tempDr = drLeanBlue;
                     break;
-                case 206:
+                case (int)LiveDataItemsSN.Equivalence_Ratio_lambda_B2_S1:
                     if (value < 1)
                         tempDr = drRichRed;
                     else

@@ -7,7 +7,6 @@ using Android.App;
 using Android.Content;
 using Android.Views;
 using Android.Widget;
-using Android.OS;
 using Java.IO;
 using Java.Text;
 using Java.Util;
@@ -86,7 +85,7 @@ namespace TheUI
                     a.WaitFor();
                     Java.Lang.Thread.Sleep(1000);
                     Java.Lang.Process process = Java.Lang.Runtime.GetRuntime().Exec(cmd);
-                    Java.IO.InputStream inputStream = process.InputStream;
+                    System.IO.Stream inputStream = process.InputStream;
                     BufferedReader bufferedReader = new BufferedReader(new InputStreamReader(inputStream), 1024);
 
                     string str;

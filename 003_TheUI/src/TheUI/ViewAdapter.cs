@@ -53,8 +53,6 @@ namespace TheUI
         public override View GetView(int position, View convertView, ViewGroup parent)
         {
             T item = items[position];
-            var tmpView = convertView;
-
             ViewHolder viewHolder = ViewHolder.Get(context, convertView, parent, layoutId, position);
 
             if (OnGetView != null)

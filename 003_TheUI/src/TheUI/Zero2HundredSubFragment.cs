@@ -24,7 +24,7 @@ using System.Diagnostics;
 
 namespace TheUI
 {
-    public partial class Zero2HundredSubFragment : Fragment
+    public class Zero2HundredSubFragment : Fragment
     {
         private View view;
 

@@ -140,7 +140,7 @@ namespace TheUI
         {
             // With attachToRoot set to false, container only supplies layout parameters, and the
             // framework attaches the returned view itself.
-            this.view = (View)inflater.Inflate(Resource.Layout.main_log_view, container, false);
+            this.view = inflater.Inflate(Resource.Layout.main_log_view, container, false);
 
             tvBrand = this.view.FindViewById<TextView>(Resource.Id.tvBrand);
             tvArea = this.view.FindViewById<TextView>(Resource.Id.tvArea);

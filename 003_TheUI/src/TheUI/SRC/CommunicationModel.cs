@@ -8,6 +8,7 @@ using SyviTec.Communication.BLE;
 using SyviTec.Communication.BLE.AndroidBLE;
 
 using CaldaRel.Data;
+using CommonLib.CaldaRel.Enum.Communication;
 
 namespace TheUI.SRC
 {
@@ -732,13 +733,13 @@ namespace TheUI.SRC
                         return -1;
                     case CommMode.COMMUNICATION_TEST_PRESENT:
                         recvLen = mBLECentral.WriteTestPresentCharacteristic();
-                        if(recvLen == -100) {
+                        if(recvLen == (int)CommErrorCode.WriteCommandError) {
                             IsSendInitCommand = false;
                         }
                         return recvLen;
                     case CommMode.COMMUNICATION_COMMAND:
                         byte[] cmd = new byte[4] { 0x81, 0x04, 0x03, 0xE8 };
-                        recvLen = ((LorbefenBleProtocolBase)mBLECentral.CommandProtocol).WriteValueProcess(cmd);
+                        recvLen = mBLECentral.CommandProtocol.WriteValueProcess(cmd);
 
                         if(recvLen > 0)
                         {

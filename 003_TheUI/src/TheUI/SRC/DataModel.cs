@@ -28,12 +28,6 @@ namespace TheUI.SRC
 {
     public class DataModel
     {
-        /// <summary>LvValues keys read by the maintenance dialog; the service reset base is the odometer (LiveDataItemsSN.ODO).</summary>
-        public static class LVDataIDEnum
-        {
-            public const int LV_SumFromSavedTrip = (int)LiveDataItemsSN.ODO;
-        }
-
         #region Property
 
 

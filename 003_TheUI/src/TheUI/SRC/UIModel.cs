@@ -53,7 +53,7 @@ namespace TheUI.SRC
         private readonly Dictionary<string, Fragment> fragmentTable =
             new Dictionary<string, Fragment>();
 
-        private const float maxTimeMillisec = 30;
+        private const float maxTimeSec = 30;
 
         public HomeFragment homeFragment;
         private LogFragment logFragment;
@@ -863,10 +863,9 @@ namespace TheUI.SRC
 
         private void SwitchButtonBackGround(string name)
         {
-            string bName = name;
             foreach (var button in buttonList)
             {
-                if (button.Tag.ToString().Equals(bName))
+                if (button.Tag.ToString().Equals(name))
                 {
                     SetButtonBackGroundLight(button);
                 }
@@ -1348,9 +1347,9 @@ namespace TheUI.SRC
                      {
                          runningTimeSec = lvData[(int)Lvtype.AccelTimeToSpeedValue];
                          runningTimeSec /= 1000f;
-                         if(runningTimeSec>maxTimeMillisec)
+                         if(runningTimeSec>maxTimeSec)
                          {
-                             zero2HundredFragment.SetTimeText(maxTimeMillisec.ToString("00.00") + "");
+                             zero2HundredFragment.SetTimeText(maxTimeSec.ToString("00.00") + "");
                          }
                          else
                          {
@@ -1362,7 +1361,7 @@ namespace TheUI.SRC
                      {
                          hasVal = (int)lvData[(int)Lvtype.DstValueTo100] > 0;
                          //有開始，未走完時 ， 結束條件判斷
-                         if(runningTimeSec > maxTimeMillisec)
+                         if(runningTimeSec > maxTimeSec)
                          {
                              hasVal = true;
                          }
@@ -1371,13 +1370,13 @@ namespace TheUI.SRC
                          {                           
                              runningTimeSec = lvData[(int)Lvtype.AccelTimeToSpeedValue];
                              runningTimeSec /= 1000f;
-                             if (runningTimeSec > maxTimeMillisec)
+                             if (runningTimeSec > maxTimeSec)
                              {
-                                 runningTimeSec = maxTimeMillisec;
+                                 runningTimeSec = maxTimeSec;
                              }
-                             if (runningTimeSec > maxTimeMillisec)
+                             if (runningTimeSec > maxTimeSec)
                              {
-                                 zero2HundredFragment.SetTimeText(maxTimeMillisec.ToString("00.00") + "");
+                                 zero2HundredFragment.SetTimeText(maxTimeSec.ToString("00.00") + "");
                              }
                              else
                              {
@@ -1429,9 +1428,9 @@ namespace TheUI.SRC
                      {
                          runningTimeSec = lvData[(int)Lvtype.AccelTimeToSpeedValue];
                          runningTimeSec /= 1000f;
-                         if (runningTimeSec > maxTimeMillisec)
+                         if (runningTimeSec > maxTimeSec)
                          {
-                             zero24HundredFragment.SetTimeText(maxTimeMillisec.ToString("00.00") + "");
+                             zero24HundredFragment.SetTimeText(maxTimeSec.ToString("00.00") + "");
                          }
                          else
                          {
@@ -1443,7 +1442,7 @@ namespace TheUI.SRC
                      {
                          hasVal = (int)lvData[(int)Lvtype.DstValueTo100] > 0;
                         
-                         if (runningTimeSec > maxTimeMillisec)
+                         if (runningTimeSec > maxTimeSec)
                          {
                              hasVal = true;
                          }
@@ -1451,13 +1450,13 @@ namespace TheUI.SRC
                          {
                              runningTimeSec = lvData[(int)Lvtype.AccelTimeToSpeedValue];
                              runningTimeSec /= 1000f;
-                             if (runningTimeSec > maxTimeMillisec)
+                             if (runningTimeSec > maxTimeSec)
                              {
-                                 runningTimeSec = maxTimeMillisec;
+                                 runningTimeSec = maxTimeSec;
                              }
-                             if (runningTimeSec > maxTimeMillisec)
+                             if (runningTimeSec > maxTimeSec)
                              {
-                                 zero24HundredFragment.SetTimeText(maxTimeMillisec.ToString("00.00") + "");
+                                 zero24HundredFragment.SetTimeText(maxTimeSec.ToString("00.00") + "");
                              }
                              else
                              {

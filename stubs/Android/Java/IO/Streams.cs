@@ -1,25 +1,15 @@
-// Stand-in for Java.IO.InputStream, InputStreamReader, BufferedReader and FileWriter (Mono.Android).
+// Stand-in for Java.IO.InputStreamReader, BufferedReader and FileWriter (Mono.Android).
 using System.IO;
 
 namespace Java.IO
 {
-    public class InputStream : Java.Lang.Object
-    {
-        internal readonly Stream stream;
-
-        internal InputStream(Stream stream)
-        {
-            this.stream = stream;
-        }
-    }
-
     public class InputStreamReader : Java.Lang.Object
     {
         internal readonly TextReader reader;
 
-        public InputStreamReader(InputStream input)
+        public InputStreamReader(Stream input)
         {
-            reader = new StreamReader(input.stream);
+            reader = new StreamReader(input);
         }
     }
 

@@ -49,9 +49,9 @@ namespace Java.Lang
             this.process = process;
         }
 
-        public Java.IO.InputStream InputStream
+        public System.IO.Stream InputStream
         {
-            get { return new Java.IO.InputStream(process.StandardOutput.BaseStream); }
+            get { return process.StandardOutput.BaseStream; }
         }
 
         public int WaitFor()

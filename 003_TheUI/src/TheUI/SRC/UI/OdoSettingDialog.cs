@@ -92,7 +92,7 @@ namespace TheUI.SRC.UI
                 }
                 else if (odoFragment.setting == MaintenanceFragment.SettingEnum.SetMaintenanceReset)
                 {
-                    float val = StateMachine.DataModel.LvValues[DataModel.LVDataIDEnum.LV_SumFromSavedTrip];
+                    float val = StateMachine.DataModel.LvValues[(int)LiveDataItemsSN.ODO];
 
                     StateMachine.Instance.SharedPreferencesExtractor.SetMaintenanceResetValue(val);
 
@@ -136,7 +136,7 @@ namespace TheUI.SRC.UI
                 }
                 else if (odoFragment.setting == MaintenanceFragment.SettingEnum.SetMaintenance)
                 {
-                    float fromReset = StateMachine.DataModel.LvValues[DataModel.LVDataIDEnum.LV_SumFromSavedTrip];
+                    float fromReset = StateMachine.DataModel.LvValues[(int)LiveDataItemsSN.ODO];
 
                     StateMachine.Instance.SharedPreferencesExtractor.SetMaintenanceResetValue(fromReset);
                     odoFragment.maintenanceResetRemind = fromReset;
@@ -164,7 +164,7 @@ namespace TheUI.SRC.UI
 
             btnMaintenancetReset.Click += delegate (object a, EventArgs b)
             {
-                float fromReset = StateMachine.DataModel.LvValues[DataModel.LVDataIDEnum.LV_SumFromSavedTrip];
+                float fromReset = StateMachine.DataModel.LvValues[(int)LiveDataItemsSN.ODO];
 
                 StateMachine.Instance.SharedPreferencesExtractor.SetMaintenanceResetValue(fromReset);
                 odo.maintenanceResetRemind = fromReset;

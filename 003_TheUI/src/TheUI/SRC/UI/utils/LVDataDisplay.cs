@@ -5,7 +5,6 @@ using Android.Graphics;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
-using static TheUI.SRC.UI.utils.LVDataDisplay;
 
 namespace TheUI.SRC.UI.utils
 {
@@ -111,7 +110,7 @@ namespace TheUI.SRC.UI.utils
             TextView title2 = viewHolder.GetView<TextView>(Resource.Id.tvShortName);
             title2.SetTextColor(Android.Graphics.Color.Aqua);
             title2.Text = item.ShortName;
-            title2.SetTextSize(ComplexUnitType.Px,(int)(layoutParams.Height / 12));
+            title2.SetTextSize(ComplexUnitType.Px, layoutParams.Height / 12);
 
             float val = 0;
             

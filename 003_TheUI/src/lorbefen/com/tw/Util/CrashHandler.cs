@@ -41,7 +41,7 @@ namespace lorbefen.com.tw.Util
         public void Init(Context ctx)
         {
             mDefaultHandler = Java.Lang.Thread.DefaultUncaughtExceptionHandler;
-            Java.Lang.Thread.DefaultUncaughtExceptionHandler = (Thread.IUncaughtExceptionHandler)this;
+            Java.Lang.Thread.DefaultUncaughtExceptionHandler = this;
         }
 
         public void UncaughtException(Thread thread, Throwable ex)
