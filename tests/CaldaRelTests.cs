@@ -10,7 +10,7 @@ using CaldaRel.Database.LorbefenDBHelper;
 using SyviTec.Communication.BLE;
 using Xunit;
 
-// CaldaRel's jobs, run on the app's asset databases (003_TheUI/Assets/LorbefenDB).
+// CaldaRel's jobs, run on the app's asset databases (TheUI/Assets/LorbefenDB).
 public class CaldaRelTests
 {
     static CaldaRelTests()

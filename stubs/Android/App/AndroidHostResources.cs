@@ -1,6 +1,6 @@
 // Stand-in seam, not an Android API: where the Android stand-in finds the app's resources (the app folder holding
 // Resources/ and Assets/, and the app's generated Resource class). The host may set both; by default the folder is
-// found by walking up from the current and the base directory to 003_TheUI, and the class by reflection.
+// found by walking up from the current and the base directory to TheUI, and the class by reflection.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -16,7 +16,7 @@ namespace Android.App
         private static readonly Dictionary<string, int> extraIds = new Dictionary<string, int>();
         private static int nextExtraId = 0x7e000001;
 
-        // Folder with Resources/ and Assets/ (003_TheUI).
+        // Folder with Resources/ and Assets/ (TheUI).
         public static string AppFolder
         {
             get
@@ -53,7 +53,7 @@ namespace Android.App
         {
             for (DirectoryInfo dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
             {
-                string candidate = Path.Combine(dir.FullName, "003_TheUI");
+                string candidate = Path.Combine(dir.FullName, "TheUI");
                 if (Directory.Exists(Path.Combine(candidate, "Resources")))
                 {
                     return candidate;
